@@ -1,0 +1,6 @@
+namespace LBAnalyzer.Helper
+{
+    public partial class AnalyzeHelper
+    {
+    }
+}

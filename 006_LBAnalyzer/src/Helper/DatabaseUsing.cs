@@ -1,0 +1,14 @@
+using ZENSANIA.DataTransfer.Structs;
+using ZENSANIA.SerializeHelper.SerializeModelHelper;
+using LBAnalyzerEfCore;
+using LBAnalyzerEfCore.Models;
+using Microsoft.EntityFrameworkCore;
+using System;
+
+namespace LBAnalyzer.Helper
+{
+    /// <summary>
+    /// Equality compares Time and TableName by value, not by reference.
+    /// </summary>
+    public record DatabaseUsing(DateTime Time, string TableName);
+}

@@ -1,0 +1,20 @@
+namespace LBAnalyzerEFCore
+{
+    /// <summary>
+    /// Entity holding just its Guid key plus nullable record and change dates and users.
+    /// </summary>
+    public class STAMM_TEMPLATES 
+		{
+		 public STAMM_TEMPLATES() 
+		{
+		}
+			
+
+        public virtual Guid STAMM_TEMPLATES_ID { get; set; }
+		        public virtual DateTime? REC_DATE { get; set; }
+		        public virtual DateTime? CHG_DATE { get; set; }
+		        public virtual Guid? REC_USER { get; set; }
+		        public virtual Guid? CHG_USER { get; set; }
+		
+    }
+}

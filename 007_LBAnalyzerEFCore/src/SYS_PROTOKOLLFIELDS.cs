@@ -1,0 +1,20 @@
+namespace LBAnalyzerEFCore
+{
+    /// <summary>
+    /// Entity holding only its Guid key and the nullable creation and change stamps.
+    /// </summary>
+    public class SYS_PROTOKOLLFIELDS 
+		{
+		 public SYS_PROTOKOLLFIELDS() 
+		{
+		}
+			
+
+        public virtual Guid SYS_PROTOKOLLFIELDS_ID { get; set; }
+		        public virtual DateTime? REC_DATE { get; set; }
+		        public virtual DateTime? CHG_DATE { get; set; }
+		        public virtual Guid? REC_USER { get; set; }
+		        public virtual Guid? CHG_USER { get; set; }
+		
+    }
+}

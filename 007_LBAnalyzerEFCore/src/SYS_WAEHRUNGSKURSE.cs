@@ -1,0 +1,28 @@
+using System;
+
+
+namespace LBAnalyzerEFCore
+{
+	/// <summary>Entity class which represents the entity 'SYSWAEHRUNGSKURSE'.<br/><br/></summary>
+	public class SYS_WAEHRUNGSKURSE
+	{
+		/// <summary> Initializes a new instance of the <see cref="SYS_WAEHRUNGSKURSE"/> class.</summary>
+		public SYS_WAEHRUNGSKURSE()
+		{
+		}
+
+		/// <summary>
+		/// Key of the record. The audit fields below are nullable, so a row may lack its creation
+		/// or change time and user.
+		/// </summary>
+		public virtual System.Guid SYS_WAEHRUNGSKURSE_ID { get; set;}
+
+		public virtual Nullable<System.DateTime> REC_DATE { get; set;}
+
+		public virtual Nullable<System.DateTime> CHG_DATE { get; set;}
+
+		public virtual Nullable<System.Guid> REC_USER { get; set;}
+
+		public virtual Nullable<System.Guid> CHG_USER { get; set;}
+	}
+}

@@ -1,0 +1,192 @@
+using System;
+using System.IO;
+using System.Runtime.ExceptionServices;
+using System.Threading.Tasks;
+using ZENSANIA.DataTransfer.DTO.Common;
+using ZENSANIA.SerializeHelper.Model;
+using MessagePack;
+using MessagePack.Resolvers;
+
+namespace ZENSANIA.SerializeHelper.Serialize;
+
+public static class BinarySerializer
+{
+    public static Result<T> Deserialize<T>(string filePath, MessagePackMethod method = MessagePackMethod.Lz4)
+    {
+        Result<T>? result = null;
+#pragma warning disable VSTHRD002 // Avoid problematic synchronous waits
+        Task.Run(async () =>
+        {
+            result = await DeserializeAsync<T>(filePath, method);
+        }).Wait();
+#pragma warning restore VSTHRD002 // Avoid problematic synchronous waits
+        return result!;
+    }
+
+    public static Result<T> Deserialize<T>(byte[] content, MessagePackMethod method = MessagePackMethod.Lz4)
+    {
+        Result<T>? result = null;
+#pragma warning disable VSTHRD002 // Avoid problematic synchronous waits
+        Task.Run(async () =>
+        {
+            result = await DeserializeAsync<T>(content, method);
+        }).Wait();
+#pragma warning restore VSTHRD002 // Avoid problematic synchronous waits
+        return result!;
+    }
+
+    public static async Task<Result<T>> DeserializeAsync<T>(byte[] content, MessagePackMethod method = MessagePackMethod.Lz4)
+    {
+        if (content is null || content.Length is 0)
+        {
+            return new Error<T>("No content given");
+        }
+
+        try
+        {
+            using var ms = new MemoryStream(content);
+            var deSerializedObject = await DeSerializeBinary<T>(ms, method);
+            var result = new Ok<T>(deSerializedObject);
+            return result;
+        }
+        catch (Exception ex)
+        {
+            var result = new Error<T>(ex);
+            return result;
+        }
+    }
+
+    public static async Task<Result<T>> DeserializeAsync<T>(string filePath, MessagePackMethod method = MessagePackMethod.Lz4)
+    {
+        if (!File.Exists(filePath))
+        {
+            return new Error<T>(@$"File does not exist ({filePath})");
+        }
+
+        try
+        {
+            var fs = File.Open(filePath, FileMode.Open);
+            T? deSerializedObject = default;
+            Exception? ex = null;
+            try
+            {
+                deSerializedObject = await DeSerializeBinary<T>(fs, method);
+            }
+            catch (Exception _ex)
+            {
+                ex = _ex;
+            }
+            finally
+            {
+                if (fs is not null)
+                {
+                    await fs.DisposeAsync();
+                }
+            }
+
+            if (ex is not null)
+            {
+                ExceptionDispatchInfo.Capture(ex).Throw();
+            }
+
+            var result = new Ok<T>(deSerializedObject!);
+            return result;
+        }
+        catch (Exception ex)
+        {
+            var result = new Error<T>(ex);
+            return result;
+        }
+    }
+
+    public static Result<byte[]> SerializeToBytes<T>(T inputObject, MessagePackMethod method = MessagePackMethod.Lz4)
+    {
+        Result<byte[]>? result = null;
+#pragma warning disable VSTHRD002 // Avoid problematic synchronous waits
+        Task.Run(async () =>
+        {
+            result = await SerializeToBytesAsync(inputObject, method);
+        }).Wait();
+#pragma warning restore VSTHRD002 // Avoid problematic synchronous waits
+        return result!;
+    }
+
+    public static async Task<Result<byte[]>> SerializeToBytesAsync<T>(T inputObject,
+        MessagePackMethod method = MessagePackMethod.Lz4)
+    {
+        if (inputObject is null)
+        {
+            return new Error<byte[]>("Nothing to serialize");
+        }
+
+        try
+        {
+            var value = Array.Empty<byte>();
+            using (var ms = new MemoryStream())
+            {
+                await SerializeBinary(inputObject, method, ms);
+                value = ms.ToArray();
+            }
+
+            var result = new Ok<byte[]>(value);
+            return result;
+        }
+        catch (Exception ex)
+        {
+            var result = new Error<byte[]>(ex);
+            return result;
+        }
+    }
+
+    public static Result SerializeToFile<T>(T inputObject, string filePath, MessagePackMethod method = MessagePackMethod.Lz4)
+    {
+        Result? result = null;
+#pragma warning disable VSTHRD002 // Avoid problematic synchronous waits
+        Task.Run(async () =>
+        {
+            result = await SerializeToFileAsync(inputObject, filePath, method);
+        }).Wait();
+#pragma warning restore VSTHRD002 // Avoid problematic synchronous waits
+        return result!;
+    }
+
+    public static async Task<Result> SerializeToFileAsync<T>(T inputObject, string filePath,
+        MessagePackMethod method = MessagePackMethod.Lz4)
+    {
+        if (inputObject is null)
+        {
+            return new Error("Nothing to serialize");
+        }
+
+        try
+        {
+            await using var fs = File.Open(filePath, FileMode.Create);
+            await SerializeBinary(inputObject, method, fs);
+            var result = new Ok();
+            return result;
+        }
+        catch (Exception ex)
+        {
+            var result = new Error(ex);
+            return result;
+        }
+    }
+
+    private static async Task<T?> DeSerializeBinary<T>(Stream stream, MessagePackMethod method)
+    {
+        var options = method is MessagePackMethod.Lz4
+            ? new MessagePackSerializerOptions(TypelessContractlessStandardResolver.Instance).WithCompression(MessagePackCompression.Lz4Block)
+            : new MessagePackSerializerOptions(TypelessContractlessStandardResolver.Instance);
+        options = options.WithSecurity(MessagePackSecurity.UntrustedData);
+        var result = await MessagePackSerializer.DeserializeAsync<T>(stream, options);
+        return result;
+    }
+
+    private static async Task SerializeBinary<T>(T inputObject, MessagePackMethod method, Stream stream)
+    {
+        var options = method is MessagePackMethod.Lz4
+            ? new MessagePackSerializerOptions(TypelessContractlessStandardResolver.Instance).WithCompression(MessagePackCompression.Lz4Block)
+            : new MessagePackSerializerOptions(TypelessContractlessStandardResolver.Instance);
+        await MessagePackSerializer.SerializeAsync(stream, inputObject, options);
+    }
+}

@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+
+namespace ZENSANIA.SqlDataStructureHelper.Model;
+
+/// <summary>
+/// Stored by member position, so reordering members changes the meaning of saved values.
+/// </summary>
+[DataContract]
+public enum DeleteReferentialAction
+{
+    NoAction,
+    Cascade,
+    SetNull
+}

@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+
+namespace ZENSANIA.SqlDataStructureHelper.Model;
+
+/// <summary>
+/// Saved values follow member order: Basic 0, Clusted 1, Xml 2.
+/// </summary>
+[DataContract]
+public enum IndexType
+{
+    Basic,
+    Clusted,
+    Xml
+}

@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+
+namespace ZENSANIA.SqlDataStructureHelper.Model
+{
+    /// <summary>
+    /// Ordered list; key order takes part in comparing indexes.
+    /// </summary>
+    [Serializable, DataContract]
+    public class Keys : List<SqlKey>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+
+namespace ZENSANIA.SqlDataStructureHelper.Model
+{
+    /// <summary>
+    /// Named list type so the data contract serializer has a concrete collection type.
+    /// </summary>
+    [Serializable, DataContract]
+    public class SqlColumns : List<SqlColumn>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+
+namespace ZENSANIA.SqlDataStructureHelper.Model
+{
+    /// <summary>
+    /// The table's primary-key columns; SqlPrimaryKey has the same shape.
+    /// </summary>
+    [Serializable, DataContract]
+    public class SqlPrimaryKeys : List<SqlColumn>
+    {
+    }
+}

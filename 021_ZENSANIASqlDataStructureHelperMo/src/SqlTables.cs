@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace ZENSANIA.SqlDataStructureHelper.Model
+{
+    /// <summary>
+    /// Known type lets the data contract serializer resolve table entries.
+    /// </summary>
+    [Serializable, DataContract]
+    [KnownType(typeof(SqlTableInfo))]
+    public class SqlTables : List<SqlTableInfo>
+    {
+    }
+}

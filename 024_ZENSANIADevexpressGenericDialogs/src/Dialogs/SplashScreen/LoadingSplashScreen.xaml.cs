@@ -1,0 +1,24 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ZENSANIA.DevexpressGenericDialogsCore.Dialogs.SplashScreen
+{
+    /// <summary>
+    /// Interaction logic for LoadingSplashScreen.xaml
+    /// </summary>
+    public partial class LoadingSplashScreen : UserControl
+    {
+        public LoadingSplashScreen()
+        {
+            // InitializeComponent must run first, because it creates Info. Whitespace-only or null
+            // text leaves the markup's message in place.
+            InitializeComponent();
+            if (!string.IsNullOrWhiteSpace(CustomLoadingText))
+            {
+                Info.Text = CustomLoadingText;
+            }
+        }
+
+        public string CustomLoadingText { get; set; }
+    }
+}
