@@ -71,7 +71,7 @@ namespace BenchmarksConsole
                     // The log is written only after the XML save succeeds, so both files land in
                     // the same folder.
                     File.WriteAllText(Path.Combine(_startupArgs?.CustomResultOutputPath ?? CurrentResultDirectory, ResultFilename + ".log"), resultString);
-                    System.Diagnostics.Process.Start("explorer.exe", _startupArgs?.CustomResultOutputPath ?? CurrentResultDirectory);
+                    if (OperatingSystem.IsWindows()) System.Diagnostics.Process.Start("explorer.exe", _startupArgs?.CustomResultOutputPath ?? CurrentResultDirectory);
                 }
                 else
                 {
@@ -81,7 +81,7 @@ namespace BenchmarksConsole
                     if (!Directory.Exists(TempResultDirectory)) Directory.CreateDirectory(TempResultDirectory);
                     new Serializer().SaveObjectToXml(benchmarkResult, TempResultDirectory, ResultFilename + ".xml");
                     File.WriteAllText(Path.Combine(TempResultDirectory, ResultFilename + ".log"), resultString);
-                    System.Diagnostics.Process.Start("explorer.exe", TempResultDirectory);
+                    if (OperatingSystem.IsWindows()) System.Diagnostics.Process.Start("explorer.exe", TempResultDirectory);
                 }
             }
         }
@@ -99,12 +99,11 @@ namespace BenchmarksConsole
             }
         }
 
-        private static void PasingArgsError(IEnumerable<Error> obj)
+        private static void PasingArgsError(IEnumerable<CommandLine.Error> obj)
         {
             var errors = obj.ToList();
-            // Any parse error stops the run.
-            if (errors.Any(x => x.Tag != ErrorType.HelpRequestedError || x.Tag != ErrorType.HelpVerbRequestedError))
-                _stop = true;
+            // No options were parsed: any parse error, and a help or version request, stops the run.
+            _stop = true;
 
             foreach (var e in errors)
             {

@@ -163,7 +163,7 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
         {
             try
             {
-                Directory.CreateDirectory(destinationPath.FullPath.AddSlash() + folderName);
+                Directory.CreateDirectory(Path.Combine(destinationPath.FullPath, folderName));
                 return new OperationResult();
             }
             catch (Exception exception)
@@ -194,7 +194,7 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                 // data directory such as the server default is not deleted with it.
                 if (filepath.Contains(deleteDatabaseTask.DatabaseName))
                 {
-                    new SqlHelper().DeleteFolder(sqlConnection, filepath.AddSlash());
+                    new SqlHelper().DeleteFolder(sqlConnection, Helper.Extensions.AddSlash(filepath));
                 }
 
                 FinishedTasks.Add(deleteDatabaseTask);
@@ -828,11 +828,11 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
             }
             catch (Exception exception)
             {
-                logs.Add(new LogEntry(LogEntry.LogType.Failure, $"Connection failed: {exception.Message}"));
+                logs.Add(new LogEntry(LogEntry.LogType.Error, $"Connection failed: {exception.Message}"));
 
                 if (exception.InnerException != null)
                 {
-                    logs.Add(new LogEntry(LogEntry.LogType.Failure,
+                    logs.Add(new LogEntry(LogEntry.LogType.Error,
                         $"Inner exception: {exception.InnerException.Message}"));
                 }
 
@@ -1227,7 +1227,7 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
         {
             var serializeResult =
                 BinarySerializer.SerializeToBytes(GetConfigurationWorkerStatus(),
-                    BinarySerializeMethod.ProtoBufDotNet);
+                    BinarySerializeMethod.MessagePackLz4);
             // On failure the serializer result is returned as it is, and the out value is set to
             // null.
             if (!serializeResult.Successful || serializeResult.Value == null)
@@ -1248,7 +1248,7 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
             return GetDirectoriesWithFiles(configuration, out files, out serverPaths, null, out errors);
         }
 
-        public async Task<(OperationResult result, DirectoryScanResult scanResult)>
+        public async Task<(OperationResult OperationResult, DirectoryScanResult DirectoryScanResult)>
             LoadFilesForDestinationPathAsync(Configuration configuration, DestinationPath path,
                 CancellationToken cancellationToken = default)
         {
@@ -1282,8 +1282,8 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
             }
         }
 
-        public async Task<(OperationResult result, List<ManagedFile> files, List<DestinationPath> additionalPaths,
-                Dictionary<string, Exception> errors)>
+        public async Task<(OperationResult OperationResult, List<ManagedFile> Files, List<DestinationPath> ServerPaths,
+                Dictionary<string, Exception> Errors)>
             LoadFilesForPathsAsync(Configuration configuration, CancellationToken cancellationToken = default)
         {
             if (configuration == null)

@@ -71,12 +71,11 @@ namespace LBAnalyzer
                 // Without an output file name, one is built from the generation time, e.g.
                 // 2024-03-05 14:07 gives "Report_2024_03_05_1407".
                 string outFileName = ProgramVariables.OutputFile ?? $"Report_{report.ReportGenerationDate:yyyy_MM_dd_HHmm}";
-                // Plain concatenation, so OutputDirectory needs its own trailing separator or the
-                // name is glued onto the last folder.
-                string outFile = outDir + outFileName;
+                // Without an output directory, the file goes to the current directory.
+                string outFile = Path.Combine(outDir ?? string.Empty, outFileName);
 
                 ProgramVariables.Logger.Info ("Saving report as " + outFile);
-                Result resultOfSave = report.SerializeToFile(outFile, BinarySerializeMethod.Brotli);
+                Result resultOfSave = BinarySerializer.SerializeToFile(report, outFile, BinarySerializeMethod.Brotli);
 
                 // Exit code 0 is returned only after a successful save.
                 if (resultOfSave.Successful)
@@ -89,6 +88,7 @@ namespace LBAnalyzer
                 {
                     ProgramVariables.Logger.Debug (resultOfSave.GetException ()?.Message);
                 }
+                Environment.Exit (-1);
             }
             catch (Exception e)
             {

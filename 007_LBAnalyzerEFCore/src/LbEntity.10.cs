@@ -4,14 +4,6 @@ namespace LBAnalyzerEFCore
 {
     public partial class LbEntity : DbContext
     {
-		public virtual DbSet<STAMM_CATEGORIES> STAMM_CATEGORIES { get; set; }
-		public virtual DbSet<STAMM_CATEGORIESDICTIONARY> STAMM_CATEGORIESDICTIONARY { get; set; }
-		public virtual DbSet<STAMM_CLASSDICTIONARY> STAMM_CLASSDICTIONARY { get; set; }
-		public virtual DbSet<STAMM_CLASSIFICATION> STAMM_CLASSIFICATION { get; set; }
-		public virtual DbSet<STAMM_DGCOMMENT> STAMM_DGCOMMENT { get; set; }
-		public virtual DbSet<STAMM_DGTEMPLATE> STAMM_DGTEMPLATE { get; set; }
-		public virtual DbSet<STAMM_DGTEMPLATEKP> STAMM_DGTEMPLATEKP { get; set; }
-
 		/// <summary>
 		/// Each mapping method configures one table the same way: a Guid key filled by the
 		/// database, REC_DATE and CHG_DATE defaulting to getutcdate(), and REC_USER and CHG_USER

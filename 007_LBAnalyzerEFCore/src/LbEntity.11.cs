@@ -7,17 +7,6 @@ namespace LBAnalyzerEFCore
     public partial class LbEntity : DbContext
     {
         /// <summary>
-        /// The DbSet properties are virtual so they can be overridden, for example by test doubles.
-        /// </summary>
-        public virtual DbSet<STAMM_DGTEMPLATEKPMATRIX> STAMM_DGTEMPLATEKPMATRIX { get; set; }
-        public virtual DbSet<STAMM_DGTEXTMODULE> STAMM_DGTEXTMODULE { get; set; }
-        public virtual DbSet<STAMM_DGTEXTWDH> STAMM_DGTEXTWDH { get; set; }
-        public virtual DbSet<STAMM_DICTIONARY> STAMM_DICTIONARY { get; set; }
-        public virtual DbSet<STAMM_FIRMA> STAMM_FIRMA { get; set; }
-        public virtual DbSet<STAMM_FIRMA_CUSTOMDEFINITION> STAMM_FIRMA_CUSTOMDEFINITION { get; set; }
-        public virtual DbSet<STAMM_FIRMA_CUSTOMVALUE> STAMM_FIRMA_CUSTOMVALUE { get; set; }
-
-        /// <summary>
         /// This method maps STAMM_DGTEMPLATEKPMATRIX in schema dbo. It uses the same key, timestamp
         /// and user column pattern as every other mapping in this class, so a change to one table's
         /// audit columns usually belongs in all of them.

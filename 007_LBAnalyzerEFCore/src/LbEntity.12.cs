@@ -7,18 +7,6 @@ namespace LBAnalyzerEFCore
     public partial class LbEntity : DbContext
     {
         /// <summary>
-        /// Each set maps to the table of the same name in schema dbo through the mapping methods
-        /// below. The sets are virtual so they can be replaced in test doubles.
-        /// </summary>
-        public virtual DbSet<STAMM_IMAGES> STAMM_IMAGES { get; set; }
-        public virtual DbSet<STAMM_KONTAKT> STAMM_KONTAKT { get; set; }
-        public virtual DbSet<STAMM_MATERIALDATA> STAMM_MATERIALDATA { get; set; }
-        public virtual DbSet<STAMM_PRODGRP> STAMM_PRODGRP { get; set; }
-        public virtual DbSet<STAMM_TEMPLATES> STAMM_TEMPLATES { get; set; }
-        public virtual DbSet<STAMM_TEXT> STAMM_TEXT { get; set; }
-        public virtual DbSet<SYS_APPLICATIONS> SYS_APPLICATIONS { get; set; }
-
-        /// <summary>
         /// This maps one table in schema dbo with a generated key and four audit columns. The other
         /// mapping methods repeat this layout, so a change to one audit column usually belongs in
         /// all seven.

@@ -5,13 +5,6 @@ namespace LBAnalyzerEFCore
 {
     public partial class LbEntity : DbContext
     {
-        public virtual DbSet<SYS_BENUTZER> SYS_BENUTZER { get; set; }
-        public virtual DbSet<SYS_BENUTZERGRP> SYS_BENUTZERGRP { get; set; }
-        public virtual DbSet<SYS_CODES> SYS_CODES { get; set; }
-        public virtual DbSet<SYS_CODES_MAPPING> SYS_CODES_MAPPING { get; set; }
-        public virtual DbSet<SYS_COMPLEMENTTABLES> SYS_COMPLEMENTTABLES { get; set; }
-        public virtual DbSet<SYS_CUSTOMCLAIMS> SYS_CUSTOMCLAIMS { get; set; }
-
         /// <summary>
         /// Maps SYS_BENUTZER to dbo.SYS_BENUTZER with a single GUID key; column types are given
         /// explicitly so the model matches the existing schema rather than EF Core's default type

@@ -1,13 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 namespace LBAnalyzerEFCore {
 public partial class LbEntity : DbContext {
-  public virtual DbSet<SYS_PROTOKOLLFIELDS> SYS_PROTOKOLLFIELDS { get; set; }
-  public virtual DbSet<SYS_SCRIPTSCOMPILATIONS> SYS_SCRIPTSCOMPILATIONS { get; set; }
-  public virtual DbSet<SYS_SCRIPTSKP> SYS_SCRIPTSKP { get; set; }
-  public virtual DbSet<SYS_SCRIPTSTESTASSIGNMENTS> SYS_SCRIPTSTESTASSIGNMENTS { get; set; }
-  public virtual DbSet<SYS_SCRIPTSVERSIONS> SYS_SCRIPTSVERSIONS { get; set; }
-  public virtual DbSet<SYS_SETTINGS> SYS_SETTINGS { get; set; }
-  public virtual DbSet<SYS_TOOLRIGHTS> SYS_TOOLRIGHTS { get; set; }
   /// <summary>
   /// Each mapping method configures one entity the same way: dbo table, GUID key filled by SQL
   /// Server's newsequentialid(), REC_DATE and CHG_DATE defaulting to getutcdate(), and REC_USER and

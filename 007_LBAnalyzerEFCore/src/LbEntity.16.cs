@@ -5,22 +5,6 @@ namespace LBAnalyzerEFCore
 	using Microsoft.EntityFrameworkCore.ChangeTracking;
 	public partial class LbEntity : DbContext
 	{
-		public virtual DbSet<SYS_TOOLS> SYS_TOOLS {get; set;}
-
-		public virtual DbSet<SYS_TOOLSDICTIONARY> SYS_TOOLSDICTIONARY {get; set;}
-
-		public virtual DbSet<SYS_TOOLSSCHEMA> SYS_TOOLSSCHEMA {get; set;}
-
-		public virtual DbSet<SYS_TRACELOG> SYS_TRACELOG {get; set;}
-
-		public virtual DbSet<SYS_TRANSLATION> SYS_TRANSLATION {get; set;}
-
-		public virtual DbSet<SYS_UNITS> SYS_UNITS {get; set;}
-
-		public virtual DbSet<SYS_USERGROUP> SYS_USERGROUP {get; set;}
-
-		public virtual DbSet<SYS_USERSETTINGS> SYS_USERSETTINGS {get; set;}
-
 
 		/// <summary>
 		/// Each mapping method configures one table in the dbo schema with the same shape: a

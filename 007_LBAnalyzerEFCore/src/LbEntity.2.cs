@@ -7,24 +7,6 @@ namespace LBAnalyzerEFCore
     public partial class LbEntity : DbContext
     {
         /// <summary>
-        /// Each set below is backed by a table of the same name in the dbo schema, configured by
-        /// the matching private mapping method.
-        /// </summary>
-        public virtual DbSet<FO_AUSWAHLLOGAT> FO_AUSWAHLLOGAT { get; set; }
-
-        public virtual DbSet<FO_CONFIGURATOR> FO_CONFIGURATOR { get; set; }
-
-        public virtual DbSet<FO_CONFIGURATORKP> FO_CONFIGURATORKP { get; set; }
-
-        public virtual DbSet<FO_FORMEL> FO_FORMEL { get; set; }
-
-        public virtual DbSet<FO_GUIDEFS> FO_GUIDEFS { get; set; }
-
-        public virtual DbSet<FO_GUIDEFSDICTIONARY> FO_GUIDEFSDICTIONARY { get; set; }
-
-        public virtual DbSet<FO_LOOKUP> FO_LOOKUP { get; set; }
-
-        /// <summary>
         /// All seven mapping methods follow one pattern: sequential GUID key, UTC creation and
         /// change stamps set on insert, and caller-supplied user columns. A change to one pattern,
         /// such as the timestamp type, should be applied to all of them to keep the tables

@@ -6,24 +6,6 @@ namespace LBAnalyzerEFCore;
 
 public partial class LbEntity : DbContext
 {
-    /// <summary>
-    /// One DbSet is exposed per mapped table. Each one is configured by the matching ...Mapping
-    /// method in this class, and that method has to be called while the model is built.
-    /// </summary>
-    public virtual DbSet<FO_MERKMALDEF> FO_MERKMALDEF { get; set; }
-
-    public virtual DbSet<FO_MERKMALDEFDICTIONARY> FO_MERKMALDEFDICTIONARY { get; set; }
-
-    public virtual DbSet<FO_MERKMALGRP> FO_MERKMALGRP { get; set; }
-
-    public virtual DbSet<FO_MERKMALGRPDICTIONARY> FO_MERKMALGRPDICTIONARY { get; set; }
-
-    public virtual DbSet<FO_MERKMALLOGAT> FO_MERKMALLOGAT { get; set; }
-
-    public virtual DbSet<FO_MERKMALLOGBM> FO_MERKMALLOGBM { get; set; }
-
-    public virtual DbSet<FO_MERKMALLOGBT> FO_MERKMALLOGBT { get; set; }
-
 
 
 

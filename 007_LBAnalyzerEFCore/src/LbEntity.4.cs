@@ -5,24 +5,6 @@ namespace LBAnalyzerEFCore
 	public partial class LbEntity : DbContext
 	{
 		/// <summary>
-		/// Each DbSet pairs with a private mapping method below. A table only gets these column
-		/// settings if its mapping method is called while the model is built.
-		/// </summary>
-		public virtual DbSet<FO_MERKMALLOGKP> FO_MERKMALLOGKP { get; set; }
-
-		public virtual DbSet<FO_MERKMALVAL> FO_MERKMALVAL { get; set; }
-
-		public virtual DbSet<FO_MERKMALVALDICTIONARY> FO_MERKMALVALDICTIONARY { get; set; }
-
-		public virtual DbSet<KONFIG_BASE> KONFIG_BASE { get; set; }
-
-		public virtual DbSet<KONFIG_BASE_CUSTOMDEFINITION> KONFIG_BASE_CUSTOMDEFINITION { get; set; }
-
-		public virtual DbSet<KONFIG_BASE_CUSTOMVALUE> KONFIG_BASE_CUSTOMVALUE { get; set; }
-
-		public virtual DbSet<KONFIG_BASEVARFIELD> KONFIG_BASEVARFIELD { get; set; }
-
-		/// <summary>
 		/// Every mapping method below follows the same pattern: a dbo table, a sequential GUID key,
 		/// UTC audit dates defaulted by the server, and audit users set by the caller. Keep new
 		/// tables consistent with this so the audit columns behave the same everywhere.

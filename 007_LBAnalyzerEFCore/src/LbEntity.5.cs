@@ -6,17 +6,6 @@ namespace LBAnalyzerEFCore
     public partial class LbEntity : DbContext
     {
         #region DbSets
-        /// <summary>
-        /// Each set maps to a table of the same name in the dbo schema. The mappings are configured
-        /// in the private methods below.
-        /// </summary>
-        public virtual DbSet<KONFIG_BELEG> KONFIG_BELEG { get; set; }
-        public virtual DbSet<KONFIG_BELEG_CUSTOMDEFINITION> KONFIG_BELEG_CUSTOMDEFINITION { get; set; }
-        public virtual DbSet<KONFIG_BELEG_CUSTOMVALUE> KONFIG_BELEG_CUSTOMVALUE { get; set; }
-        public virtual DbSet<KONFIG_CALCULATIONDATA> KONFIG_CALCULATIONDATA { get; set; }
-        public virtual DbSet<KONFIG_DATAGLOBAL> KONFIG_DATAGLOBAL { get; set; }
-        public virtual DbSet<KONFIG_DATALOCAL> KONFIG_DATALOCAL { get; set; }
-        public virtual DbSet<KONFIG_DICTIONARY> KONFIG_DICTIONARY { get; set; }
         #endregion
 
         #region Entity Mappings

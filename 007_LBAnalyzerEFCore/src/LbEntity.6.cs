@@ -3,13 +3,6 @@ namespace LBAnalyzerEFCore
 {
     public partial class LbEntity : DbContext
     {
-        public virtual DbSet<KONFIG_EDITING> KONFIG_EDITING { get; set; } = null!;
-        public virtual DbSet<KONFIG_ENTRY> KONFIG_ENTRY { get; set; } = null!;
-        public virtual DbSet<KONFIG_FAVORITEBELEG> KONFIG_FAVORITEBELEG { get; set; } = null!;
-        public virtual DbSet<KONFIG_FAVORITEPROJEKT> KONFIG_FAVORITEPROJEKT { get; set; } = null!;
-        public virtual DbSet<KONFIG_MATERIALDATA> KONFIG_MATERIALDATA { get; set; } = null!;
-        public virtual DbSet<KONFIG_PROJEKT> KONFIG_PROJEKT { get; set; } = null!;
-        public virtual DbSet<KONFIG_PROJEKT_CUSTOMDEFINITION> KONFIG_PROJEKT_CUSTOMDEFINITION { get; set; } = null!;
         #region Mapping KONFIG_EDITING
         private void KONFIG_EDITINGMapping(ModelBuilder modelBuilder)
         {

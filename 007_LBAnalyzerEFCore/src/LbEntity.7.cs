@@ -8,18 +8,6 @@ namespace LBAnalyzerEFCore
     public partial class LbEntity : DbContext
     {
         /// <summary>
-        /// Each DbSet below has a matching private mapping method that configures its table, key
-        /// and audit columns.
-        /// </summary>
-        public virtual DbSet<KONFIG_PROJEKT_CUSTOMVALUE> KONFIG_PROJEKT_CUSTOMVALUE { get; set; }
-        public virtual DbSet<KONFIG_PROTOKOLL> KONFIG_PROTOKOLL { get; set; }
-        public virtual DbSet<KONFIG_TEXT> KONFIG_TEXT { get; set; }
-        public virtual DbSet<KONFIG_TEXTBELEG> KONFIG_TEXTBELEG { get; set; }
-        public virtual DbSet<KONFIG_TEXTPROJEKT> KONFIG_TEXTPROJEKT { get; set; }
-        public virtual DbSet<STAMM_ATTRDEF> STAMM_ATTRDEF { get; set; }
-        public virtual DbSet<STAMM_ATTRDEFDICTIONARY> STAMM_ATTRDEFDICTIONARY { get; set; }
-
-        /// <summary>
         /// Maps KONFIG_PROJEKT_CUSTOMVALUE to dbo. Every mapping in this file uses the same
         /// pattern: a sequential GUID key, UTC record and change dates, and user columns that the
         /// caller must supply. Keep them identical so that audit handling behaves the same for

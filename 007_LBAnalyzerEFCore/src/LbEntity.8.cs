@@ -7,24 +7,6 @@ namespace LBAnalyzerEFCore
     public partial class LbEntity : DbContext
     {
         /// <summary>
-        /// Each set below is backed by a table configured in the matching private mapping method of
-        /// this class.
-        /// </summary>
-        public virtual DbSet<STAMM_ATTRRANGEVAL> STAMM_ATTRRANGEVAL { get; set; }
-
-        public virtual DbSet<STAMM_ATTRRANGEVALDICTIONARY> STAMM_ATTRRANGEVALDICTIONARY { get; set; }
-
-        public virtual DbSet<STAMM_ATTRVAL> STAMM_ATTRVAL { get; set; }
-
-        public virtual DbSet<STAMM_ATTRVALDICTIONARY> STAMM_ATTRVALDICTIONARY { get; set; }
-
-        public virtual DbSet<STAMM_BASE> STAMM_BASE { get; set; }
-
-        public virtual DbSet<STAMM_BASE_CUSTOMDEFINITION> STAMM_BASE_CUSTOMDEFINITION { get; set; }
-
-        public virtual DbSet<STAMM_BASE_CUSTOMVALUE> STAMM_BASE_CUSTOMVALUE { get; set; }
-
-        /// <summary>
         /// Maps STAMM_ATTRRANGEVAL with the same pattern as every other table in this file: a
         /// sequential GUID key, UTC creation and change dates defaulted by the database, and
         /// caller-supplied user ids. This configuration takes effect only if the method runs while

@@ -9,18 +9,6 @@ namespace LBAnalyzerEFCore
   public partial class LbEntity : DbContext
   {
     /// <summary>
-    /// Each set's name matches its table name. EF's default table naming would pick up the DbSet
-    /// name, but ToTable in each mapping method sets the name explicitly anyway.
-    /// </summary>
-    public virtual DbSet<SYS_CUSTOMIZEAVAILABLE> SYS_CUSTOMIZEAVAILABLE { get; set; }
-    public virtual DbSet<SYS_CUSTOMIZEKP> SYS_CUSTOMIZEKP { get; set; }
-    public virtual DbSet<SYS_CUSTOMIZEPO> SYS_CUSTOMIZEPO { get; set; }
-    public virtual DbSet<SYS_CUSTOMLOCALISATION> SYS_CUSTOMLOCALISATION { get; set; }
-    public virtual DbSet<SYS_CUSTOMLOCALISATIONKP> SYS_CUSTOMLOCALISATIONKP { get; set; }
-    public virtual DbSet<SYS_CUSTOMQUERIES> SYS_CUSTOMQUERIES { get; set; }
-    public virtual DbSet<SYS_DATABASEPERMISSION> SYS_DATABASEPERMISSION { get; set; }
-
-    /// <summary>
     /// Maps SYS_CUSTOMIZEAVAILABLE to dbo with a server-generated key and audit columns. The same
     /// column rules repeat for every SYS_ table below, so a change to one pattern has to be made in
     /// each method.

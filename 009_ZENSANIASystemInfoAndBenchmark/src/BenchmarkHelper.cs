@@ -1,7 +1,5 @@
 using ZENSANIA.DataTransfer.DTO.Benchmark;
 using ZENSANIA.DataTransfer.DTO.Common;
-using ZENSANIA.DataTransfer.DTO.SystemInfo;
-using ZENSANIA.DataTransfer.Service;
 using ZENSANIA.SystemInfoAndBenchmark.Interface;
 using ZENSANIA.SystemInfoAndBenchmark.Model;
 using System.Reflection;
@@ -54,7 +52,7 @@ namespace ZENSANIA.SystemInfoAndBenchmark
                 catch (Exception ex)
                 {
                     var text = $"Error testing {instance.Name} ({ex.Message})";
-                    testSettings.OnLog?.Invoke(new LogEntry(LogType.ERROR, text + "\n" + ex.StackTrace));
+                    testSettings.OnLog?.Invoke(new LogEntry(LogType.Error, text + "\n" + ex.StackTrace));
                     benchmarkResult.TestResult.Add(new TestResult()
                     {
                         GroupName = instance.Name,

@@ -100,7 +100,7 @@ namespace ZENSANIA.SerializeHelper
                             break;
 
                         case SettingsFileType.Binary:
-                            var binaryResult = new Serializer().SaveObjectToXml(settings, System.IO.Path.GetDirectoryName(path), System.IO.Path.GetFileName(path));
+                            var binaryResult = new Serializer().SaveObjectToBinary(settings, System.IO.Path.GetDirectoryName(path), System.IO.Path.GetFileName(path));
                             if (!binaryResult.Successful)
                                 ExportFailed?.Invoke(binaryResult.Exception);
                             break;
@@ -136,7 +136,7 @@ namespace ZENSANIA.SerializeHelper
                 switch (_settingsFileType)
                 {
                     case SettingsFileType.XML:
-                        returnValue = new Deserializer().OpenFromXml(System.IO.Path.GetDirectoryName(path), out result, DefaultSettings, filename: System.IO.Path.GetFileName(path));
+                        returnValue = new Deserializer().OpenFromXml(System.IO.Path.GetDirectoryName(path), out result, DefaultSettings, specificFilename: System.IO.Path.GetFileName(path));
                         if (!result.Successful)
                             ImportFailed?.Invoke(result.Exception);
                         else
@@ -144,7 +144,7 @@ namespace ZENSANIA.SerializeHelper
                         break;
 
                     case SettingsFileType.Binary:
-                        returnValue = new Deserializer().OpenFromBinary(System.IO.Path.GetDirectoryName(path), out result, DefaultSettings, filename: System.IO.Path.GetFileName(path));
+                        returnValue = new Deserializer().OpenFromBinary(System.IO.Path.GetDirectoryName(path), out result, DefaultSettings, specificFilename: System.IO.Path.GetFileName(path));
                         if (!result.Successful)
                             ImportFailed?.Invoke(result.Exception);
                         else
@@ -164,7 +164,7 @@ namespace ZENSANIA.SerializeHelper
             switch (_settingsFileType)
             {
                 case SettingsFileType.XML:
-                    returnValue = new Deserializer().OpenFromXml(backupFile?.SettingsFilePath ?? _settingsPath, out SerializeHelperReturnParameter xmlResult, DefaultSettings, filename: backupFile?.SettingsFileName ?? _filename);
+                    returnValue = new Deserializer().OpenFromXml(backupFile?.SettingsFilePath ?? _settingsPath, out SerializeHelperReturnParameter xmlResult, DefaultSettings, specificFilename: backupFile?.SettingsFileName ?? _filename);
                     if (!xmlResult.Successful)
                         LoadSettingsFailed?.Invoke(xmlResult.Exception);
                     else
@@ -172,7 +172,7 @@ namespace ZENSANIA.SerializeHelper
                     break;
 
                 case SettingsFileType.Binary:
-                    returnValue = new Deserializer().OpenFromBinary(backupFile?.SettingsFilePath ?? _settingsPath, out SerializeHelperReturnParameter binaryResult, DefaultSettings, filename: backupFile?.SettingsFileName ?? _filename);
+                    returnValue = new Deserializer().OpenFromBinary(backupFile?.SettingsFilePath ?? _settingsPath, out SerializeHelperReturnParameter binaryResult, DefaultSettings, specificFilename: backupFile?.SettingsFileName ?? _filename);
                     if (!binaryResult.Successful)
                         LoadSettingsFailed?.Invoke(binaryResult.Exception);
                     else
@@ -219,7 +219,7 @@ namespace ZENSANIA.SerializeHelper
                         break;
 
                     case SettingsFileType.Binary:
-                        var binaryResult = new Serializer().SaveObjectToXml(settings, _settingsPath, _filename);
+                        var binaryResult = new Serializer().SaveObjectToBinary(settings, _settingsPath, _filename);
                         if (!binaryResult.Successful)
                             SaveSettingsFailed?.Invoke(binaryResult.Exception);
                         break;

@@ -66,8 +66,8 @@ namespace ZENSANIA.SerializeHelper
                 returnParameter = new SerializeHelperReturnParameter();
                 if (specificFilename == null)
                     specificFilename = typeof(T).Name + ".bin";
-                var fullPath = path + "\\" + specificFilename;
-                if (File.Exists(path + "\\" + specificFilename))
+                var fullPath = Path.Combine(path, specificFilename);
+                if (File.Exists(fullPath))
                     using (Stream stream = File.Open(fullPath, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         switch (method)
@@ -134,9 +134,9 @@ namespace ZENSANIA.SerializeHelper
             {
                 if (specificFilename == null)
                     specificFilename = typeof(T).Name + ".json";
-                var fullPath = path + "\\" + specificFilename;
+                var fullPath = Path.Combine(path, specificFilename);
 
-                if (File.Exists(path + "\\" + specificFilename))
+                if (File.Exists(fullPath))
                     using (var fileStream = new FileStream(fullPath, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         var element = JsonSerializer.Deserialize<T>(fileStream, new JsonSerializerOptions

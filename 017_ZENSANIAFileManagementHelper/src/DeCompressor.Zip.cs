@@ -35,7 +35,7 @@ namespace ZENSANIA.FileManagementHelper
 
                 // Counters are captured by the callback and updated by every entry's copy, so they
                 // accumulate across the whole archive.
-                var totalBytesProgress = new Progress<int>(bytesRead =>
+                var totalBytesProgress = new SynchronousProgress<int>(bytesRead =>
                 {
                     bytesReadOverall += bytesRead;
                     bytesSinceLastReport += bytesRead;
@@ -98,17 +98,18 @@ namespace ZENSANIA.FileManagementHelper
                     // Selector settings non-default, unpaste only specified files to target
                     var searchMask = new Regex(string.IsNullOrWhiteSpace(selectorSettings.SearchMask) ? ".*" : selectorSettings.SearchMask);
 
-                    if (selectorSettings.ExtractRelative)
-                        SelectAndMakeEntriesRelative(archive, selectorSettings);
+                    var entries = selectorSettings.ExtractRelative
+                        ? SelectAndMakeEntriesRelative(archive, selectorSettings)
+                        : archive.Entries.Select(x => (Entry: x, EntryPath: x.FullName)).ToList();
 
-                    foreach (var entry in archive.Entries)
+                    foreach (var (entry, entryPath) in entries)
                     {
-                        if (searchMask.Matches(entry.FullName).Count <= 0)
+                        if (searchMask.Matches(entryPath).Count <= 0)
                             continue;
 
                         if (string.IsNullOrEmpty(entry.Name) && entry.FullName.EndsWith("/", StringComparison.Ordinal))
                         {
-                            var dirPath = GetEntryPath(target, entry.FullName.TrimEnd('/', '\\'));
+                            var dirPath = GetEntryPath(target, entryPath.TrimEnd('/', '\\'));
 
                             if (!string.IsNullOrWhiteSpace(dirPath) && !Directory.Exists(dirPath))
                                 Directory.CreateDirectory(dirPath);
@@ -117,7 +118,7 @@ namespace ZENSANIA.FileManagementHelper
                         {
                             using (var inputStream = entry.Open())
                             {
-                                var completePath = GetEntryPath(target, entry.FullName);
+                                var completePath = GetEntryPath(target, entryPath);
                                 var directoryPath = Path.GetDirectoryName(completePath);
 
                                 if (!string.IsNullOrWhiteSpace(directoryPath) && !Directory.Exists(directoryPath))
@@ -157,7 +158,7 @@ namespace ZENSANIA.FileManagementHelper
             return combined;
         }
 
-        private static int GetPercent(long currentBytes, long totalBytes)
+        internal static int GetPercent(long currentBytes, long totalBytes)
         {
             // An archive with zero total bytes counts as complete.
             if (totalBytes <= 0)
@@ -173,7 +174,7 @@ namespace ZENSANIA.FileManagementHelper
         /// A null, zero or negative setting falls back to 1000; fractions round up, so 0.2 becomes
         /// 1.
         /// </summary>
-        private static long GetExecutionBytes(double? configuredBytes)
+        internal static long GetExecutionBytes(double? configuredBytes)
         {
             var interval = configuredBytes.GetValueOrDefault(1000.0);
             if (interval <= 0)
@@ -195,8 +196,38 @@ namespace ZENSANIA.FileManagementHelper
             };
         }
 
-        private static void SelectAndMakeEntriesRelative(ZipArchive archive, ArchiveContentSelectorSettings selectorSettings)
+        /// <summary>
+        /// Selects the entries below PathInArchive and gives each its path relative to that folder,
+        /// placed under PathInDestination; for example "db/2024/a.bak" with PathInArchive "db" and
+        /// PathInDestination "restore" becomes "restore/2024/a.bak". A blank PathInArchive selects
+        /// every entry.
+        /// </summary>
+        private static List<(ZipArchiveEntry Entry, string EntryPath)> SelectAndMakeEntriesRelative(ZipArchive archive, ArchiveContentSelectorSettings selectorSettings)
         {
+            var prefix = (selectorSettings.PathInArchive ?? string.Empty).Replace('\\', '/').Trim('/');
+            var destination = (selectorSettings.PathInDestination ?? string.Empty).Replace('\\', '/').Trim('/');
+            var selectedEntries = new List<(ZipArchiveEntry Entry, string EntryPath)>();
+
+            foreach (var entry in archive.Entries)
+            {
+                var entryPath = entry.FullName.Replace('\\', '/');
+
+                if (prefix.Length > 0)
+                {
+                    if (!entryPath.StartsWith(prefix + "/", StringComparison.OrdinalIgnoreCase))
+                        continue;
+
+                    entryPath = entryPath.Substring(prefix.Length + 1);
+                }
+
+                // The selected folder's own directory entry has nothing left to place.
+                if (entryPath.Length == 0)
+                    continue;
+
+                selectedEntries.Add((entry, destination.Length > 0 ? destination + "/" + entryPath : entryPath));
+            }
+
+            return selectedEntries;
         }
 
 

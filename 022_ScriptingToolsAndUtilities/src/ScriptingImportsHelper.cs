@@ -45,7 +45,7 @@ public static class ScriptingImportsHelper
             // throws for it.
             switch (externalAssembly.AssemblyLocation)
             {
-                case AssemblyLocation.ContentRootPath:
+                case AssemblyLocation.LocalFolder:
                     string[] assemblyParts = externalAssembly.AssemblyName.Split(" ", StringSplitOptions.RemoveEmptyEntries);
                     // With the flag, the first word is a file pattern and the newest matching file
                     // in the current directory is used.
@@ -60,23 +60,22 @@ public static class ScriptingImportsHelper
 
                     break;
 
-                case AssemblyLocation.DotnetSharedMicrosoftWindowsDesktopApp:
-                case AssemblyLocation.wpf:
+                case AssemblyLocation.MicrosoftWindowsDesktopApp:
                     assembly = Path.Combine(DotnetSharedRoot, @"Microsoft.WindowsDesktop.App", CurrentVersion,
                         externalAssembly.AssemblyName);
                     break;
 
-                case AssemblyLocation.DotnetupgradeassistantSharedMicrosoftAspNetCoreAll:
+                case AssemblyLocation.MicrosoftAspNetCoreAll:
                     assembly = Path.Combine(DotnetSharedRoot, @"Microsoft.AspNetCore.All", CurrentVersion,
                         externalAssembly.AssemblyName);
                     break;
 
-                case AssemblyLocation.DotnetupgradeassistantSharedMicrosoftAspNetCoreApp:
+                case AssemblyLocation.MicrosoftAspNetCoreApp:
                     assembly = Path.Combine(DotnetSharedRoot, @"Microsoft.AspNetCore.App", CurrentVersion,
                         externalAssembly.AssemblyName);
                     break;
 
-                case AssemblyLocation.DotnetupgradeassistantSharedMicrosoftNetCoreApp:
+                case AssemblyLocation.MicrosoftNetCoreApp:
                     assembly = Path.Combine(DotnetSharedRoot, @"Microsoft.NETCore.App", CurrentVersion,
                         externalAssembly.AssemblyName);
                     break;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Serialization;
 using System.Xml.Serialization;
-using ZENSANIA.DatabaseManager.Contracts.Helper;
+using ZENSANIA.Cryptor;
 using ZENSANIA.DatabaseManager.Contracts.Interface;
 using ZENSANIA.DatabaseManager.Contracts.Properties;
 

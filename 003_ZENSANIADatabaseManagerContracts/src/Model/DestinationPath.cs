@@ -3,7 +3,7 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Text.Json.Serialization;
 using System.Xml.Serialization;
-using ZENSANIA.DatabaseManager.Contracts.Helper;
+using ZENSANIA.Cryptor;
 
 namespace ZENSANIA.DatabaseManager.Contracts.Model
 {

@@ -83,9 +83,9 @@ namespace ZENSANIA.DatabaseManager.Contracts.Model
 
         public string GetCompletePath()
         {
-            // Always joins with a backslash after trimming one trailing separator. "D:\Backup\",
+            // Joins with the platform's separator after trimming trailing separators. "D:\Backup\",
             // "db" and ".bak" give "D:\Backup\db.bak".
-            return PathToFile.TrimEnd(Path.DirectorySeparatorChar) + "\\" + FileName + Extension;
+            return Path.Combine(PathToFile.TrimEnd(Path.DirectorySeparatorChar), FileName + Extension);
         }
 
         public override string ToString()

@@ -4,7 +4,6 @@ using ZENSANIA.DataTransfer.DTO.Common;
 using ZENSANIA.SqlServerAndDatabaseHelper.Helper;
 using Microsoft.Data.SqlClient;
 using ZENSANIA.DatabaseManager.Contracts;
-using ZENSANIA.DatabaseManager.Contracts.Enums;
 
 namespace ZENSANIA.DatabaseManager.SqlWorker.Helper;
 

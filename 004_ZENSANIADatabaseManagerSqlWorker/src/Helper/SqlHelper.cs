@@ -7,12 +7,14 @@ using ZENSANIA.DatabaseManager.Contracts.Model.Tasks;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DriveInfo = ZENSANIA.DatabaseManager.Contracts.Model.DriveInfo;
+using DatabaseFile = ZENSANIA.DatabaseManager.Contracts.Model.Tasks.DatabaseFile;
 
 namespace ZENSANIA.DatabaseManager.SqlWorker.Helper
 {
     public class SqlHelper
     {
-        public SqlConnection BuildSqlConnection(SQLServerConnection connection, string database = null, bool isLeegoString = false, int? connectTimeout = null)
+        public SqlConnection BuildSqlConnection(SQLServerConnection connection, string database = null, bool isLeegoString = false, int? commandTimeout = null)
         {
             var builder = new SqlConnectionStringBuilder
             {
@@ -32,9 +34,11 @@ namespace ZENSANIA.DatabaseManager.SqlWorker.Helper
                 builder.TrustServerCertificate = true;
             }
 
-            if (connectTimeout != null && !isLeegoString)
+            // The timeout bounds both connecting and each command run on the connection.
+            if (commandTimeout != null && !isLeegoString)
             {
-                builder.ConnectTimeout = connectTimeout.Value;
+                builder.ConnectTimeout = commandTimeout.Value;
+                builder.CommandTimeout = commandTimeout.Value;
             }
 
             builder.IntegratedSecurity = connection.IntegratedSecurity;

@@ -5,7 +5,7 @@ using Riok.Mapperly.Abstractions;
 
 namespace ZENSANIA.DatabaseManager.SqlWorker.Mapper;
 
-[Mapper(IncludedMembers = MemberVisibility.Accessible)]
+[Mapper(RequiredMappingStrategy = RequiredMappingStrategy.Target)]
 public static partial class DatabaseMapper
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.IO.Compression;
 using ZENSANIA.DataTransfer.DTO.Common;
 using ZENSANIA.DatabaseManager.Contracts.Model;
 using ZENSANIA.DatabaseManager.Contracts.Model.Tasks;
@@ -46,16 +47,16 @@ public class ArchiveInZipOperation
 	}
 
 	/// <summary>
-	/// Maps the task's setting to the compressor level; unknown values fall back to Normal.
+	/// Maps the task's setting to the compressor level; unknown values fall back to Optimal.
 	/// </summary>
 	private CompressionLevel? GetCompressionLevel(Compression compression)
 	{
 		return compression switch
 		{
-			Compression.Maximum => CompressionLevel.Optimal,
-			Compression.Normal => CompressionLevel.Normal,
-			Compression.High => CompressionLevel.Fast,
-			_ => CompressionLevel.Normal
+			Compression.Maximum => CompressionLevel.SmallestSize,
+			Compression.Normal => CompressionLevel.Optimal,
+			Compression.High => CompressionLevel.Fastest,
+			_ => CompressionLevel.Optimal
 		};
 	}
 
@@ -66,10 +67,11 @@ public class ArchiveInZipOperation
 
 		sw.Start();
 
-		// The archive name is the destination path with ".zip" appended.
-		var result = Compressor.CompressToZipfile(GetFilesToCompress(), _currentTask.DestinationPath.FullPath + ".zip", new CompressorSettings
+		// The archive name is the destination path with its extension set to ".zip".
+		var result = Compressor.CompressToZipfile(GetFilesToCompress(), Path.ChangeExtension(_currentTask.DestinationPath.FullPath, ".zip"), new CompressorSettings
 		{
 			CompressionLevel = GetCompressionLevel(_currentTask.Compression),
+			ArchivePassword = _currentTask.ArchivePassword,
 			OnPercentCompleted = progress =>
 		{
 			SqlWorker.ActiveTask.PercentCompleted = progress.Percent;

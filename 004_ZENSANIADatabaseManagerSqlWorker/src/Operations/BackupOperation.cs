@@ -28,9 +28,9 @@ public class BackupOperation
 		switch (currentTaskBackupCompressionType)
 		{
 			case Contracts.Model.BackupCompressionType.Backup:
-				return SqlServerAndDatabaseHelper.DatabaseBackupHelper.Model.BackupCompressionType.BackupCompression;
+				return SqlServerAndDatabaseHelper.DatabaseBackupHelper.Model.BackupCompressionType.SqlCompression;
 			case Contracts.Model.BackupCompressionType.ArchiveInZip:
-				return SqlServerAndDatabaseHelper.DatabaseBackupHelper.Model.BackupCompressionType.ArchiveInZip;
+				return SqlServerAndDatabaseHelper.DatabaseBackupHelper.Model.BackupCompressionType.ZipCompression;
 			default:
 				return SqlServerAndDatabaseHelper.DatabaseBackupHelper.Model.BackupCompressionType.NoCompression;
 		}
@@ -46,11 +46,11 @@ public class BackupOperation
 
 		if (_currentTask.BackupCompressionType == Contracts.Model.BackupCompressionType.ArchiveInZip)
 		{
-			backupMedium = new ArchiveBackupMedium($"{currentTask.DestinationPath.FullPath.AddSlash()}{currentTask.BackupFilename}.zip");
+			backupMedium = new ArchiveBackupMedium(Path.Combine(currentTask.DestinationPath.FullPath, $"{currentTask.BackupFilename}.zip"));
 		}
 		else if (_currentTask.DestinationPath.IsNetworkPath)
 		{
-			backupMedium = new NetworkBackupMedium($"{_currentTask.DestinationPath?.FullPath.AddSlash()}{currentTask.BackupFilename}.bak")
+			backupMedium = new NetworkBackupMedium(Path.Combine(_currentTask.DestinationPath?.FullPath, $"{currentTask.BackupFilename}.bak"))
 			{
 				NetworkUsername = _currentTask.DestinationPath?.WindowsUsername,
 				NetworkPassword = _currentTask.DestinationPath?.WindowsPassword
@@ -58,7 +58,7 @@ public class BackupOperation
 		}
 		else
 		{
-			backupMedium = new FileSystemBackupMedium($"{_currentTask.DestinationPath.FullPath.AddSlash()}{currentTask.BackupFilename}.bak");
+			backupMedium = new FileSystemBackupMedium(Path.Combine(_currentTask.DestinationPath.FullPath, $"{currentTask.BackupFilename}.bak"));
 		}
 
 		// The temporary location is always set; whether it is used depends on BackupToTempFirst.

@@ -30,12 +30,14 @@ public class MoveDatabaseFilesOperation
             var stopwatch = new Stopwatch();
             stopwatch.Start();
 
-            MoveFiles(task);
+            var successful = MoveFiles(task);
 
             stopwatch.Stop();
             SqlWorker.WriteLogLine($"Job finished in {stopwatch.Elapsed:g}");
 
-            return new OperationResult();
+            return successful
+                ? new OperationResult()
+                : new OperationResult(false, "Files of at least one database could not be moved");
         }
 
         catch (Exception ex)
@@ -46,8 +48,8 @@ public class MoveDatabaseFilesOperation
     }
 
     /// <summary>
-    /// Returns false if any database failed, but failures are only logged; the public caller
-    /// ignores the result and still reports success.
+    /// Returns false if any database failed; each failure is logged and the next database is
+    /// still processed.
     /// </summary>
     private bool MoveFiles(MoveDatabaseFilesTask task)
     {
@@ -86,12 +88,17 @@ public class MoveDatabaseFilesOperation
 
                 // RemoveSource deletes the originals, so if the attach below fails the database is
                 // left detached with its files only in the new folder.
-                Copier.CopyMoveFiles(filesToCopy, Path.Combine(task.DestinationPath, sqlDatabase.Name),
+                var copyResult = Copier.CopyMoveFiles(filesToCopy, Path.Combine(task.DestinationPath, sqlDatabase.Name),
                     new CopyFilesSettings
                     {
                         RemoveSource = true,
                         OnPercentCompleted = x => { SqlWorker.WriteLogLine($"Copying database files: {x.Message}"); }
                     });
+                if (!copyResult.Successful)
+                {
+                    SqlWorker.WriteLogLine($"Error moving files of database {sqlDatabase.Name}: {copyResult.ShortMessage}");
+                    overallSuccessful = false;
+                }
 
                 SqlWorker.WriteLogLine("Attaching Database");
                 var databaseFilenames = new System.Collections.Specialized.StringCollection();

@@ -195,9 +195,12 @@ public class MoveDatabaseToServerOperation
         SqlWorker.SetNewStatus("Restoring Database");
         restore.SqlRestore(destinationServer);
 
-        // Single throws unless exactly one database has the destination name.
-        destinationServer.Databases
-            .OfType<Database>().Single(d => d.Name == destinationDatabaseName).RecoveryModel = RecoveryModel.Simple;
+        // The collection is refreshed so it holds the restored database; the model takes effect
+        // with Alter.
+        destinationServer.Databases.Refresh();
+        var destinationDatabase = destinationServer.Databases[destinationDatabaseName];
+        destinationDatabase.RecoveryModel = RecoveryModel.Simple;
+        destinationDatabase.Alter();
 
         // The source is dropped only after the restore and the recovery-model change have
         // succeeded.

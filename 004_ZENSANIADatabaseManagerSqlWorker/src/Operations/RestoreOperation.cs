@@ -38,7 +38,7 @@ public class RestoreOperation
 
             var sqlHelper = new SqlHelper();
             // 3600 seconds allows restores of up to an hour per command.
-            var sqlConnection = sqlHelper.BuildSqlConnection(restoreDatabaseTask.ServerSetting, commandTImeout: 3600);
+            var sqlConnection = sqlHelper.BuildSqlConnection(restoreDatabaseTask.ServerSetting, commandTimeout: 3600);
 
             var stopwatch = new Stopwatch();
             stopwatch.Start();

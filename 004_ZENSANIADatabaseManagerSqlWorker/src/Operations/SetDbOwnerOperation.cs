@@ -7,6 +7,7 @@ using Microsoft.SqlServer.Management.Smo;
 using System;
 using System.Linq;
 using ZENSANIA.DatabaseManager.Contracts.Model;
+using Table = Microsoft.SqlServer.Management.Smo.Table;
 
 namespace ZENSANIA.DatabaseManager.SqlWorker.Operations
 {

@@ -3,7 +3,7 @@ using ZENSANIA.DatabaseManager.SqlWorker.Helper;
 using ZENSANIA.DataTransfer.DTO.Common;
 using ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper;
 using ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.Model;
-using ZENSANIA.SqlServerAndDatabaseHelper.Model.Enums;
+using static ZENSANIA.SqlServerAndDatabaseHelper.Model.Enums;
 using Microsoft.Data.SqlClient;
 using ZENSANIA.DatabaseManager.Contracts;
 using ZENSANIA.DatabaseManager.Contracts.Model.Tasks;
@@ -78,7 +78,8 @@ public class SqlServerIndependentBackupOperation
         // Without exclude settings the backupper gets its defaults and all tables are included.
         if (_currentTask.ExcludeSettings != null)
         {
-            independentBackupSettings.ExcludeTablesStringType = _currentTask.ExcludeSettings.StringType;
+            // DefaultExcludes leaves the matching rule to the helper; the other values share the helper's numbers.
+            independentBackupSettings.ExcludeTablesStringType = _currentTask.ExcludeSettings.StringType == Contracts.Model.ExcludeStringType.DefaultExcludes ? null : (ExcludeStringType)_currentTask.ExcludeSettings.StringType;
             independentBackupSettings.ExcludeTablesString = _currentTask.ExcludeSettings.ExcludeString;
         }
         var result = new IndependendBackupper(entry =>
@@ -123,6 +124,12 @@ public class SqlServerIndependentRestoreOperation
 {
     private SqlVersionindependentRestoreTask _currentTask;
 
+    /// <summary>
+    /// Settings of the running restore; their DatabaseName is the database the restore creates
+    /// (renamed when the target exists and overwriting is off), or null before it starts.
+    /// </summary>
+    private IndependentSqlRestoreSettings _restoreSettings;
+
     private readonly ITaskRuntime SqlWorker;
 
     public SqlServerIndependentRestoreOperation(
@@ -149,13 +156,16 @@ public class SqlServerIndependentRestoreOperation
 
             sw.Stop();
 
-            // On failure the target database is dropped, including when it existed before and
-            // OverwriteExisting was false.
+            // On failure the database the restore created is dropped; an existing database kept
+            // under its own name (OverwriteExisting false) is left alone.
             if (!result.Successful)
             {
                 // l÷sche  angelegte DB
-                ZENSANIA.SqlServerAndDatabaseHelper.Helper.SqlHelper
-                    .DeleteDatabaseIfExist(sqlConnection, restoreTask.DatabaseName);
+                if (_restoreSettings?.DatabaseName != null)
+                {
+                    ZENSANIA.SqlServerAndDatabaseHelper.Helper.SqlHelper
+                        .DeleteDatabaseIfExist(sqlConnection, _restoreSettings.DatabaseName);
+                }
                 return result;
             }
 
@@ -212,10 +222,17 @@ public class SqlServerIndependentRestoreOperation
             _currentTask.PercentCompleted = i;
         });
         IndependentSqlRestoreSettings restoreSettings =
-             new IndependentSqlRestoreSettings(backupFilePath, connection, _currentTask.DatabaseName);
+             new IndependentSqlRestoreSettings(backupFilePath, connection, _currentTask.DatabaseName)
+             {
+                 OverwriteExisting = _currentTask.OverwriteExisting,
+                 PathToDifferentDatabaseDrive = _currentTask.PathToDifferentDrive,
+                 PathToDifferentDatabaseLocation = _currentTask.PathToDiffrentDatabaseLocation
+             };
+        _restoreSettings = restoreSettings;
         if (_currentTask.ExcludeSettings != null)
         {
-            restoreSettings.ExcludeTablesStringType = _currentTask.ExcludeSettings.StringType;
+            // DefaultExcludes leaves the matching rule to the helper; the other values share the helper's numbers.
+            restoreSettings.ExcludeTablesStringType = _currentTask.ExcludeSettings.StringType == Contracts.Model.ExcludeStringType.DefaultExcludes ? null : (ExcludeStringType)_currentTask.ExcludeSettings.StringType;
             restoreSettings.ExcludeTablesString = _currentTask.ExcludeSettings.ExcludeString;
         }
         var result = IndependendBackupper.Restore(restoreSettings);

@@ -7,6 +7,7 @@ using ZENSANIA.DatabaseManager.Contracts;
 using ZENSANIA.DatabaseManager.Contracts.Model;
 using ZENSANIA.DatabaseManager.Contracts.Model.Tasks;
 using System.Diagnostics;
+using DatabaseFile = Microsoft.SqlServer.Management.Smo.DatabaseFile;
 
 namespace ZENSANIA.DatabaseManager.SqlWorker.Operations;
 

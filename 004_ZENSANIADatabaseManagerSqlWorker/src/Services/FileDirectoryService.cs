@@ -149,7 +149,8 @@ public sealed class FileDirectoryService : IFileDirectoryService
 		catch (Exception exception)
 		{
 			// An unreadable folder becomes a single Error entry and its contents are skipped; the
-			// errors dictionary is never filled here, so Errors stays null.
+			// exception is also returned per path in the errors dictionary.
+			errors[path] = exception;
 			managedFiles.Add(new ManagedFile
 			{
 				FileId = rootPathId + path,

@@ -9,6 +9,7 @@ using DevExpress.Data;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
 using ZENSANIA.DataTransfer.DTO.Changelog;
+using ZENSANIA.DevExpressGenericDialogs.Helper;
 using ZENSANIA.DevExpressGenericDialogs.Model;
 
 namespace ZENSANIA.DevExpressGenericDialogs.Dialogs;
@@ -91,8 +92,8 @@ public partial class ChangelogDetailsDialog : DXWindow
     {
         if (e.Column.FieldName == "Version")
         {
-            var version1 = Version.Parse(e.Value1?.ToString()?.Split(' ')[0] ?? "0.0.0");
-            var version2 = Version.Parse(e.Value2?.ToString()?.Split(' ')[0] ?? "0.0.0");
+            var version1 = ChangelogHelper.ParseVersion(e.Value1?.ToString());
+            var version2 = ChangelogHelper.ParseVersion(e.Value2?.ToString());
             e.Result = version1.CompareTo(version2);
             e.Handled = true;
         }
@@ -108,10 +109,9 @@ public partial class ChangelogDetailsDialog : DXWindow
         if (e.Column.FieldName == "Version" && grid is not null)
         {
             var version1 =
-                Version.Parse((grid.GetRowByListIndex(e.ListSourceRowIndex1) as ChangelogEntryDto)?.Version
-                    ?.Split(' ')[0] ?? "0.0.0");
+                ChangelogHelper.ParseVersion((grid.GetRowByListIndex(e.ListSourceRowIndex1) as ChangelogEntryDto)?.Version);
             var version2 =
-                Version.Parse((grid.GetRowByListIndex(e.ListSourceRowIndex2) as ChangelogEntryDto)?.Version?.Split(' ')[0] ?? "0.0.0");
+                ChangelogHelper.ParseVersion((grid.GetRowByListIndex(e.ListSourceRowIndex2) as ChangelogEntryDto)?.Version);
 
             e.Result = version1.CompareTo(version2);
             if (e.SortOrder == ColumnSortOrder.Descending)
@@ -125,7 +125,8 @@ public partial class ChangelogDetailsDialog : DXWindow
     }
 
     /// <summary>
-    /// The button Tag carries the entry's Url; empty or missing values open nothing.
+    /// The button Tag carries the Url of the entry's first linked element; empty or missing values
+    /// open nothing.
     /// </summary>
     private void OpenLinkedElement(object sender, RoutedEventArgs e)
     {

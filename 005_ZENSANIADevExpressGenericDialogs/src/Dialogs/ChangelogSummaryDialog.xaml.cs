@@ -1,5 +1,6 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using ZENSANIA.DevExpressGenericDialogs.Helper;
 using ZENSANIA.DevExpressGenericDialogs.Model;
 
 namespace ZENSANIA.DevExpressGenericDialogs.Dialogs;
@@ -91,12 +92,12 @@ public partial class ChangelogSummaryDialog
                 return;
             }
 
-            // Max compares version strings ordinally, so "10.0" sorts below "9.0"; the same holds
-            // for OrderByDescending below.
+            // Versions compare numerically, like in the details dialog, so "10.0" sorts above "9.0".
             var maxVersion = _parameter
                 .Changelogs
                 .ChangelogEntries
-                .Max(x => x.Version);
+                .Select(x => x.Version)
+                .Max(ChangelogHelper.VersionComparer);
 
             BuildSummaryVersionBlock(maxVersion)
                 .ForEach(x => this.SummaryPresenterCurrent.Children.Add(x));
@@ -109,7 +110,7 @@ public partial class ChangelogSummaryDialog
                 .Where(x => x.Version != null && !x.Version.Equals(maxVersion))
                 .Select(x => x.Version)
                 .Distinct()
-                .OrderByDescending(x => x))
+                .OrderByDescending(x => x, ChangelogHelper.VersionComparer))
             {
                 BuildSummaryVersionBlock(version)
                     .ForEach(x => this.SummaryPresenterPrevious.Children.Add(x));

@@ -34,10 +34,11 @@ public static class CopyButtonMessageBox
         string copyButtonText = "Copy", DXMessageBoxStringId copyButtonReplaceId = Cancel,
         MessageBoxButton buttons = MessageBoxButton.OKCancel, MessageBoxImage icon = MessageBoxImage.Information)
     {
+        var previousLocalizer = DXMessageBoxLocalizer.Active;
         DXMessageBoxLocalizer.Active = new CopyButtonMessageBoxLocalizer(copyButtonText, copyButtonReplaceId);
         var result = DXMessageBox.Show(messageBoxText, caption, buttons, icon);
-        // Restores a fresh default localizer instead of the one that was active before the call.
-        DXMessageBoxLocalizer.Active = new DXMessageBoxLocalizer();
+        // Restores the localizer that was active before the call.
+        DXMessageBoxLocalizer.Active = previousLocalizer;
 
         // The result is matched by enum name, so the copy button counts as pressed only when its
         // id's name matches a MessageBoxResult name, as with Cancel.

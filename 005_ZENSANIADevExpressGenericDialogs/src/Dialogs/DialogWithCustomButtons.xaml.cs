@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using System.Windows.Media;
 using Key = System.Windows.Input.Key;
 
 namespace ZENSANIA.DevExpressGenericDialogs.Dialogs;

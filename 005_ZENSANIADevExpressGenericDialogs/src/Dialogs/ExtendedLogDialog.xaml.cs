@@ -134,7 +134,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
         }
 
         /// <summary>
-        /// Exception folds into Error and LogItem maps to Success; any source value not listed
+        /// Fatal folds into Error and Info shows as Neutral; any source value not listed
         /// shows as Neutral.
         /// </summary>
         private LogType ConverterLogType(DataTransfer.DTO.Common.LogEntry.LogType type)
@@ -143,15 +143,15 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
             {
                 case DataTransfer.DTO.Common.LogEntry.LogType.Debug:
                     return LogType.Debug;
-                case DataTransfer.DTO.Common.LogEntry.LogType.Neutral:
+                case DataTransfer.DTO.Common.LogEntry.LogType.Info:
                     return LogType.Neutral;
                 case DataTransfer.DTO.Common.LogEntry.LogType.Warning:
                     return LogType.Warning;
                 case DataTransfer.DTO.Common.LogEntry.LogType.Error:
                     return LogType.Error;
-                case DataTransfer.DTO.Common.LogEntry.LogType.Exception:
+                case DataTransfer.DTO.Common.LogEntry.LogType.Fatal:
                     return LogType.Error;
-                case DataTransfer.DTO.Common.LogEntry.LogType.LogItem:
+                case DataTransfer.DTO.Common.LogEntry.LogType.Success:
                     return LogType.Success;
                 default:
                     return LogType.Neutral;

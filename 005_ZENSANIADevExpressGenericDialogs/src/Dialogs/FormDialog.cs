@@ -654,8 +654,11 @@ public partial class FormDialog : DXDialog
     // Measuring with unlimited space makes the layout report its natural size for these elements,
     // independent of the dialog window.
     tempLayout.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+    var tabSize = new WindowSize(tempLayout.DesiredSize.Width, tempLayout.DesiredSize.Height);
 
-    return new WindowSize(tempLayout.DesiredSize.Width, tempLayout.DesiredSize.Height);
+    // The element controls are shown in the tab afterwards, so the measuring layout lets go of them.
+    tempLayout.ItemsSource = null;
+    return tabSize;
   }
   /// <summary>
   /// ShowDialog with Custom Buttons enabled
@@ -691,9 +694,15 @@ public partial class FormDialog : DXDialog
       };
       button.Click += (sender, args) =>
       {
+        x.Action?.Invoke();
+        if (!x.CloseOnClick)
+        {
+          return;
+        }
+
         // The lambda captures returnValue, so a click writes the chosen result back to this method
         // before Close lets ShowDialog return.
-        returnValue = x.DialogResult;
+        returnValue = x.ReturnValue;
         Close();
       };
       return button;

@@ -13,6 +13,7 @@ using ZENSANIA.DevExpressGenericDialogs.Model;
 using Brushes = System.Windows.Media.Brushes;
 using GridControl = DevExpress.Xpf.Grid.GridControl;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
+using LogEntry = ZENSANIA.DataTransfer.DTO.Common.LogEntry;
 using TextBox = System.Windows.Controls.TextBox;
 using VerticalAlignment = System.Windows.VerticalAlignment;
 

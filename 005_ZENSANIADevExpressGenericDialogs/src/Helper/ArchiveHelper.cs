@@ -173,7 +173,7 @@ public class ArchiveHelper : IDisposable
         var fileWithPath = Path.Combine(outputPath, filename);
         File.WriteAllBytes(fileWithPath, MemoryStream.ToArray());
 
-        if (openFolderAfter)
+        if (openFolderAfter && OperatingSystem.IsWindows())
         {
             // Shell execution is needed to open a folder path in the file explorer.
             Process.Start(new ProcessStartInfo(outputPath) { UseShellExecute = true });

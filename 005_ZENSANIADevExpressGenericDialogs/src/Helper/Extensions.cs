@@ -197,22 +197,22 @@ public static class Extensions
     /// </summary>
     /// <param name="log">The entries.</param>
     /// <returns>The log as multiline string.</returns>
-    public static string ConvertLogEntries(this List<LogEntry> log)
+    public static string ConvertLogEntries(this List<DataTransfer.DTO.Common.LogEntry> log)
     {
         var convertedLog = log.Select(x =>
         {
             switch (x.Type)
             {
-                case LogEntry.LogType.Hint:
+                case DataTransfer.DTO.Common.LogEntry.LogType.Debug:
                     return SetTextcolorGray($"{x.Timestamp:HH:mm:ss} {x.Message}");
-                case LogEntry.LogType.Info:
+                case DataTransfer.DTO.Common.LogEntry.LogType.Info:
                     return $"{x.Timestamp:HH:mm:ss} {x.Message}";
-                case LogEntry.LogType.Warning:
+                case DataTransfer.DTO.Common.LogEntry.LogType.Warning:
                     return SetTextcolorOrange($"{x.Timestamp:HH:mm:ss} {x.Message}");
-                case LogEntry.LogType.Error:
-                case LogEntry.LogType.Exception:
+                case DataTransfer.DTO.Common.LogEntry.LogType.Error:
+                case DataTransfer.DTO.Common.LogEntry.LogType.Fatal:
                     return SetTextcolorRed($"{x.Timestamp:HH:mm:ss} {x.Message}");
-                case LogEntry.LogType.Success:
+                case DataTransfer.DTO.Common.LogEntry.LogType.Success:
                     return SetTextcolorGreen($"{x.Timestamp:HH:mm:ss} {x.Message}");
 
                 default:

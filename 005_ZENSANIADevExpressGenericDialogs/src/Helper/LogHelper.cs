@@ -55,12 +55,13 @@ public class LogHelper
                 s += x.TimeStamp.ToString("g") + ": ";
             }
 
-            // Warning has no case here, so warning entries contribute only the optional timestamp
-            // and no message.
             switch (x.Type)
             {
                 case LogType.Error:
                     s += x.Message?.SetTextcolorRed();
+                    break;
+                case LogType.Warning:
+                    s += x.Message?.SetTextcolorOrange();
                     break;
                 case LogType.Success:
                     s += x.Message?.SetTextcolorGreen();

@@ -41,14 +41,6 @@ namespace LBAnalyzer.Data
         {
             try
             {
-                // Round-tripping through the builder rejects a malformed connection string by
-                // throwing, which the catch below turns into a failed result.
-                DbConnectionStringBuilder connectionStringBuilder = new()
-                {
-                    ConnectionString = options.ConnectionString
-                };
-                ConnectionString = connectionStringBuilder.ConnectionString;
-
                 // The default start is midnight one year ago, while the default end keeps the
                 // current time of day.
                 StartDate = options.StartDate ?? DateTime.Today.AddYears(-1);
@@ -73,6 +65,15 @@ namespace LBAnalyzer.Data
                 loggingConfiguration.AddRule(consoleLogLevel, LogLevel.Fatal, consoleTarget);
                 // Assigning the configuration replaces any earlier NLog configuration.
                 LogManager.Configuration = loggingConfiguration;
+
+                // Round-tripping through the builder rejects a malformed connection string by
+                // throwing, which the catch below turns into a failed result. Logging is set up
+                // first, so that the caller can log that failure.
+                DbConnectionStringBuilder connectionStringBuilder = new()
+                {
+                    ConnectionString = options.ConnectionString
+                };
+                ConnectionString = connectionStringBuilder.ConnectionString;
 
                 result = new OperationResult();
             }

@@ -31,6 +31,17 @@ public partial class AnalyzeHelper
     }
 
     /// <summary>
+    /// Reads from the given context instead of the SQL Server named by ProgramVariables.
+    /// </summary>
+    internal AnalyzeHelper(LbEntity entity)
+    {
+        _entity = entity;
+        _lbUsers = new Dictionary<Guid, LbUser>();
+        _lbUserUsings = new Dictionary<Guid, LbUserUsing>();
+        _databaseUsage = new Dictionary<Guid, List<DatabaseUsing>>();
+    }
+
+    /// <summary>
     /// Analysiert die Lizenzbenutzung und gibt das Ergebnis zurück
     /// </summary>
     /// <param name="report"></param>
@@ -99,7 +110,7 @@ public partial class AnalyzeHelper
                                                          x.UsingDate <= ProgramVariables.EndDate).ToList();
                 _lbUserUsings[user.SYS_BENUTZER_ID].LbUsings.AddRange(singleLbUsing);
                 var maxUsingResult = singleLbUsing.MaxBy(x => x.IntegrityCheckResult)?.IntegrityCheckResult
-                                     ?? LoginTableIntegrityCheckResult.NotMatching;
+                                     ?? LoginTableIntegrityCheckResult.NotChecked;
                 _lbUserUsings[user.SYS_BENUTZER_ID].IntegrityCheckResult = 
                     (int)loginTableIntegrityCheckResult > (int)maxUsingResult 
                         ? loginTableIntegrityCheckResult 
@@ -146,10 +157,10 @@ public partial class AnalyzeHelper
                         LastActivity = x.LastActivity,
                         UserID = x.UserID,
                         Username = x.Username,
-                        LbUserType = x.readOnly ? LbUserType.ReadOnly : LbUserType.User,
+                        LbUserType = x.readOnly ? LbUserType.ReadOnly : LbUserType.Standard,
                         FirstName = x.firstName,
                         LastName = x.lastName,
-                        BusinessField = businessFields.FirstOrDefault(y => y.DEVAL == x.businessField)?.DEVAL
+                        BusinessField = businessFields.FirstOrDefault(y => y.LFD == x.businessField)?.DEVAL
                     });
 
             if (!ProgramVariables.Quiet)
@@ -228,18 +239,18 @@ public partial class AnalyzeHelper
                 SingleLbUsing singleLbUsing = new SingleLbUsing()
                 {
                     UsingDate = login.LOGIN_DATE ?? default,
-                    AnalysisType = LbUsageAnlysisType.Login,
+                    AnalysisType = LbUsageAnlysisType.LoginAnalysis,
                     IntegrityCheckResult = LoginTableIntegrityCheckResult.NotChecked,
                     LoginType = Enum.TryParse<LoginAnalysisType>(login.TYPE?.ToString(),out var loginType) 
                         ? loginType : null,
                 };
                 if (!VerifyByCultures(login.CHECKSUM, login.LOGIN_DATE, login.SYS_BENUTZER_ID, login.TYPE, salt))
                 {
-                    singleLbUsing.IntegrityCheckResult = LoginTableIntegrityCheckResult.ExplicitNotMatching;
+                    singleLbUsing.IntegrityCheckResult = LoginTableIntegrityCheckResult.ChecksumChainFailed;
                 }
                 else
                 {
-                    singleLbUsing.IntegrityCheckResult = LoginTableIntegrityCheckResult.HashIsCorrect;
+                    singleLbUsing.IntegrityCheckResult = LoginTableIntegrityCheckResult.Ok;
                 }
                 
                 salt = login.CHECKSUM;
@@ -247,7 +258,7 @@ public partial class AnalyzeHelper
                 singleUsings.Add(singleLbUsing);
             }
             
-            checkResult = HashingTools.VerifyHash(user.LOGIN_CHECKSUM, salt, Salt) ? LoginTableIntegrityCheckResult.HashIsCorrect : LoginTableIntegrityCheckResult.NotMatching;
+            checkResult = HashingTools.VerifyHash(user.LOGIN_CHECKSUM, salt, Salt) ? LoginTableIntegrityCheckResult.Ok : LoginTableIntegrityCheckResult.UserChecksumFailed;
             return new OperationResult();
         }
         catch(Exception e)

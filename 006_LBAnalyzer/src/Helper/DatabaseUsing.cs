@@ -1,7 +1,4 @@
-using ZENSANIA.DataTransfer.Structs;
-using ZENSANIA.SerializeHelper.SerializeModelHelper;
-using LBAnalyzerEfCore;
-using LBAnalyzerEfCore.Models;
+using LBAnalyzerEFCore;
 using Microsoft.EntityFrameworkCore;
 using System;
 

@@ -5,8 +5,8 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
     /// </summary>
     public enum MemorySubTests
     {
-        MemoryAllocationTest,
-        MemoryBandwidthTest,
-        GarbageCollectionTest,
+        Memory_AllocationTest,
+        Memory_BandwidthTest,
+        Memory_GCTest,
     }
 }

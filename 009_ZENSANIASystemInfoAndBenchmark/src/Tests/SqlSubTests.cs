@@ -5,9 +5,9 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
     /// </summary>
     public enum SqlSubTests
     {
-        SmallDataInsert,
-        SmallDataRead,
-        LargeDataInsert,
-        LargeDataRead,
+        Insert_Small,
+        Read_Small,
+        Insert_Large,
+        Read_Large,
     }
 }

@@ -23,7 +23,7 @@ public class SqlTest : IBenchmarkTest
     private int _largeDataCount { get { return 100; } }
     public string ShortName { get { return "SQL"; } }
     public string Description { get { return "Checks the performance of the SQL Server"; } }
-    public int ExecutionOrder { get { return 1; } }
+    public int ExecutionOrder { get { return 8; } }
     public Guid ID { get { return Guid.Parse("572B8DA8-AB20-4D9C-AC94-6460BF9D1FA9"); } }
     public string Name { get { return "SQL Performance Test"; } }
     public List<TestDescription> SubTests
@@ -67,7 +67,7 @@ public class SqlTest : IBenchmarkTest
         stopwatch.Start();
 
         // Each step returns a failed OperationResult instead of throwing; on any failure the table
-        // is dropped, the connection is closed, and null is returned rather than a partial result.
+        // is dropped, the connection is closed, and a failed result is returned.
         var operationResult = CreateTempTable(testSettings, sqlConnection, onLog);
         if (!operationResult.Successful) { return CleanupAndReturn(operationResult, sqlConnection, onLog); }
 
@@ -254,9 +254,8 @@ public class SqlTest : IBenchmarkTest
         ExecuteSqlQuery(sqlConnection, script, "Dropping Temp Table");
         sqlConnection.Close();
         log?.Invoke(new LogEntry(LogEntry.LogType.Error, operationResult.ToString()));
-        // Callers get null, not a TestResult, when a step fails; the error text is only written to
-        // the log.
-        return null;
+        // Callers get a failed TestResult that carries the step's result.
+        return new TestResult { GroupName = Name, OperationName = Name, OperationResult = operationResult };
     }
     private OperationResult CreateTempTable(TestSettings testSettings, SqlConnection sqlConnection, Action<LogEntry> log)
     {

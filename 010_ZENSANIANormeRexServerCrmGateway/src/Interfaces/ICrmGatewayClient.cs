@@ -1,4 +1,5 @@
 using ZENSANIA.DataTransfer.DTO.Releaser;
+using ZENSANIA.NormeRex.Common.ClientAutomationWebApi.Contracts.Models.Enums;
 using ZENSANIA.NormeRex.Common.DataTransferObjects;
 using ZENSANIA.NormeRex.Common.DataTransferObjects.CrmGateway;
 using ZENSANIA.NormeRex.Server.CrmGateway.CrmGatewayCommonTypes.ParameterClasses;

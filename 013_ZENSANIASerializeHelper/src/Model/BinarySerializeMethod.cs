@@ -15,6 +15,8 @@ namespace ZENSANIA.SerializeHelper.Model
         /// Serialize with compression
         /// </summary>
         MessagePackLz4 = 20,
+        GZip = 21,
+        Brotli = 22,
 
 		/// <summary>
 		/// The obsolete Salar members keep their numbers so stored values still map to a known

@@ -15,6 +15,13 @@ namespace ZENSANIA.SerializeHelper.Model
         public Exception Exception { get; set; }
         public bool FileDoesNotExist { get; set; }
         public Encoding UsedEncoding { get; set; }
+        /// <summary>
+        /// A successful result.
+        /// </summary>
+        public SerializeHelperReturnParameter() : this(true)
+        {
+        }
+
         public SerializeHelperReturnParameter(bool successful, string error = null, Exception exception = null)
         {
             Error = error;

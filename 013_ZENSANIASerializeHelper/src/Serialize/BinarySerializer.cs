@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
 using ZENSANIA.DataTransfer.DTO.Common;
@@ -7,11 +8,11 @@ using ZENSANIA.SerializeHelper.Model;
 using MessagePack;
 using MessagePack.Resolvers;
 
-namespace ZENSANIA.SerializeHelper.Serialize;
+namespace ZENSANIA.SerializeHelper.Serializers;
 
 public static class BinarySerializer
 {
-    public static Result<T> Deserialize<T>(string filePath, MessagePackMethod method = MessagePackMethod.Lz4)
+    public static Result<T> Deserialize<T>(string filePath, BinarySerializeMethod method = BinarySerializeMethod.MessagePackLz4)
     {
         Result<T>? result = null;
 #pragma warning disable VSTHRD002 // Avoid problematic synchronous waits
@@ -23,7 +24,7 @@ public static class BinarySerializer
         return result!;
     }
 
-    public static Result<T> Deserialize<T>(byte[] content, MessagePackMethod method = MessagePackMethod.Lz4)
+    public static Result<T> Deserialize<T>(byte[] content, BinarySerializeMethod method = BinarySerializeMethod.MessagePackLz4)
     {
         Result<T>? result = null;
 #pragma warning disable VSTHRD002 // Avoid problematic synchronous waits
@@ -35,7 +36,7 @@ public static class BinarySerializer
         return result!;
     }
 
-    public static async Task<Result<T>> DeserializeAsync<T>(byte[] content, MessagePackMethod method = MessagePackMethod.Lz4)
+    public static async Task<Result<T>> DeserializeAsync<T>(byte[] content, BinarySerializeMethod method = BinarySerializeMethod.MessagePackLz4)
     {
         if (content is null || content.Length is 0)
         {
@@ -56,7 +57,7 @@ public static class BinarySerializer
         }
     }
 
-    public static async Task<Result<T>> DeserializeAsync<T>(string filePath, MessagePackMethod method = MessagePackMethod.Lz4)
+    public static async Task<Result<T>> DeserializeAsync<T>(string filePath, BinarySerializeMethod method = BinarySerializeMethod.MessagePackLz4)
     {
         if (!File.Exists(filePath))
         {
@@ -99,7 +100,7 @@ public static class BinarySerializer
         }
     }
 
-    public static Result<byte[]> SerializeToBytes<T>(T inputObject, MessagePackMethod method = MessagePackMethod.Lz4)
+    public static Result<byte[]> SerializeToBytes<T>(T inputObject, BinarySerializeMethod method = BinarySerializeMethod.MessagePackLz4)
     {
         Result<byte[]>? result = null;
 #pragma warning disable VSTHRD002 // Avoid problematic synchronous waits
@@ -112,7 +113,7 @@ public static class BinarySerializer
     }
 
     public static async Task<Result<byte[]>> SerializeToBytesAsync<T>(T inputObject,
-        MessagePackMethod method = MessagePackMethod.Lz4)
+        BinarySerializeMethod method = BinarySerializeMethod.MessagePackLz4)
     {
         if (inputObject is null)
         {
@@ -138,7 +139,7 @@ public static class BinarySerializer
         }
     }
 
-    public static Result SerializeToFile<T>(T inputObject, string filePath, MessagePackMethod method = MessagePackMethod.Lz4)
+    public static Result SerializeToFile<T>(T inputObject, string filePath, BinarySerializeMethod method = BinarySerializeMethod.MessagePackLz4)
     {
         Result? result = null;
 #pragma warning disable VSTHRD002 // Avoid problematic synchronous waits
@@ -151,7 +152,7 @@ public static class BinarySerializer
     }
 
     public static async Task<Result> SerializeToFileAsync<T>(T inputObject, string filePath,
-        MessagePackMethod method = MessagePackMethod.Lz4)
+        BinarySerializeMethod method = BinarySerializeMethod.MessagePackLz4)
     {
         if (inputObject is null)
         {
@@ -172,21 +173,34 @@ public static class BinarySerializer
         }
     }
 
-    private static async Task<T?> DeSerializeBinary<T>(Stream stream, MessagePackMethod method)
+    private static async Task<T?> DeSerializeBinary<T>(Stream stream, BinarySerializeMethod method)
     {
-        var options = method is MessagePackMethod.Lz4
+        var options = method is BinarySerializeMethod.MessagePackLz4
             ? new MessagePackSerializerOptions(TypelessContractlessStandardResolver.Instance).WithCompression(MessagePackCompression.Lz4Block)
             : new MessagePackSerializerOptions(TypelessContractlessStandardResolver.Instance);
         options = options.WithSecurity(MessagePackSecurity.UntrustedData);
-        var result = await MessagePackSerializer.DeserializeAsync<T>(stream, options);
+        // GZip and Brotli wrap plain MessagePack in a compressed stream.
+        await using var compressed = CompressionStream(stream, method, CompressionMode.Decompress);
+        var result = await MessagePackSerializer.DeserializeAsync<T>(compressed ?? stream, options);
         return result;
     }
 
-    private static async Task SerializeBinary<T>(T inputObject, MessagePackMethod method, Stream stream)
+    private static async Task SerializeBinary<T>(T inputObject, BinarySerializeMethod method, Stream stream)
     {
-        var options = method is MessagePackMethod.Lz4
+        var options = method is BinarySerializeMethod.MessagePackLz4
             ? new MessagePackSerializerOptions(TypelessContractlessStandardResolver.Instance).WithCompression(MessagePackCompression.Lz4Block)
             : new MessagePackSerializerOptions(TypelessContractlessStandardResolver.Instance);
-        await MessagePackSerializer.SerializeAsync(stream, inputObject, options);
+        await using var compressed = CompressionStream(stream, method, CompressionMode.Compress);
+        await MessagePackSerializer.SerializeAsync(compressed ?? stream, inputObject, options);
+    }
+
+    private static Stream? CompressionStream(Stream stream, BinarySerializeMethod method, CompressionMode mode)
+    {
+        return method switch
+        {
+            BinarySerializeMethod.GZip => new GZipStream(stream, mode, true),
+            BinarySerializeMethod.Brotli => new BrotliStream(stream, mode, true),
+            _ => null
+        };
     }
 }

@@ -16,7 +16,7 @@ public interface ISettingsService
     /// Raised when the underlying settings manager reports a load or save error.
     /// The service always returns a usable settings object regardless.
     /// </summary>
-    event EventHandler<AppSettingsManager.AppSettingsErrorEventArgs>? SettingsError;
+    event EventHandler<ZENSANIA.SerializeHelper.AppSettingsManager.AppSettingsErrorEventArgs>? SettingsError;
 
     /// <summary>
     /// The currently loaded settings. Always non-null: defaults are applied if

@@ -1,8 +1,6 @@
 using ZENSANIA.BasicHelpers.Extensions;
 using ZENSANIA.DataTransfer.Interface;
 using ZENSANIA.DataTransfer.DTO.DynamicQuery;
-using ZENSANIA.BasicHelpers.Classes;
-using ZENSANIA.BasicHelpers.DynamicQueryHelper;
 using Microsoft.EntityFrameworkCore;
 using System.Linq.Expressions;
 

@@ -20,11 +20,11 @@ namespace HotkeyHelper.Model {
 		/// <summary>
 		/// Passing no window types makes the hotkey apply to every hooked window.
 		/// </summary>
-		public WindowHotkey(Key key, Action<Window> action, ModifierKeys modifierKeys = ModifierKeys.None, params Type[] windowsToActOn)
+		public WindowHotkey(Key key, Action<Window> action, ModifierKeys modifierKeys = ModifierKeys.None, params Type[] hotkeyWindowType)
 		{
 			Key = key;
 			ModifierKey = modifierKeys;
-			WindowsToActOn = windowsToActOn;
+			WindowsToActOn = hotkeyWindowType;
 			Action = action;
 			Id = Guid.NewGuid();
 		}

@@ -7,7 +7,6 @@ using ZENSANIA.DatabaseManager.Model;
 using ZENSANIA.DatabaseManager.Mvvm;
 using ZENSANIA.DatabaseManager.SqlWorker.AppSettings;
 using ZENSANIA.DatabaseManager.ViewModel;
-using ZENSANIA.DataTransfer.DatabaseManager;
 using ZENSANIA.DataTransfer.DTO.Installer;
 using ZENSANIA.SerializeHelper;
 using ZENSANIA.SerializeHelper.AppSettingsManager;
@@ -205,13 +204,13 @@ namespace ZENSANIA.DatabaseManager
                     // Fallback order is installer configuration, then defaults. The defaults carry
                     // the current AppVersion, so the version check below does not run
                     // UpdateResolver for them.
-                    settingsService.Replace(LoadSettingsFromPeldetec() ?? new Settings { AppVersion = StaticAppSettings.AppVersion });
+                    settingsService.Replace(LoadSettingsFromPeldetec() ?? new Settings { AppVersion = StaticAppSettings.AppVersion.ToString() });
                 }
             }
 
-            if (StaticAppSettings.Settings.AppVersion != StaticAppSettings.AppVersion)
+            if (StaticAppSettings.Settings.AppVersion != StaticAppSettings.AppVersion.ToString())
             {
-                new UpdateResolver().ResolveUpdate(StaticAppSettings.Settings.AppVersion, StaticAppSettings.AppVersion);
+                new UpdateResolver().ResolveUpdate(int.TryParse(StaticAppSettings.Settings.AppVersion, out int settingsVersion) ? settingsVersion : 0, StaticAppSettings.AppVersion);
             }
 
             string pathTasks = Path.Combine(StaticAppSettings.AppSettingsFolder, "Tasks.bin");

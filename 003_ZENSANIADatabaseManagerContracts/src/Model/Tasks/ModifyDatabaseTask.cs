@@ -20,6 +20,7 @@ namespace ZENSANIA.DatabaseManager.Contracts.Model.Tasks
         /// </summary>
         public ModifyDatabaseTask()
         {
+            Id = Guid.NewGuid();
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace ZENSANIA.DatabaseManager.Contracts.Model.Tasks
             Id = Guid.NewGuid();
             SendEmailSettings = new SendEmailSettings();
             NotificationType= NotificationType.Toast;
-            TaskType = TaskType.MoveDatabaseToServer;
+            TaskType = TaskType.MoveDatabaseFiles;
             CreatingTime=DateTime.Now;
         }
 

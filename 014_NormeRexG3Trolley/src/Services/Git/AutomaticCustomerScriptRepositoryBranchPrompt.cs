@@ -6,5 +6,5 @@ namespace NormeRex.G3.Trolley.Services.Git;
 public sealed class AutomaticCustomerScriptRepositoryBranchPrompt : ICustomerScriptRepositoryBranchPrompt
 {
     public CustomerScriptRepositoryBranchPromptResult Prompt(CustomerScriptRepositoryBranchPromptRequest request) =>
-        new(false, false, ScriptBranchName: null);
+        new(false, false, NewBranchName: null);
 }

@@ -13,4 +13,4 @@ public sealed record CustomerScriptRepositoryBranchPromptRequest(
 public sealed record CustomerScriptRepositoryBranchPromptResult(
     bool Cancelled,
     bool ContinueOnCurrentBranch,
-    string? CustomNewBranchName);
+    string? NewBranchName);

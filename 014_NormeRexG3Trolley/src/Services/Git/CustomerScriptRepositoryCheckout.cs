@@ -228,7 +228,7 @@ public sealed class CustomerScriptRepositoryCheckout : ICustomerScriptRepository
         defaultShortName = CustomerScriptRepositorySessionBranchNames.ShortNameFromRemoteRef(defaultRemoteRef);
         (string? newBranchName, string? namingError) = await ResolveNewBranchNameAsync(
                 checkoutPath,
-                promptResult.CustomNewBranchName,
+                promptResult.NewBranchName,
                 cancellationToken
             )
             .ConfigureAwait(false);
@@ -311,7 +311,7 @@ public sealed class CustomerScriptRepositoryCheckout : ICustomerScriptRepository
                 return (timestampName, null);
             }
 
-            timestampName = CustomerScriptRepositorySessionBranchNames.CreateTimestampBranchName(withMilliseconds: true);
+            timestampName = CustomerScriptRepositorySessionBranchNames.CreateTimestampBranchName(includeMilliseconds: true);
             if (!await LocalBranchExistsAsync(checkoutPath, timestampName, cancellationToken).ConfigureAwait(false))
             {
                 return (timestampName, null);

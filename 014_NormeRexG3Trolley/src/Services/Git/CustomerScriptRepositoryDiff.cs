@@ -36,6 +36,6 @@ public sealed class CustomerScriptRepositoryDiff : ICustomerScriptRepositoryDiff
             )
             .ToList();
 
-        return new CustomerScriptRepositoryDiffResult(true, items);
+        return new CustomerScriptRepositoryDiffResult(true, items, null);
     }
 }

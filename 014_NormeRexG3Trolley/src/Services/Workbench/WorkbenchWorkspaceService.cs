@@ -74,8 +74,8 @@ public sealed class WorkbenchWorkspaceService : IWorkbenchWorkspaceService
         GitInfoExclude.EnsurePatterns(
             workbenchRoot,
             GitExcludeEntryPatterns,
-            skippedWhenNoGit: "Skipped .git/info/exclude update (no .git directory).",
-            alreadyConfiguredMessage:
+            skipWhenNoGitMessage: "Skipped .git/info/exclude update (no .git directory).",
+            alreadyContainsMessage:
                 ".git/info/exclude already contains customer work area patterns.");
 
     private static void RecreatePlaceholder(string folderPath)

@@ -25,7 +25,7 @@ namespace WelriRen.Model
     /// Exposes its section through the shared custom-attribute interface, so it can be read the
     /// same way as RequiresClaim.
     /// </summary>
-    public class Section : Attribute, ITaldevanCustomAttribute<EventTypeSection>
+    public class Section : Attribute, IEspCustomAttribute<EventTypeSection>
     {
         public EventTypeSection Value { get; }
 
@@ -35,7 +35,7 @@ namespace WelriRen.Model
         }
     }
 
-    public class RequiresClaim : Attribute, ITaldevanCustomAttribute<List<UserClaim>>
+    public class RequiresClaim : Attribute, IEspCustomAttribute<List<UserClaim>>
     {
         public List<UserClaim> Value { get; }
 

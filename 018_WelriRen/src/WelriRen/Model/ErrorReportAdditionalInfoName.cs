@@ -1,4 +1,3 @@
-using Esp4NetCore.Infrastructure.Attributes;
 using System;
 using System.ComponentModel.DataAnnotations;
 

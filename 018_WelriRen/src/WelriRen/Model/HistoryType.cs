@@ -1,4 +1,3 @@
-using Esp4NetCore.Infrastructure.Attributes;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 

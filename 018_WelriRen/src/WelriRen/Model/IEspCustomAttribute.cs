@@ -1,5 +1,3 @@
-using Esp4NetCore.Infrastructure.Attributes;
-using Esp4NetCore.Infrastructure.Helper;
 using WelriRen.Model;
 using System.Collections.Concurrent;
 using System.ComponentModel.DataAnnotations;

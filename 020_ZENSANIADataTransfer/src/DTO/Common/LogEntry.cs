@@ -53,7 +53,19 @@ namespace ZENSANIA.DataTransfer.DTO.Common
             Trace = 1,
 
             [EnumMember]
+            Headline = 2,
+
+            [EnumMember]
+            Subject = 3,
+
+            [EnumMember]
             Info = 10,
+
+            [EnumMember]
+            Preparing = 11,
+
+            [EnumMember]
+            Progress = 12,
 
             [EnumMember]
             Warning = 20,

@@ -22,5 +22,8 @@ namespace ZENSANIA.DataTransfer.DTO.Common
 
         [EnumMember]
         OperationCanceled = 50,
+
+        [EnumMember]
+        REQUEST_FAILED = 60,
     }
 }

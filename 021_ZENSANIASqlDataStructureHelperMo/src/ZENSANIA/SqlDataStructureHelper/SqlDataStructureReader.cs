@@ -104,9 +104,18 @@ namespace ZENSANIA.SqlDataStructureHelper
         {
             var differences = new DatabaseStructureDifferences();
 
+            // The server properties that ReadDatabaseProperties reads are compared first.
+            var masterProperties = masterDatabaseStructure.DatabaseProperties;
+            var properties = databaseStructure.DatabaseProperties;
+            if (masterProperties.Collation != properties.Collation) differences.DifferingDatabaseProperties.Add(new DataBasePropertyInfo(nameof(properties.Collation), masterProperties.Collation, properties.Collation));
+            if (masterProperties.CollationId != properties.CollationId) differences.DifferingDatabaseProperties.Add(new DataBasePropertyInfo(nameof(properties.CollationId), masterProperties.CollationId.ToString(), properties.CollationId.ToString()));
+            if (masterProperties.FilestreamConfiguredLevel != properties.FilestreamConfiguredLevel) differences.DifferingDatabaseProperties.Add(new DataBasePropertyInfo(nameof(properties.FilestreamConfiguredLevel), masterProperties.FilestreamConfiguredLevel.ToString(), properties.FilestreamConfiguredLevel.ToString()));
+
             // Check for missing tables and missing columns for tables that are in both database structures
             masterDatabaseStructure.Tables.ForEach(masterTable =>
             {
+                // Tables marked by MarkTableObjectsAsIgnored are left out of the comparison.
+                if (masterTable.Ignore) return;
                 // Names are compared with ==, which is ordinal and case-sensitive, unlike the
                 // case-insensitive lookups used while reading.
                 var table = databaseStructure.Tables.FirstOrDefault(t => t.Name == masterTable.Name);

@@ -1,6 +1,6 @@
 using Wpf.Ui.Controls;
 using ZENSANIA.DatabaseManager.Dialogs.Enum;
-using ZENSANIA.DatabaseManager.Dialogs.Helper;
+using ZENSANIA.DevExpressGenericDialogs.Helper;
 using ZENSANIA.DatabaseManager.Helper;
 using System;
 using System.Runtime.InteropServices;

@@ -48,17 +48,17 @@ namespace ZENSANIA.DatabaseManager.Helper
                 // Checked as a guard only; the later cast and property calls would throw instead,
                 // and the catch turns that into a failed result.
                 if (plugin == null)
-                    return new OperationResult(successful: false, message: "Could not create plugin instance");
+                    return new OperationResult(successful: false, shortMessage: "Could not create plugin instance");
 
                 // Create a new instance of the plugin task
                 var taskRaw = (ICustomTask)Activator.CreateInstance(plugin.TaskType);
                 if (taskRaw == null)
-                    return new OperationResult(successful: false, message: "Could not create job instance");
+                    return new OperationResult(successful: false, shortMessage: "Could not create job instance");
 
                 // Check if task is serializable - to prevent unhandled exceptions in the following tasks and operations
                 if (plugin.TaskType.IsDefined(typeof(SerializableAttribute), false) == false)
                     return new OperationResult(successful: false,
-                        message: $"Plugin task {plugin.TaskType.Name} is not serializable and cannot be created");
+                        shortMessage: $"Plugin task {plugin.TaskType.Name} is not serializable and cannot be created");
                 // Set basic task properties
                 taskRaw.TaskState = TaskState.Waiting;
                 taskRaw.DatabaseName = sqlDatabase.Name;
@@ -85,7 +85,7 @@ namespace ZENSANIA.DatabaseManager.Helper
                 // Task creation aborted
                 if (task == null)
                     return new OperationResult(successful: false,
-                        message: "Execution aborted or error in plugin task creation");
+                        shortMessage: "Execution aborted or error in plugin task creation");
 
 
                 return new OperationResult();

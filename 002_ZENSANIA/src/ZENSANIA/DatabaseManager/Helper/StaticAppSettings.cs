@@ -31,14 +31,6 @@ namespace ZENSANIA.DatabaseManager.Helper
         public static Guid? TempSelectedServer { get; set; }
 
 
-        static StaticAppSettings()
-        {
-            // Get the path to the app data folder
-            var path = "LocalAppData";
-            var entry = Environment.GetEnvironmentVariable(path);
-            Path.Combine(entry);
-        }
-
         public static void SaveSettings()
         {
             SettingsService?.Save();
@@ -63,5 +55,12 @@ namespace ZENSANIA.DatabaseManager.Helper
         /// Service for managing plugins.
         /// </summary>
         public static PluginHelper? PluginHelper { get; set; }
+
+        /// <summary>
+        /// Update checks against the feed named by the environment variable ZENSANIA_DATABASEMANAGER_UPDATEFEED
+        /// (a folder or web address); without it every check reports that no feed is configured.
+        /// </summary>
+        public static VelopackUpdateHelper VelopackUpdateHelper { get; set; } =
+            new(Environment.GetEnvironmentVariable("ZENSANIA_DATABASEMANAGER_UPDATEFEED") ?? string.Empty);
     }
 }

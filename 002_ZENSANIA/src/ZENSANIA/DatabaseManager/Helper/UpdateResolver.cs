@@ -1,4 +1,4 @@
-using ZENSANIA.DatabaseManager.Contracts.Helper;
+using ZENSANIA.Cryptor;
 
 namespace ZENSANIA.DatabaseManager.Helper;
 
@@ -26,7 +26,7 @@ public class UpdateResolver
 
             // The version is only advanced inside this branch. For newer settings files the stored
             // AppVersion is left as it is.
-            StaticAppSettings.Settings.AppVersion = appVersion;
+            StaticAppSettings.Settings.AppVersion = appVersion.ToString();
         }
     }
 }

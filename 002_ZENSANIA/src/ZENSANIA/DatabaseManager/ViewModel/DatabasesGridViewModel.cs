@@ -10,6 +10,7 @@ using ZENSANIA.DatabaseManager.Dialogs;
 using ZENSANIA.DatabaseManager.Helper;
 using ZENSANIA.DatabaseManager.Mvvm;
 using ZENSANIA.DataTransfer.DTO.Common;
+using DriveInfo = ZENSANIA.DatabaseManager.Contracts.Model.DriveInfo;
 
 namespace ZENSANIA.DatabaseManager.ViewModel
 {
@@ -141,7 +142,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel
                 if (_connectionLogEntries != null && _connectionLogEntries.Count > 0)
                 {
                     var logDialog = new ExtendedLogDialog("Connection Log", 
-                        "Detailed log of the SQL Server connection attempt:")
+                        "Detailed log of the SQL Server connection attempt:", 600, 900)
                     {
                         Owner = Application.Current.MainWindow
                     };
@@ -195,7 +196,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel
                 else
                 {
                     string savedDbName =
-                        _locator.UiState.GetValue<string>(UiStateArea.LastUsedConnections, "SelectedDatabaseName");
+                        _locator.UiState.GetValue(UiStateArea.LastUsedConnections, "SelectedDatabaseName");
 
                     if (!string.IsNullOrEmpty(savedDbName))
                     {

@@ -443,7 +443,7 @@ public class FilesTreeViewModel : ViewModelBase
 			{
 				// When nothing is selected, the id saved by FilesTreeSelectionChanged_Execute is
 				// used, so the selection carries over from the previous session.
-				string? selectedFileId = _locator.UiState.GetValue<string>(UiStateArea.App, "SelectedFileId");
+				string? selectedFileId = _locator.UiState.GetValue(UiStateArea.App, "SelectedFileId");
 
 				if (!string.IsNullOrEmpty(selectedFileId))
 				{

@@ -9,6 +9,7 @@ using ZENSANIA.DatabaseManager.Mvvm;
 using ZENSANIA.SqlServerAndDatabaseHelper;
 using System.Security.Principal;
 using ZENSANIA.DatabaseManager.Contracts.Model;
+using WindowState = System.Windows.WindowState;
 
 namespace ZENSANIA.DatabaseManager.ViewModel;
 

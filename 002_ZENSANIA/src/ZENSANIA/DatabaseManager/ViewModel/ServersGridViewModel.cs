@@ -12,10 +12,10 @@ using ZENSANIA.DataTransfer;
 using ZENSANIA.DatabaseManager.Model;
 using ZENSANIA.DatabaseManager.Mvvm;
 using ZENSANIA.DatabaseManager.Dialogs;
-using ZENSANIA.DatabaseManager.Operations;
 using MessageBox = System.Windows.MessageBox;
 using ZENSANIA.DatabaseManager.Contracts.Model;
 using ConfigurationWorkerStatus = ZENSANIA.DatabaseManager.Contracts.Model.ConfigurationWorkerStatus;
+using Timer = System.Windows.Forms.Timer;
 
 namespace ZENSANIA.DatabaseManager.ViewModel;
 
@@ -199,7 +199,7 @@ public class ServersGridViewModel : ViewModelBase
             ConfigurationWorkerStatus configurationWorkerStatus = null;
             if (data != null && data.Length > 0)
             {
-                var result = ZENSANIA.SerializeHelper.Serializers.BinarySerializer.Deserialize<ConfigurationWorkerStatus>(data, ZENSANIA.SerializeHelper.Model.BinarySerializeMethod.Protobuff);
+                var result = ZENSANIA.SerializeHelper.Serializers.BinarySerializer.Deserialize<ConfigurationWorkerStatus>(data, ZENSANIA.SerializeHelper.Model.BinarySerializeMethod.MessagePackLz4);
                 if (!result.Successful)
                 {
                     throw result.GetException() ?? new Exception(result.ToString());

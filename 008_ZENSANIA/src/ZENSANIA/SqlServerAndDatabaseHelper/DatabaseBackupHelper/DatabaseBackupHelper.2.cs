@@ -134,7 +134,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
             LogEntryHelpers.Log(onLog, LogEntry.LogType.Subject, "Cleaning up after Restoreafter Restore");
             settings.BackupMedium?.TemporaryFiles?.ForEach(x =>
             {
-                LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, $"Removing temp file ({x})");
+                LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, $"Removing temp file ({x})");
                 try
                 {
                     File.Delete(x);
@@ -142,7 +142,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                     var parent = Path.GetDirectoryName(x);
                     if (parent != null && !Directory.EnumerateFiles(parent).Any())
                     {
-                        LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, $"Removing empty temp folder ({parent})");
+                        LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, $"Removing empty temp folder ({parent})");
                         Directory.Delete(parent, true);
                     }
 
@@ -188,13 +188,13 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                     // Progress is halved here and the caller halves it again, so the copy reports
                     // at most 25.
                     onProgress?.Invoke(Convert.ToInt32(progress.Percent / 2));
-                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                         $"Copying {progress.Percent}% ({progress.CurrentMegaByte}MB/{progress.MegaByteTotal}MB)");
                 },
                 Overwrite = true
             };
 
-            LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, $"Copying ({backupMedium.CompletePath}) to ({targetFile})");
+            LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, $"Copying ({backupMedium.CompletePath}) to ({targetFile})");
 
             var result = Copier.CopyMoveFiles(new List<FileToCopy>
             {
@@ -237,13 +237,13 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
             var tempFolder = TempFolderName;
             archiveBackupMedium.TemporaryLocation.FullPath = Path.Combine(archiveBackupMedium.TemporaryLocation.FullPath, tempFolder);
             LogEntryHelpers.Log(onLog, LogEntry.LogType.Subject, $"Extracting File ({Path.GetFileName(archiveBackupMedium.ArchivePath)})");
-            LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, $"Extracting to ({archiveBackupMedium.TemporaryLocation.FullPath})");
+            LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, $"Extracting to ({archiveBackupMedium.TemporaryLocation.FullPath})");
             var settings = new DeCompressorSettings
             {
                 OnPercentCompleted = progress =>
                 {
                     onProgress?.Invoke(progress.Percent);
-                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, $"Extracting {progress.Percent}% ({progress.CurrentMegaByte}MB/{progress.MegaByteTotal}MB)");
+                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, $"Extracting {progress.Percent}% ({progress.CurrentMegaByte}MB/{progress.MegaByteTotal}MB)");
                 }
             };
             if (!string.IsNullOrWhiteSpace(archiveBackupMedium.Password))
@@ -258,7 +258,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
             {
                 archiveBackupMedium.CompletePath = resultFile;
 
-                LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                     $"Found backupfile ({Path.GetFileName(resultFile)})");
                 if (archiveBackupMedium.TemporaryLocation.IsNetworkLocation)
                 {
@@ -395,7 +395,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
             {
                 if (settings.OverwriteExisting)
                 {
-                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                         $"Database already exist on Server and will be overwritten");
                     var deleteDbOperationResult = SqlHelper.DeleteDatabaseIfExist(settings.SqlConnection, settings.DatabaseName);
                     if (!deleteDbOperationResult.Successful)
@@ -407,12 +407,12 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                 {
                     // The suffix has second resolution, e.g. MyDb_20240531_143025.
                     settings.DatabaseName = $"{settings.DatabaseName}_{DateTime.Now:yyyyMMdd_HHmmss}";
-                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                         $"Database already exist, but overwriting ist disabled. Database will be restored under ne unique name ({settings.DatabaseName})");
                 }
             }
 
-            LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+            LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                 $"Creating restore job for SQL-Server ({settings.SqlConnection.DataSource})");
 
             var restoreDB = new Restore
@@ -437,16 +437,16 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                 onProgress?.Invoke(args.Percent);
                 if (!string.IsNullOrWhiteSpace(args.Message))
                 {
-                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, args.Message);
+                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, args.Message);
                 }
             };
 
             restoreDB.Complete += delegate (object sender, ServerMessageEventArgs args)
             {
-                LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, args.Error.Message);
+                LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, args.Error.Message);
             };
 
-            LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, "Preparing database files for restore");
+            LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, "Preparing database files for restore");
             var operationResult = PrepareDatabaseFilesForRestore(smoServer, settings, restoreDB, onLog);
 
             if (!operationResult.Successful)
@@ -460,13 +460,15 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
             // reach the public caller's catch block.
             restoreDB.SqlRestore(smoServer);
 
-            LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, "Setting Recovery Model to simple");
-            // Single throws if the restored name cannot be found in the server's database
-            // collection.
-            smoServer.Databases.OfType<Database>().Single(d => d.Name == settings.DatabaseName).RecoveryModel =
-                RecoveryModel.Simple;
+            LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, "Setting Recovery Model to simple");
+            // The collection is refreshed first, so it holds the database the restore just created;
+            // the new model takes effect with Alter.
+            smoServer.Databases.Refresh();
+            var restoredDatabase = smoServer.Databases[settings.DatabaseName];
+            restoredDatabase.RecoveryModel = RecoveryModel.Simple;
+            restoredDatabase.Alter();
 
-            LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, "Closing Connections");
+            LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, "Closing Connections");
             if (settings.SqlConnection.State == System.Data.ConnectionState.Open)
             {
                 settings.SqlConnection.Close();

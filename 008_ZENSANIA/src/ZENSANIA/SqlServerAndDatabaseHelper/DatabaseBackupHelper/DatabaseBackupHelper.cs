@@ -269,15 +269,15 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
             try
             {
                 var path = backupLocation.Path;
-                var backupFilename = Path.Combine(path);
                 backupLocation.FileName = $"{settings.BackupMedium.Filename ?? settings.DatabaseName}{extension}";
+                var backupFilename = Path.Combine(path, backupLocation.FileName);
 
                 // when selected, overwrite existing backup file
                 if (File.Exists(backupFilename))
                 {
                     if (settings.OverwriteExistingBackup)
                     {
-                        LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                        LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                             $"Destination Backup {backupFilename} File already exist, deleting destination file.");
 
                         File.Delete(backupFilename);
@@ -291,16 +291,16 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                         if (File.Exists(backupNumberFormat + extension))
                         {
                             counter++;
-                            while (File.Exists(backupNumberFormat + $"_{counter}.bak"))
+                            while (File.Exists(backupNumberFormat + $"_{counter}{extension}"))
                             {
                                 counter++;
                             }
                         }
                         backupLocation.FileName = settings.DatabaseName;
                         backupLocation.FileName += counter == 1 ? $"_{DateTime.Now:yyyyMMdd}" : $"_{DateTime.Now:yyyyMMdd}_{counter}";
-                        backupLocation.FileName += ".bak";
+                        backupLocation.FileName += extension;
 
-                        LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                        LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                             $"Destination Backup file already exist, changing destination filename to ({backupLocation.FileName})");
                     }
                 }
@@ -333,7 +333,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
             // Map Network Path on sql-server
             var mapOperationResult =
                 SqlHelper.MapNetworkDrive(sqlConnection, Path.GetDirectoryName(backupLocation.Path.AddSlash()).AddSlash(), backupLocation.Username, backupLocation.Password, onLog);
-            LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, mapOperationResult.DetailedMessage);
+            LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, mapOperationResult.DetailedMessage);
             if (!mapOperationResult.Successful)
             {
                 return mapOperationResult;
@@ -370,7 +370,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                             DeviceType = DeviceType.File
                         }
                     },
-                    CompressionOption = settings.BackupCompressionType == ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper.Model.BackupCompressionOptions.On ? Microsoft.SqlServer.Management.Smo.BackupCompressionOptions.On : Microsoft.SqlServer.Management.Smo.BackupCompressionOptions.Off,
+                    CompressionOption = settings.BackupCompressionType == BackupCompressionType.SqlCompression ? Microsoft.SqlServer.Management.Smo.BackupCompressionOptions.On : Microsoft.SqlServer.Management.Smo.BackupCompressionOptions.Off,
                     BackupSetDescription =
                     string.IsNullOrWhiteSpace(settings.BackupDescription)
                         ? settings.DatabaseName
@@ -385,7 +385,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                     onProgress?.Invoke(args.Percent);
                     if (!string.IsNullOrWhiteSpace(args.Message))
                     {
-                        LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, args.Message);
+                        LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, args.Message);
                     }
                 };
 
@@ -393,7 +393,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                 // succeeded, so it is logged as information.
                 databaseBackupHelperWrapper.Complete += delegate (object sender, ServerMessageEventArgs args)
                 {
-                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, args.Error.Message);
+                    LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, args.Error.Message);
                 };
                 LogEntryHelpers.Log(onLog, LogEntry.LogType.Subject, "Backup Database");
 
@@ -427,15 +427,15 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                     }
                     else
                     {
-                        // Without overwrite, a timestamped archive name is combined under
-                        // ArchivePath itself.
-                        currentArchivePath = Path.Combine(archiveBackupMedium.ArchivePath, $"{backupLocation.FileName}_{DateTime.Now:yyyyMMddHHmmssff}.zip");
+                        // Without overwrite, a timestamped archive name is used in the archive's
+                        // folder.
+                        currentArchivePath = Path.Combine(Path.GetDirectoryName(archiveBackupMedium.ArchivePath), $"{backupLocation.FileName}_{DateTime.Now:yyyyMMddHHmmssff}.zip");
                     }
                 }
 
                 var stopwatch = new Stopwatch();
                 stopwatch.Start();
-                Compressor.CompressToZipfile(new List<IFileToCompress>
+                var compressResult = Compressor.CompressToZipfile(new List<IFileToCompress>
             {
                 new FileToCompress
                 {
@@ -448,17 +448,22 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                         OnPercentCompleted = progress =>
                         {
                             onProgress?.Invoke(progress.Percent);
-                            LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                            LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                               $"Compressing backup {progress.Percent}% ({progress.CurrentMegaByte}MB/{progress.MegaByteTotal}MB)");
                         }
                     }
                 );
+                if (!compressResult.Successful)
+                {
+                    return compressResult;
+                }
+
                 // The unzipped .bak file is registered as temporary only after compression
                 // succeeds, so cleanup deletes it and its folder when it empties.
                 settings.BackupMedium.AddTemporaryFile(backupFile);
                 stopwatch.Stop();
 
-                LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                     $"Compressing finished in {stopwatch.Elapsed:g}");
 
                 return new OperationResult();
@@ -491,19 +496,19 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                     }
                     else
                     {
-                        // Without overwrite, a timestamped .bak name is combined under
+                        // Without overwrite, a timestamped .bak name is used in the folder of
                         // CopyBackupTo.
-                        currentDestination = Path.Combine(backupLocation.CopyBackupTo, $"{backupLocation.FileName.Replace(".bak", "")}_{DateTime.Now:yyyyMMddHHmmssff}.bak");
+                        currentDestination = Path.Combine(Path.GetDirectoryName(backupLocation.CopyBackupTo), $"{backupLocation.FileName.Replace(".bak", "")}_{DateTime.Now:yyyyMMddHHmmssff}.bak");
                     }
                 }
 
                 var stopwatch = new Stopwatch();
                 stopwatch.Start();
 
-                LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                     $"Moving from {tempSource} to {currentDestination}");
 
-                Copier.CopyMoveFiles(new List<FileToCopy>
+                var moveResult = Copier.CopyMoveFiles(new List<FileToCopy>
                 {
                     new FileToCopy(null, null)
                     {
@@ -517,15 +522,19 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                         OnPercentCompleted = progress =>
                         {
                             onProgress?.Invoke(progress.Percent);
-                            LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                            LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                               $"Moving backup {progress.Percent}% ({progress.CurrentMegaByte}MB/{progress.MegaByteTotal}MB)");
                         }
                     }
                 );
+                if (!moveResult.Successful)
+                {
+                    return moveResult;
+                }
 
                 stopwatch.Stop();
 
-                LogEntryHelpers.Log(onLog, LogEntry.LogType.Information,
+                LogEntryHelpers.Log(onLog, LogEntry.LogType.Info,
                     $"Moving finished in {stopwatch.Elapsed:g}");
 
                 return new OperationResult();
@@ -550,7 +559,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
             LogEntryHelpers.Log(onLog, LogEntry.LogType.Subject, "Cleaning up after Restoreafter Restore");
             settings.BackupMedium?.TemporaryFiles?.ForEach(x =>
             {
-                LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, $"Removing temp file ({x})");
+                LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, $"Removing temp file ({x})");
                 try
                 {
                     File.Delete(x);
@@ -558,7 +567,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
                     var parent = Path.GetDirectoryName(x);
                     if (parent != null && !Directory.EnumerateFiles(parent).Any())
                     {
-                        LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, $"Removing empty temp folder ({parent})");
+                        LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, $"Removing empty temp folder ({parent})");
                         // Recursive delete also removes any empty subfolders left in the staging
                         // folder.
                         Directory.Delete(parent, true);

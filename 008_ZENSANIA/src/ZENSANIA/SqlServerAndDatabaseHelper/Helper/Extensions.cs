@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
-using ZENSANIA.Cryptor.Helper;
 using Microsoft.SqlServer.Management.Smo;
 
 namespace ZENSANIA.SqlServerAndDatabaseHelper.Helper

@@ -83,7 +83,7 @@ public static class SqlHelper
         }
     }
 
-    public static OperationResult CreateFolder(SqlConnection connection, string folderPath)
+    public static OperationResult CreateFolder(this SqlConnection connection, string folderPath)
     {
         var operationResult = EnableXpShellIfNecessary(connection);
         if (!operationResult.Successful)
@@ -233,13 +233,16 @@ public static class SqlHelper
     /// <summary>
     ///     Disables all forein keys within the database.
     /// </summary>
-    public static Result DisableForeignKeys(Database database)
+    public static Result DisableForeignKeys(this Database database)
     {
         try
         {
             foreach (Table table in database.Tables)
             foreach (ForeignKey fk in table.ForeignKeys)
+            {
                 fk.IsEnabled = false;
+                fk.Alter();
+            }
 
             return new Result();
         }
@@ -263,13 +266,16 @@ public static class SqlHelper
     /// <summary>
     ///     Enable all forein keys within the database.
     /// </summary>
-    public static OperationResult EnableForeignKeys(Database database)
+    public static OperationResult EnableForeignKeys(this Database database)
     {
         try
         {
             foreach (Table table in database.Tables)
             foreach (ForeignKey fk in table.ForeignKeys)
+            {
                 fk.IsEnabled = true;
+                fk.Alter();
+            }
 
             return new Result();
         }
@@ -295,8 +301,14 @@ public static class SqlHelper
     public static OperationResult EnableXpShellIfNecessary(Server server)
     {
         // The value is only written when it reads 0, so an enabled setting is left untouched.
+        // xp_cmdshell is an advanced option; each change takes effect with Alter (RECONFIGURE).
         if (server.Configuration.XPCmdShellEnabled.ConfigValue == 0)
+        {
+            server.Configuration.ShowAdvancedOptions.ConfigValue = 1;
+            server.Configuration.Alter();
             server.Configuration.XPCmdShellEnabled.ConfigValue = 1;
+            server.Configuration.Alter();
+        }
         return new OperationResult();
     }
 
@@ -355,7 +367,7 @@ public static class SqlHelper
     }
 
     public static string
-        GetServerDatabasesPath(SqlConnection con)
+        GetServerDatabasesPath(this SqlConnection con)
     {
         var opSqlConnection = new SqlConnection(con.ConnectionString);
         var opServerConnection = new ServerConnection(opSqlConnection);

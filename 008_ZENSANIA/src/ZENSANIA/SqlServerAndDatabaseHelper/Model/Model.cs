@@ -116,8 +116,8 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.Model
         {
             // Only the encrypted form is stored; each read decrypts and each write re-encrypts, so
             // the plain password never sits in a field.
-            get => Cryptor.Cryptor.Decrypt(EncryptedNetworkPassword);
-            set => EncryptedNetworkPassword = Cryptor.Cryptor.Encrypt(value);
+            get => Cryptor.PasswordCryptor.Decrypt(EncryptedNetworkPassword);
+            set => EncryptedNetworkPassword = Cryptor.PasswordCryptor.Encrypt(value);
         }
     }
 
@@ -300,8 +300,8 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.Model
         {
             // Same encrypt-on-set, decrypt-on-get pattern as TemporaryLocation; XML and data
             // contract serialization both skip this property.
-            get => Cryptor.Cryptor.Decrypt(EncryptedNetworkPassword);
-            set => EncryptedNetworkPassword = Cryptor.Cryptor.Encrypt(value);
+            get => Cryptor.PasswordCryptor.Decrypt(EncryptedNetworkPassword);
+            set => EncryptedNetworkPassword = Cryptor.PasswordCryptor.Encrypt(value);
         }
     }
     

@@ -37,6 +37,6 @@ public static class DataStructureSerializer
             });
         }
 
-        return deserializeResult.Value;
+        return deserializeResult.Successful ? deserializeResult.Value : new Error(deserializeResult.DetailedMessage);
     }
 }

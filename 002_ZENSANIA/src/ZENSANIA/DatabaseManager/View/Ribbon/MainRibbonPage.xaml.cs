@@ -34,7 +34,7 @@ public partial class MainRibbonPage : UserControl {
             ThreadingHelper.ShowLoadingbar("Updating Application");
             // Progress and completion callbacks arrive on a worker thread.
             StaticAppSettings.VelopackUpdateHelper.UpdateWithProgress(progress => {
-                ThreadingHelper.ShowLoadingbar("Updating Application", progress.Progress, null);
+                ThreadingHelper.ShowLoadingbar("Updating Application", progress.Progress);
             }, operationResult => {
                 ThreadingHelper.HideLoadingbar(true);
                 // The message box must be shown on the UI thread, hence the dispatcher call.

@@ -9,9 +9,8 @@ using ZENSANIA.DatabaseManager.Helper;
 using ZENSANIA.DatabaseManager.Mvvm;
 using System.Collections.ObjectModel;
 using System.Linq;
-using ZENSANIA.DatabaseManager.Contracts.Helper;
+using ZENSANIA.Cryptor;
 using ZENSANIA.DatabaseManager.Dialogs.Model;
-using ZENSANIA.DatabaseManager.Windows;
 
 namespace ZENSANIA.DatabaseManager.ViewModel.Dialog;
 

@@ -18,6 +18,7 @@ using ZENSANIA.DatabaseManager.Helper;
 using ZENSANIA.DatabaseManager.Mvvm;
 using ZENSANIA.DatabaseManager.View.Dialog;
 using HotkeyHelper.Model;
+using WindowState = System.Windows.WindowState;
 
 namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
 {
@@ -1106,7 +1107,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
             BackendClient client = new(_locator.ServersGrid.SelectedConfiguration.ServerAdress, _locator.ServersGrid.SelectedConfiguration.IsLocalHost);
 
             OperationResult allTablesResult = client.GetAllTables(_selectedSqlConnection, _databasesGridSelectedSqlDatabase, out List<Table> outputTables,
-                                    new MethodOptionClasses.GetAllTablesAdvancedOptions()
+                                    new Contracts.Model.MethodOptionClasses.GetAllTablesAdvancedOptions()
                                     {
                                         IncludeRecordCount = includeSizes,
                                         IncludeTableSize = includeSizes,

@@ -44,10 +44,10 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
                 OverwriteWidth = SnapshotDialogWidth
             };
 
-            var snapshotNameElement = messageBox.AddTextbox("Custom name (optional)", string.Empty, "Optional suffix appended after the source database name and _snap_. Leave empty to use the current timestamp.", valueWidth: SnapshotDialogValueWidth);
+            var snapshotNameElement = messageBox.AddTextbox("Custom name (optional)", string.Empty, "Optional suffix appended after the source database name and _snap_. Leave empty to use the current timestamp.", width: SnapshotDialogValueWidth);
             var killConnectionsElement = messageBox.AddCheckbox("Kill open connections", true, "Terminates active sessions before creating the snapshot so SQL Server can complete the operation without blocked metadata access.");
 
-            if (messageBox.ShowDialog() != System.Windows.MessageBoxResult.OK)
+            if (messageBox.ShowDialog(System.Windows.MessageBoxButton.OKCancel) != System.Windows.MessageBoxResult.OK)
                 return;
 
             // The name is built only after OK, so the timestamp suffix reflects the moment the
@@ -113,11 +113,11 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
                 OverwriteWidth = SnapshotDialogWidth
             };
 
-            messageBox.AddText("Source database", sourceDatabaseName, valueWidth: SnapshotDialogValueWidth);
-            messageBox.AddText("Snapshot database", snapshotDatabaseName, valueWidth: SnapshotDialogValueWidth);
+            messageBox.AddText("Source database", sourceDatabaseName, width: SnapshotDialogValueWidth);
+            messageBox.AddText("Snapshot database", snapshotDatabaseName, width: SnapshotDialogValueWidth);
             var killConnectionsElement = messageBox.AddCheckbox("Kill open connections", true, "Terminates active sessions before restore. Restore switches the database to single-user mode and rolls back open transactions.");
 
-            if (messageBox.ShowDialog() != System.Windows.MessageBoxResult.OK)
+            if (messageBox.ShowDialog(System.Windows.MessageBoxButton.OKCancel) != System.Windows.MessageBoxResult.OK)
                 return;
 
             // Both names are checked only after the dialog closes. GetSnapshotDatabaseName returns
@@ -172,11 +172,11 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
                 OverwriteWidth = SnapshotDialogWidth
             };
 
-            messageBox.AddText("Source database", sourceDatabaseName, valueWidth: SnapshotDialogValueWidth);
-            messageBox.AddText("Snapshot database", snapshotDatabaseName, valueWidth: SnapshotDialogValueWidth);
+            messageBox.AddText("Source database", sourceDatabaseName, width: SnapshotDialogValueWidth);
+            messageBox.AddText("Snapshot database", snapshotDatabaseName, width: SnapshotDialogValueWidth);
             var killConnectionsElement = messageBox.AddCheckbox("Kill open connections", true, "Terminates active sessions that could block dropping the snapshot database.");
 
-            if (messageBox.ShowDialog() != System.Windows.MessageBoxResult.OK)
+            if (messageBox.ShowDialog(System.Windows.MessageBoxButton.OKCancel) != System.Windows.MessageBoxResult.OK)
                 return;
 
             // Only the source name is checked here. The snapshot name is passed through as
@@ -230,10 +230,10 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
                 OverwriteWidth = SnapshotDialogWidth
             };
 
-            messageBox.AddText("Source database", sourceDatabaseName, valueWidth: SnapshotDialogValueWidth);
+            messageBox.AddText("Source database", sourceDatabaseName, width: SnapshotDialogValueWidth);
             var killConnectionsElement = messageBox.AddCheckbox("Kill open connections", true, "Terminates active sessions that could block dropping the source database snapshots.");
 
-            if (messageBox.ShowDialog() != System.Windows.MessageBoxResult.OK)
+            if (messageBox.ShowDialog(System.Windows.MessageBoxButton.OKCancel) != System.Windows.MessageBoxResult.OK)
                 return;
 
             // GetSnapshotSourceDatabaseName falls back to the selected database's own name, so
@@ -352,7 +352,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
             var shrinkLogElement = messageBox.AddCheckbox("Shrink log files", true);
             var modeElement = messageBox.AddEnumCombobox<ShrinkDatabaseMode>("Shrink mode", ShrinkDatabaseMode.Default, width: 180);
             var targetFreeSpaceElement = messageBox.AddTextbox("Free space after shrink (%)", "10", "Value between 1 and 99");
-            var modeHelpElement = messageBox.AddText(null, GetShrinkModeHelpText(ShrinkDatabaseMode.Default), valueWidth: 360);
+            var modeHelpElement = messageBox.AddText(null, GetShrinkModeHelpText(ShrinkDatabaseMode.Default), width: 360);
             modeHelpElement.TextBlock.Margin = new System.Windows.Thickness(0, 8, 0, 0);
 
             // The help text follows the combobox. If the selection is not a ShrinkDatabaseMode,
@@ -364,7 +364,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
                     : GetShrinkModeHelpText(ShrinkDatabaseMode.Default);
             };
 
-            if (messageBox.ShowDialog() != System.Windows.MessageBoxResult.OK)
+            if (messageBox.ShowDialog(System.Windows.MessageBoxButton.OKCancel) != System.Windows.MessageBoxResult.OK)
                 return;
 
             bool shrinkData = shrinkDataElement.Checked ?? false;
@@ -540,18 +540,18 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
                 OverwriteWidth = SnapshotDialogWidth
             };
 
-            messageBox.AddText("Snapshot database", snapshotDatabase.Name, valueWidth: SnapshotDialogValueWidth);
-            messageBox.AddText("Source database", GetSnapshotSourceDatabaseName(snapshotDatabase), valueWidth: SnapshotDialogValueWidth);
+            messageBox.AddText("Snapshot database", snapshotDatabase.Name, width: SnapshotDialogValueWidth);
+            messageBox.AddText("Source database", GetSnapshotSourceDatabaseName(snapshotDatabase), width: SnapshotDialogValueWidth);
             // A default DateTime means no creation date was loaded, so "Unknown" is shown rather
             // than the minimum date.
-            messageBox.AddText("Created", snapshotDatabase.CreateDate != default ? snapshotDatabase.CreateDate.ToString("g") : "Unknown", valueWidth: SnapshotDialogValueWidth);
-            messageBox.AddText("Size", FormatSnapshotSize(snapshotDatabase.Size), valueWidth: SnapshotDialogValueWidth);
-            messageBox.AddText("Accessible", snapshotDatabase.IsAccessible ? "Yes" : "No", valueWidth: SnapshotDialogValueWidth);
+            messageBox.AddText("Created", snapshotDatabase.CreateDate != default ? snapshotDatabase.CreateDate.ToString("g") : "Unknown", width: SnapshotDialogValueWidth);
+            messageBox.AddText("Size", FormatSnapshotSize(snapshotDatabase.Size), width: SnapshotDialogValueWidth);
+            messageBox.AddText("Accessible", snapshotDatabase.IsAccessible ? "Yes" : "No", width: SnapshotDialogValueWidth);
 
             // The file path row is added only when a path is present, so the dialog has no empty
             // row.
             if (!string.IsNullOrWhiteSpace(snapshotDatabase.PrimaryFilePath))
-                messageBox.AddText("File path", snapshotDatabase.PrimaryFilePath, valueWidth: SnapshotDialogValueWidth);
+                messageBox.AddText("File path", snapshotDatabase.PrimaryFilePath, width: SnapshotDialogValueWidth);
 
             // The dialog shows only an OK button and its result is ignored, because this view is
             // informational only.

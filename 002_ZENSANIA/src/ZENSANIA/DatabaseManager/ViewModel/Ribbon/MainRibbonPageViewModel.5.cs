@@ -6,7 +6,7 @@ using ZENSANIA.DatabaseManager.Dialogs.Enum;
 using ZENSANIA.DatabaseManager.Dialogs.Interface;
 using ZENSANIA.DatabaseManager.Dialogs.Model;
 using ZENSANIA.DatabaseManager.Helper;
-using ZENSANIA.DatabaseManager.Helper.PluginHelper;
+using static ZENSANIA.DatabaseManager.Helper.PluginHelper;
 using ZENSANIA.DatabaseManager.Mvvm;
 using ZENSANIA.SerializeHelper;
 using ZENSANIA.SerializeHelper.Model;
@@ -351,7 +351,7 @@ public partial class MainRibbonPageViewModel : ViewModelBase
             LabelHorizontalAlignment = TextAlignment.Left,
             DescriptionWidth = 100
         };
-        var basePath = formDialog.AddTextbox("BasePath(Server)", descriptionExplanation: "This path is the absolute path to the databases on the server. In most cases this is the default backup path");
+        var basePath = formDialog.AddTextbox("BasePath(Server)", hint: "This path is the absolute path to the databases on the server. In most cases this is the default backup path");
         var mappingFile = formDialog.AddPathSelector("Mapping File", PathSelectorType.File, null, null, true);
 
         if (formDialog.ShowDialog(MessageBoxButton.OKCancel) == MessageBoxResult.OK)
@@ -364,7 +364,7 @@ public partial class MainRibbonPageViewModel : ViewModelBase
             var deserializer = new Deserializer();
             // The deserialized collection is sent to the backend as returned; it is not checked
             // here before the batch attach.
-            var retVal = deserializer.OpenFromXml<DetachedDatabasesCollection>(Path.GetDirectoryName(mappingFilePath), out _, fileName: Path.GetFileName(mappingFilePath));
+            var retVal = deserializer.OpenFromXml<DetachedDatabasesCollection>(Path.GetDirectoryName(mappingFilePath), out _, specificFilename: Path.GetFileName(mappingFilePath));
 
             var result = client.BatchAttachDatabase(
                 new BatchAttachDatabaseParameter
@@ -390,7 +390,7 @@ public partial class MainRibbonPageViewModel : ViewModelBase
             DescriptionWidth = 125
         };
         var overwriteBasePathBox = formDialog.AddTextbox("Overwrite BasePath",
-            descriptionExplanation: "With this you can overwrite the base path for the Databases (Optional)");
+            hint: "With this you can overwrite the base path for the Databases (Optional)");
 
         var folderSelector = formDialog.AddPathSelector("Folder", PathSelectorType.Folder, null, null, true);
 
@@ -439,7 +439,7 @@ public partial class MainRibbonPageViewModel : ViewModelBase
 
             // The textbox is added before the dialog is shown, so its Text can be read after
             // ShowDialog returns.
-            var basePathBox = mappingFileDialog.AddTextbox("Former Base RelativePath", descriptionExplanation: "If the SQL server has a changed base path, you can enter the old one.");
+            var basePathBox = mappingFileDialog.AddTextbox("Former Base RelativePath", hint: "If the SQL server has a changed base path, you can enter the old one.");
 
             // The save prompt is shown only when the detach reported at least one detached
             // database. The grid is still refreshed either way, so databases that were detached

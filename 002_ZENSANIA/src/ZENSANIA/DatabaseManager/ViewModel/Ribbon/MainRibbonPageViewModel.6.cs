@@ -1,11 +1,9 @@
 using Force.DeepCloner;
-using ZENSANIA.DatabaseManager.Contracts.Extensions;
 using ZENSANIA.DatabaseManager.Contracts.Model;
 using ZENSANIA.DatabaseManager.Contracts.Model.Tasks;
 using ZENSANIA.DatabaseManager.Dialogs;
 using ZENSANIA.DatabaseManager.Dialogs.Interface;
 using ZENSANIA.DatabaseManager.Dialogs.Model;
-using ZENSANIA.DatabaseManager.Dialogs.Model.Enums;
 using ZENSANIA.DatabaseManager.Helper;
 using ZENSANIA.DatabaseManager.Model;
 using ZENSANIA.DatabaseManager.Mvvm;

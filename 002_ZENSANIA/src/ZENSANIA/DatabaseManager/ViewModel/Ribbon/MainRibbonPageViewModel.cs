@@ -4,7 +4,7 @@ using System.Linq;
 using ZENSANIA.DatabaseManager.Contracts.Model;
 using ZENSANIA.DatabaseManager.Dialogs;
 using ZENSANIA.DatabaseManager.Helper;
-using ZENSANIA.DatabaseManager.Helper.PluginHelper;
+using static ZENSANIA.DatabaseManager.Helper.PluginHelper;
 using ZENSANIA.DatabaseManager.Mvvm;
 using ZENSANIA.DatabaseManager.View.Dialog;
 using ZENSANIA.DatabaseManager.ViewModel.Dialog;
@@ -486,7 +486,7 @@ public partial class MainRibbonPageViewModel : ViewModelBase
         // Backups are shown as radio items labelled by SettingsFileName. With a null valuePath,
         // SelectedItem is the backup object itself, which is cast back to SettingsBackupFile
         // below.
-        var item = formDialog.AddRadioGroup("Settings Backup", backups.Value.ToList<object>(), tooltip: null, valuePath: null, width: 300, isReadOnly: false, descriptionPath: nameof(ZENSANIA.SerializeHelper.Model.SettingsBackupFile.SettingsFileName));
+        var item = formDialog.AddRadioGroup("Settings Backup", backups.Value.ToList<object>(), width: 300, displayMember: nameof(ZENSANIA.SerializeHelper.Model.SettingsBackupFile.SettingsFileName));
 
         var result = formDialog.ShowDialog(System.Windows.MessageBoxButton.YesNo);
 

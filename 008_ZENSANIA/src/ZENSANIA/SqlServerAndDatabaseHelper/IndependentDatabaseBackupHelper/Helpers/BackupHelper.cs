@@ -3,7 +3,7 @@ using ZENSANIA.FileManagementHelper.Helper;
 using ZENSANIA.SerializeHelper.Serializers;
 using ZENSANIA.SqlServerAndDatabaseHelper.Helper;
 using ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.Model;
-using ZENSANIA.SqlServerAndDatabaseHelper.Model.Enums;
+using static ZENSANIA.SqlServerAndDatabaseHelper.Model.Enums;
 using Microsoft.Data.SqlClient;
 using Microsoft.SqlServer.Management.Smo;
 using System;
@@ -236,9 +236,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
                         continue;
                     }
                     entry.Extract(stream);
-                    // GetBuffer returns the whole internal buffer, which can be longer than the
-                    // written data, so the deserializer receives trailing zero bytes.
-                    var (error, dataTable) = DataTableSerializer.DeserializeFromByteArray(stream.GetBuffer());
+                    var (error, dataTable) = DataTableSerializer.DeserializeFromByteArray(stream.ToArray());
                     if (error != null)
                     {
                         context.OnLog.Log(LogEntry.LogType.Error, "Error while deserializing data from " + item.TableName + ": " + error.ShortMessage);

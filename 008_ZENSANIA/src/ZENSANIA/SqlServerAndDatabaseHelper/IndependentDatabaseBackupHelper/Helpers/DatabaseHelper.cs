@@ -68,13 +68,11 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
                     if (context.Database.Schemas.Contains(schema.Name) == false)
                     {
                         using MemoryStream stream = new();
-                        // Schema entries are matched by exact, case-sensitive name after turning
-                        // backslashes into slashes, and First throws if one is missing.
-                        archive.Entries.First(x => x.FullName == schema.Path.Replace("\\", "/"))
+                        // Schema entries are matched by case-sensitive name with backslashes turned
+                        // into slashes on both sides, and First throws if one is missing.
+                        archive.Entries.First(x => x.FullName.Replace("\\", "/") == schema.Path.Replace("\\", "/"))
                             .Extract(stream);
-                        var array = stream.GetBuffer();
-                        // Decoding the whole GetBuffer array can add trailing NUL characters after
-                        // the script text.
+                        var array = stream.ToArray();
                         var text = System.Text.Encoding.UTF8.GetString(array);
                         context.Database.ExecuteNonQuery(text);
                     }
@@ -103,7 +101,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
             entry.Extract(schemaStream);
             // The table script may be saved in any encoding, so it is read through BOM and content
             // detection rather than assumed to be UTF-8.
-            schemaStream.GetBuffer().DetectTextEncoding(out var schemaText);
+            schemaStream.ToArray().DetectTextEncoding(out var schemaText);
             sql += schemaText;
 
             context.Database.ExecuteNonQuery(sql);

@@ -83,7 +83,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
                     // names the targets the archive can restore to.
                     backupContent.ImportPossibleInVersion.Add((int)version);
 
-                    LogEntryHelpers.Log(context.OnLog, LogEntry.LogType.Information,
+                    LogEntryHelpers.Log(context.OnLog, LogEntry.LogType.Info,
                         $"Successfully created script for ServerVersion ({version.ToVersionName()})");
                     
                 }
@@ -150,7 +150,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
                 
                 onSceenStream.Write(data);
 
-                LogEntryHelpers.Log(context.OnLog, LogEntry.LogType.Information, $"Successfully created script for Schema ({schema.Name})");
+                LogEntryHelpers.Log(context.OnLog, LogEntry.LogType.Info, $"Successfully created script for Schema ({schema.Name})");
                 backupContent.Schemata.Add(new ExportSchema(schema.Name, pathInZip));
 
                 GC.Collect();

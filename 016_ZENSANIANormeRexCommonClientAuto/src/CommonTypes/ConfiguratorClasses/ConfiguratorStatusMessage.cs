@@ -1,0 +1,9 @@
+namespace ZENSANIA.NormeRex.Common.CommonTypes.ConfiguratorClasses
+{
+    /// <summary>
+    /// A status message of the configurator.
+    /// </summary>
+    public class ConfiguratorStatusMessage
+    {
+    }
+}

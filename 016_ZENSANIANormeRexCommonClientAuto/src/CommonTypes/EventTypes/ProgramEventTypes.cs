@@ -1,0 +1,10 @@
+namespace ZENSANIA.NormeRex.Common.CommonTypes.EventTypes
+{
+    /// <summary>
+    /// Program events that run scripts.
+    /// </summary>
+    public enum ProgramEventTypes
+    {
+        None
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZENSANIA.NormeRex.Common.CommonTypes.ScriptBaseClasses
+{
+    /// <summary>
+    /// Result of running a script.
+    /// </summary>
+    public class ScriptExecuteResult
+    {
+    }
+}

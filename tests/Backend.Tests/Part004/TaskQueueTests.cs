@@ -1,0 +1,131 @@
+using System.IO.Compression;
+using ZENSANIA.DatabaseManager.Contracts.Model;
+using ZENSANIA.DatabaseManager.Contracts.Model.Tasks;
+using ZENSANIA.DatabaseManager.SqlWorker;
+using ZENSANIA.DatabaseManager.SqlWorker.Services;
+using ZENSANIA.SerializeHelper.Model;
+using ZENSANIA.SerializeHelper.Serializers;
+
+namespace Backend.Tests.Part004
+{
+    /// <summary>
+    /// The task queue of the back end, with tasks that need no SQL Server (zip archives) and one that
+    /// needs an unreachable one.
+    /// </summary>
+    public class TaskQueueTests : IDisposable
+    {
+        private readonly string _folder = Directory.CreateTempSubdirectory("dbm-queue").FullName;
+
+        public void Dispose() => Directory.Delete(_folder, true);
+
+        private string WriteFile(string name, int size)
+        {
+            var path = Path.Combine(_folder, name);
+            File.WriteAllBytes(path, Enumerable.Range(0, size).Select(i => (byte)(i % 7)).ToArray());
+            return path;
+        }
+
+        private static ArchiveInZipTask ArchiveTask(string zipPath, params string[] files) => new()
+        {
+            DestinationPath = new DestinationPath(zipPath),
+            FilesToArchive = files.Select(f => new ManagedFile(f) { Type = ManagedFileType.File }).ToList(),
+            TaskDescription = "Archive " + Path.GetFileName(zipPath)
+        };
+
+        private static void WaitForFinished(DatabaseManagerService service, int count)
+        {
+            var until = DateTime.Now.AddSeconds(20);
+            while ((service.FinishedTasks.Count < count || service.ActiveTask != null) && DateTime.Now < until)
+            {
+                Thread.Sleep(20);
+            }
+
+            Assert.Equal(count, service.FinishedTasks.Count);
+        }
+
+        [Fact]
+        public void Queued_tasks_run_one_at_a_time_and_the_status_shows_them_finished()
+        {
+            var service = new DatabaseManagerService(new FileDirectoryService());
+            var first = WriteFile("a.bak", 300_000);
+            var second = WriteFile("b.bak", 1000);
+
+            Assert.True(service.AddArchiveTask(ArchiveTask(Path.Combine(_folder, "one.zip"), first)).Successful);
+            Assert.True(service.AddArchiveTask(ArchiveTask(Path.Combine(_folder, "two.zip"), second)).Successful);
+            Assert.True(service.AddArchiveTask(ArchiveTask(Path.Combine(_folder, "three.zip"), first, second)).Successful);
+            WaitForFinished(service, 3);
+
+            var finished = service.FinishedTasks.OrderBy(t => t.ExecutionTime).ToList();
+            Assert.Equal(["Archive one.zip", "Archive two.zip", "Archive three.zip"], finished.Select(t => t.TaskDescription));
+            Assert.All(finished, t => Assert.Equal(TaskState.Completed, t.TaskState));
+            Assert.All(finished, t => Assert.Contains("Compressing finished", t.TaskLog));
+            Assert.Equal(100, finished[0].PercentCompleted);
+            Assert.Equal(2, ZipFile.OpenRead(Path.Combine(_folder, "three.zip")).Entries.Count);
+
+            Assert.True(service.GetServerStatus(out var bytes).Successful);
+            var status = BinarySerializer.Deserialize<ConfigurationWorkerStatus>(bytes, BinarySerializeMethod.MessagePackLz4).Value;
+            Assert.Null(status.ActiveTask);
+            Assert.Empty(status.TaskWaiting);
+            Assert.Equal(3, status.TaskFinished.Count);
+            Assert.All(status.TaskFinished, t => Assert.Equal(TaskState.Completed, t.TaskState));
+        }
+
+        [Fact]
+        public void Archive_task_writes_one_zip_and_deletes_the_sources_when_asked()
+        {
+            var service = new DatabaseManagerService(new FileDirectoryService());
+            var file = WriteFile("db.bak", 5000);
+            var task = ArchiveTask(Path.Combine(_folder, "db.zip"), file);
+            task.DeleteFileAfter = true;
+            task.Compression = Compression.Maximum;
+
+            service.AddArchiveTask(task);
+            WaitForFinished(service, 1);
+
+            Assert.Equal(TaskState.Completed, task.TaskState);
+            Assert.False(File.Exists(file));
+            Assert.False(File.Exists(Path.Combine(_folder, "db.zip.zip")));
+            using var zip = ZipFile.OpenRead(Path.Combine(_folder, "db.zip"));
+            var entry = Assert.Single(zip.Entries);
+            Assert.Equal(5000, entry.Length);
+        }
+
+        [Fact]
+        public void A_task_on_an_unreachable_server_fails_and_the_queue_goes_on()
+        {
+            var service = new DatabaseManagerService(new FileDirectoryService());
+            var backup = new BackupDatabaseTask
+            {
+                ServerSetting = TestServer.Unreachable(),
+                DatabaseName = "Shop",
+                BackupFilename = "Shop",
+                DestinationPath = new DestinationPath(_folder),
+                TempPath = new DestinationPath(Path.Combine(_folder, "temp")),
+                TaskDescription = "Backup Shop"
+            };
+
+            service.AddBackupTask(backup);
+            service.AddArchiveTask(ArchiveTask(Path.Combine(_folder, "after.zip"), WriteFile("x.bak", 10)));
+            WaitForFinished(service, 2);
+
+            Assert.Equal(TaskState.Error, backup.TaskState);
+            Assert.Equal("Error", backup.CurrentActivity);
+            Assert.False(string.IsNullOrWhiteSpace(backup.TaskLog));
+            Assert.Equal(TaskState.Completed, service.FinishedTasks.Single(t => t != backup).TaskState);
+        }
+    }
+
+    /// <summary>
+    /// A SQL Server connection to a loopback port nothing listens on.
+    /// </summary>
+    internal static class TestServer
+    {
+        public static SQLServerConnection Unreachable() => new()
+        {
+            Name = "unreachable",
+            ServerAdress = "tcp:127.0.0.1,1",
+            SqlUsername = "sa",
+            SqlPassword = "not-used"
+        };
+    }
+}
