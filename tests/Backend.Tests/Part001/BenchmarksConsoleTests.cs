@@ -66,6 +66,29 @@ namespace Backend.Tests.Part001
         }
 
         [Fact]
+        public void Disc_test_runs_in_the_d_folder_and_labels_write_and_read_as_measured()
+        {
+            var discFolder = Directory.CreateDirectory(Path.Combine(_folder, "disc")).FullName;
+            var resultFolder = Path.Combine(_folder, "out");
+            using var watcher = new FileSystemWatcher(discFolder) { EnableRaisingEvents = true };
+            var created = 0;
+            watcher.Created += (_, _) => Interlocked.Increment(ref created);
+
+            var (exitCode, _) = Run("-t", "hdd", "-d", discFolder, "-p", resultFolder);
+
+            Assert.Equal(0, exitCode);
+            Assert.True(created > 0);
+            var xml = System.Xml.Linq.XDocument.Load(Directory.GetFiles(resultFolder, "*.xml").Single());
+            var subResults = xml.Descendants("TestResult").Where(x => x.Element("SubTestDescription") != null).ToList();
+            Assert.Equal(4, subResults.Count);
+            foreach (var sub in subResults)
+            {
+                var measuredWrite = sub.Element("OperationName")!.Value.StartsWith("Writing");
+                Assert.Equal(measuredWrite, sub.Element("SubTestDescription")!.Element("Name")!.Value.Contains("Write"));
+            }
+        }
+
+        [Fact]
         public void Bad_option_stops_before_any_test()
         {
             var (_, output) = Run("--nonsense");
