@@ -84,21 +84,19 @@ namespace ToastNotifications
             notification.Show();
             Arrange();
 
-            if (options?.FreezeOnMouseEnter != true || !notification.IsMouseOver)
+            // The lifetime is checked again while the mouse rests on a frozen message.
+            var timer = new DispatcherTimer { Interval = _configuration.LifetimeSupervisor.NotificationLifetime };
+            timer.Tick += (_, _) =>
             {
-                var timer = new DispatcherTimer { Interval = _configuration.LifetimeSupervisor.NotificationLifetime };
-                timer.Tick += (_, _) =>
+                if (options?.FreezeOnMouseEnter == true && notification.IsMouseOver)
                 {
-                    if (options?.FreezeOnMouseEnter == true && notification.IsMouseOver)
-                    {
-                        return;
-                    }
+                    return;
+                }
 
-                    timer.Stop();
-                    notification.Close();
-                };
-                timer.Start();
-            }
+                timer.Stop();
+                notification.Close();
+            };
+            timer.Start();
         }
 
         private void Arrange()

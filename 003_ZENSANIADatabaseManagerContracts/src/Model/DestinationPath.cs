@@ -81,10 +81,11 @@ namespace ZENSANIA.DatabaseManager.Contracts.Model
                 ? Path.GetFileName(filePath)
                 : new DirectoryInfo(filePath)?.Name;
             FileExtension = Path.GetExtension(filePath);
-            // A path without an extension is treated as a folder. "D:\Backup\db.bak" gives
-            // FilePath "D:\Backup", FileName "db" and FileExtension ".bak".
+            // A path without an extension is treated as a folder, with no FileName, so FullPath is
+            // the folder itself. "D:\Backup\db.bak" gives FilePath "D:\Backup", FileName "db" and
+            // FileExtension ".bak".
             FilePath = string.IsNullOrWhiteSpace(FileExtension) ? filePath : Path.GetDirectoryName(filePath);
-            FileName = Path.GetFileNameWithoutExtension(filePath);
+            FileName = string.IsNullOrWhiteSpace(FileExtension) ? null : Path.GetFileNameWithoutExtension(filePath);
 
             try
             {

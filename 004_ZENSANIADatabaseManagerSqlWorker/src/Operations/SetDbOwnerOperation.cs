@@ -24,7 +24,24 @@ namespace ZENSANIA.DatabaseManager.SqlWorker.Operations
             SqlWorker = sqlWorker;
         }
 
+        /// <summary>
+        /// Failures (also a server that can't be reached) are logged and returned like in the other
+        /// operations, so the task queue goes on.
+        /// </summary>
         public OperationResult SetOwnerForDatabase(SetDbOwnerTask task)
+        {
+            try
+            {
+                return SetOwnerForDatabaseCore(task);
+            }
+            catch (Exception ex)
+            {
+                SqlWorker.WriteLogLine(ex.GetAllExceptionmessages());
+                return new OperationResult(ex, false);
+            }
+        }
+
+        private OperationResult SetOwnerForDatabaseCore(SetDbOwnerTask task)
         {
             var sqlHelper = new SqlHelper();
             var sqlConn = sqlHelper.BuildSqlConnection(task.ServerSetting);

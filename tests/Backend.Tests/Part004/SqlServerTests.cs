@@ -15,14 +15,25 @@ namespace Backend.Tests.Part004
         public void Server_info_of_an_unreachable_server_is_a_failure_with_its_log()
         {
             var service = new DatabaseManagerService(new FileDirectoryService());
+            var connection = TestServer.Unreachable();
 
-            var result = service.GetSqlServerInfos(TestServer.Unreachable(), out var info);
+            var result = service.GetSqlServerInfos(connection, out var info);
 
             Assert.False(result.Successful);
-            Assert.Contains("unreachable", result.ShortMessage);
-            Assert.Equal("tcp:127.0.0.1,1", info.ServerAdress);
-            Assert.False(service.ExecuteQuery(TestServer.Unreachable(), new SqlDatabase { Name = "master" }, "SELECT 1", out var table).Successful);
-            Assert.False(service.GetAllDatabases(TestServer.Unreachable(), [SqlDatabaseDetails.Size], out _, null).Successful);
+            Assert.Equal("Could not connect to server unreachable", result.ShortMessage);
+            Assert.Equal(connection.ServerAdress, info.ServerAdress);
+            Assert.Contains(result.LogEntries, l => l.Message.StartsWith("Connection failed"));
+        }
+
+        [Fact]
+        public void Direct_calls_to_a_server_that_drops_the_connection_fail()
+        {
+            using var server = new TestServer();
+            var service = new DatabaseManagerService(new FileDirectoryService());
+
+            Assert.False(service.ExecuteQuery(server.Dropping(), new SqlDatabase { Name = "master" }, "SELECT 1", out var table).Successful);
+            Assert.Null(table);
+            Assert.False(service.GetAllDatabases(server.Dropping(), [SqlDatabaseDetails.Size], out _, null).Successful);
         }
 
         [Fact]

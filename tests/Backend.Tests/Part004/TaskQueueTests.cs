@@ -1,4 +1,7 @@
 using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
+using ZENSANIA.DatabaseManager.Contracts.Interface;
 using ZENSANIA.DatabaseManager.Contracts.Model;
 using ZENSANIA.DatabaseManager.Contracts.Model.Tasks;
 using ZENSANIA.DatabaseManager.SqlWorker;
@@ -93,10 +96,11 @@ namespace Backend.Tests.Part004
         [Fact]
         public void A_task_on_an_unreachable_server_fails_and_the_queue_goes_on()
         {
+            using var server = new TestServer();
             var service = new DatabaseManagerService(new FileDirectoryService());
             var backup = new BackupDatabaseTask
             {
-                ServerSetting = TestServer.Unreachable(),
+                ServerSetting = server.Dropping(),
                 DatabaseName = "Shop",
                 BackupFilename = "Shop",
                 DestinationPath = new DestinationPath(_folder),
@@ -104,28 +108,74 @@ namespace Backend.Tests.Part004
                 TaskDescription = "Backup Shop"
             };
 
-            service.AddBackupTask(backup);
-            service.AddArchiveTask(ArchiveTask(Path.Combine(_folder, "after.zip"), WriteFile("x.bak", 10)));
-            WaitForFinished(service, 2);
+            var backupFile = new DestinationPath(WriteFile("Shop.bak", 10));
+            var others = new ITask[]
+            {
+                new SetDbOwnerTask { ServerSetting = server.Dropping(), DatabaseName = "Shop", DatabaseOwner = new SqlUser { Username = "shop" } },
+                new RestoreDatabaseTask { ServerSetting = server.Dropping(), DatabaseName = "Shop", BackupFile = backupFile, TempPath = backup.TempPath },
+                new SqlVersionindependentRestoreTask { ServerSetting = server.Dropping(), DatabaseName = "Shop", BackupFile = new DestinationPath(WriteFile("Shop.inbak", 10)) },
+                new CreateSnapshotTask { ServerSetting = server.Dropping(), DatabaseName = "Shop", SnapshotDatabaseName = "Shop_snap" },
+                new ShrinkDatabaseTask { ServerSetting = server.Dropping(), DatabaseName = "Shop" },
+                new TruncateLogTask { ServerSetting = server.Dropping(), DatabaseName = "Shop" },
+                new MoveDatabaseToServerTask(new SqlDatabase { Name = "Shop" }, backup.TempPath, server.Dropping()) { DestinationServer = server.Dropping(), NotificationType = NotificationType.None }
+            };
 
+            service.AddBackupTask(backup);
+            foreach (var task in others)
+            {
+                service.AddRestoreTask(task);
+            }
+
+            service.AddArchiveTask(ArchiveTask(Path.Combine(_folder, "after.zip"), WriteFile("x.bak", 10)));
+            WaitForFinished(service, others.Length + 2);
+
+            Assert.All(others, t => Assert.Equal(TaskState.Error, t.TaskState));
             Assert.Equal(TaskState.Error, backup.TaskState);
             Assert.Equal("Error", backup.CurrentActivity);
             Assert.False(string.IsNullOrWhiteSpace(backup.TaskLog));
-            Assert.Equal(TaskState.Completed, service.FinishedTasks.Single(t => t != backup).TaskState);
+            Assert.Equal(TaskState.Completed, service.FinishedTasks.Single(t => t is ArchiveInZipTask).TaskState);
         }
     }
 
     /// <summary>
-    /// A SQL Server connection to a loopback port nothing listens on.
+    /// SQL Server connections that cannot be used: a loopback port nothing listens on, and a
+    /// loopback port whose listener drops every connection before the login (fails at once).
     /// </summary>
-    internal static class TestServer
+    internal sealed class TestServer : IDisposable
     {
-        public static SQLServerConnection Unreachable() => new()
+        private readonly TcpListener _listener = new(IPAddress.Loopback, 0);
+
+        public TestServer()
+        {
+            _listener.Start();
+            _ = Task.Run(async () =>
+            {
+                while (true)
+                {
+                    using var client = await _listener.AcceptTcpClientAsync();
+                }
+            });
+        }
+
+        public SQLServerConnection Dropping() => Connection(((IPEndPoint)_listener.LocalEndpoint).Port);
+
+        public static SQLServerConnection Unreachable()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return Connection(port);
+        }
+
+        private static SQLServerConnection Connection(int port) => new()
         {
             Name = "unreachable",
-            ServerAdress = "tcp:127.0.0.1,1",
+            ServerAdress = $"tcp:127.0.0.1,{port}",
             SqlUsername = "sa",
             SqlPassword = "not-used"
         };
+
+        public void Dispose() => _listener.Stop();
     }
 }

@@ -1,3 +1,4 @@
+#nullable enable
 using System.Text;
 using Microsoft.SqlServer.Management.Smo;
 using NormeRex.G3.Trolley.Services.Database;
@@ -43,6 +44,29 @@ public class ExportServiceTests
     }
 
     [Fact]
+    public async Task Export_AgainStartsNewSessionBranchButRefusesUncommittedWork()
+    {
+        using var repos = new GitTestRepos();
+        var (workbench, customerUrl, exe) = CreateWorkbench(repos);
+        ExportService service = CreateService(new RecordingChangeDialog());
+        Assert.True((await service.RunWorkspacePreparationAsync(Request(workbench, exe, customerUrl))).Success);
+        string customerScripts = WorkbenchLayout.CustomerScriptsPath(workbench);
+        string firstBranch = GitTestRepos.Git(customerScripts, "branch", "--show-current").Trim();
+
+        ExportResult dirty = await service.RunWorkspacePreparationAsync(Request(workbench, exe, customerUrl));
+        GitTestRepos.Git(customerScripts, "add", "-A");
+        GitTestRepos.Git(customerScripts, "commit", "-q", "-m", "export");
+        ExportResult again = await service.RunWorkspacePreparationAsync(Request(workbench, exe, customerUrl));
+
+        Assert.False(dirty.Success);
+        Assert.Contains(dirty.LogLines, line => line.Contains("uncommitted changes"));
+        Assert.True(again.Success, string.Join(Environment.NewLine, again.LogLines));
+        string secondBranch = GitTestRepos.Git(customerScripts, "branch", "--show-current").Trim();
+        Assert.StartsWith("trolley/", secondBranch);
+        Assert.NotEqual(firstBranch, secondBranch);
+    }
+
+    [Fact]
     public async Task Export_StopsBeforeAnyGitWorkWhenWorkbenchIsNoRepository()
     {
         using var repos = new GitTestRepos();
@@ -67,6 +91,29 @@ public class ExportServiceTests
 
         Assert.False(result.Success);
         Assert.Contains(result.LogLines, line => line.Contains("NormeRex executable path is missing or invalid"));
+    }
+
+    [Fact]
+    public async Task Export_EndsCleanlyWhenServerLayerHasNoScriptCompiler()
+    {
+        using var repos = new GitTestRepos();
+        var (workbench, customerUrl, exe) = CreateWorkbench(repos);
+
+        ExportResult result = await CreateService(new RecordingChangeDialog(), new NormeRexScriptCheckoutGenerator())
+            .RunWorkspacePreparationAsync(Request(workbench, exe, customerUrl));
+
+        Assert.False(result.Success);
+        Assert.Contains("script compiler is not installed", result.LogLines[^1]);
+    }
+
+    [Fact]
+    public void PorcelainParser_UndoesGitQuotingAndMapsStatus()
+    {
+        var items = GitStatusPorcelainParser.Parse("?? \"src/Calc/Preis Liste/\\303\\244.cs\"\n M src/a.cs\n D src/b.cs\nR  src/c.cs -> \"src/d e.cs\"\n");
+
+        Assert.Equal(["src/Calc/Preis Liste/ä.cs", "src/a.cs", "src/b.cs", "src/d e.cs"], items.Select(item => item.RelativePath));
+        Assert.Equal("ä.cs", items[0].Name);
+        Assert.Equal([ExportFileChangeKind.New, ExportFileChangeKind.Changed, ExportFileChangeKind.Deleted, ExportFileChangeKind.Changed], items.Select(item => item.ChangeKind));
     }
 
     /// <summary>
@@ -107,7 +154,7 @@ public class ExportServiceTests
         customerUrl,
         null);
 
-    private static ExportService CreateService(IExportChangeDialog dialog)
+    internal static ExportService CreateService(IExportChangeDialog dialog, INormeRexScriptCheckoutGenerator? generator = null)
     {
         var gitCli = new GitCli();
         var guard = new CustomerScriptRepositoryGitGuard(gitCli);
@@ -120,7 +167,7 @@ public class ExportServiceTests
             new G2ScriptExporter(),
             new G2ExcelTemplateReader(),
             new G2ExcelTemplateExporter(),
-            new CheckoutGenerator(),
+            generator ?? new CheckoutGenerator(),
             new G3ScriptExporter(),
             new NormeRexExternalDebugStartParameterWriter(),
             new CustomerScriptRepositoryCheckout(gitCli, guard, new AutomaticCustomerScriptRepositoryBranchPrompt()),
@@ -174,7 +221,7 @@ public class ExportServiceTests
             new(true, ["No Z_ tables."]);
     }
 
-    private sealed class RecordingChangeDialog : IExportChangeDialog
+    internal sealed class RecordingChangeDialog : IExportChangeDialog
     {
         public IReadOnlyList<ExportChangeItem>? Items { get; private set; }
 

@@ -161,6 +161,8 @@ namespace ZENSANIA.DatabaseManager
         /// </summary>
         private void App_OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
+            // Handled keeps the application running unless the user quits from the dialog.
+            e.Handled = true;
             ExceptionDialog dialog = new ExceptionDialog(e.Exception, SaveErrorReportType.SaveExceptionAsErrorReport);
             dialog.QuitEvent += exceptionDialog =>
             {

@@ -82,7 +82,8 @@ public static partial class ConnectionStringHelper
                 return true;
             }
 
-            if (document.RootElement.TryGetProperty("default", out var defaultValue) &&
+            if (document.RootElement.ValueKind == JsonValueKind.Object &&
+                document.RootElement.TryGetProperty("default", out var defaultValue) &&
                 defaultValue.ValueKind == JsonValueKind.String)
             {
                 var value = defaultValue.GetString();

@@ -36,7 +36,23 @@ public sealed class ExportService(
     {
         List<string> log = [];
         OperationLog.Add(log, progress, "Starting export.");
+        try
+        {
+            return await RunStepsAsync(request, log, progress, cancellationToken).ConfigureAwait(true);
+        }
+        catch (Exception ex) when (ex is not OperationCanceledException)
+        {
+            // A database read or the hosted server layer may throw; the run then ends like a failed step.
+            return Abort(log, progress, ex.Message);
+        }
+    }
 
+    private async Task<ExportResult> RunStepsAsync(
+        ExportRequest request,
+        List<string> log,
+        IProgress<string>? progress,
+        CancellationToken cancellationToken)
+    {
         ValidationResult validation = workbenchRepositoryValidator.Validate(request.WorkbenchRepositoryPath);
         OperationLog.AddRange(log, progress, validation.Messages);
         if (!validation.IsValid)

@@ -76,6 +76,40 @@ public static class GitStatusPorcelainParser
             pathPart = pathPart[(renameIndex + 4)..];
         }
 
-        return pathPart.Trim();
+        return Unquote(pathPart.Trim());
+    }
+
+    /// <summary>
+    /// Git quotes a path with spaces or non-ASCII characters in C style ("a b.cs", "\303\244.cs");
+    /// the quotes and escapes are undone so the path matches the file on disk.
+    /// </summary>
+    private static string Unquote(string path)
+    {
+        if (path.Length < 2 || path[0] != '"' || path[^1] != '"')
+        {
+            return path;
+        }
+
+        var bytes = new List<byte>();
+        for (var i = 1; i < path.Length - 1; i++)
+        {
+            if (path[i] != '\\' || i + 1 >= path.Length - 1)
+            {
+                bytes.AddRange(System.Text.Encoding.UTF8.GetBytes(path[i].ToString()));
+                continue;
+            }
+
+            var next = path[++i];
+            if (next is >= '0' and <= '7' && i + 2 < path.Length - 1)
+            {
+                bytes.Add(Convert.ToByte(path.Substring(i, 3), 8));
+                i += 2;
+                continue;
+            }
+
+            bytes.Add((byte)(next switch { 't' => '\t', 'n' => '\n', 'r' => '\r', _ => next }));
+        }
+
+        return System.Text.Encoding.UTF8.GetString(bytes.ToArray());
     }
 }

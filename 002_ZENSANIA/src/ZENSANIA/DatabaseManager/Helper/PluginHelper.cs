@@ -22,11 +22,11 @@ namespace ZENSANIA.DatabaseManager.Helper
     /// </summary>
     public class PluginHelper
     {
-        private readonly ViewModelLocator _locator;
+        private readonly ViewModelLocator _locator = new();
 
-        public List<EdsPlugin> Plugins { get; set; }
+        public List<EdsPlugin> Plugins { get; set; } = [];
 
-        private List<string> PluginPaths { get; set; }
+        private List<string> PluginPaths { get; set; } = [];
 
         /// <summary>
         /// Creates a new task that uses the plugin

@@ -80,13 +80,9 @@ namespace ZENSANIA.DatabaseManager.Mvvm
         /// <inheritdoc/>
         public void Send<TMessage>(TMessage message)
         {
-            // A null message is dropped silently, since it has no runtime type to match on.
-            if (message == null)
-            {
-                return;
-            }
-
-            Type runtimeType = message.GetType();
+            // A null message is matched on its declared type, so listeners learn that a selection
+            // was cleared.
+            Type runtimeType = message?.GetType() ?? typeof(TMessage);
             List<Subscription> targets;
 
             lock (_lock)

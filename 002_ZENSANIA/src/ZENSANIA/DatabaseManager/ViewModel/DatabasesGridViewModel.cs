@@ -547,6 +547,11 @@ namespace ZENSANIA.DatabaseManager.ViewModel
                     case Contracts.Model.TaskType.BackupDb:
                     case Contracts.Model.TaskType.BackupDbAndFiles:
                     case Contracts.Model.TaskType.SetDbCompatibility:
+                    case Contracts.Model.TaskType.RestoreDatabase:
+                    case Contracts.Model.TaskType.SqlVersionindependentRestore:
+                    case Contracts.Model.TaskType.CreateSnapshot:
+                    case Contracts.Model.TaskType.DropSnapshot:
+                    case Contracts.Model.TaskType.ApplySnapshot:
                         RefreshDatabases();
                         break;
                 }

@@ -407,6 +407,9 @@ public class FilesTreeViewModel : ViewModelBase
 			case TaskType.Delete:
 			case TaskType.DeleteGroup:
 			case TaskType.Restore:
+			case TaskType.BackupDatabase:
+			case TaskType.SqlVersionindependentBackup:
+			case TaskType.ArchiveInZip:
 				RefreshFiles();
 				break;
 		}

@@ -252,10 +252,12 @@ public class ServersGridViewModel : ViewModelBase
 
     public void UpdateDestinationPath(DestinationPath destinationPath)
     {
-        // FindIndex returns -1 for an unknown id. Unlike add, remove and move, this method does
-        // not save settings or refresh the file tree.
+        // An unknown id (a path the server reported, not one of the configuration) changes
+        // nothing. Unlike add, remove and move, this method does not save settings or refresh the
+        // file tree.
         var index = SelectedConfiguration.DestinationPaths.FindIndex(path => path.Id == destinationPath.Id);
-        SelectedConfiguration.DestinationPaths[index] = destinationPath;
+        if (index >= 0)
+            SelectedConfiguration.DestinationPaths[index] = destinationPath;
     }
 
     public void RemoveDestinationPath(Guid destinationPathId)

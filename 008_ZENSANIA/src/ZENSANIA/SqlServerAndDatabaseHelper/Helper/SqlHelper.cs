@@ -522,11 +522,20 @@ public static class SqlHelper
         if (connection == null)
             return new OperationResult(false, "SQL Connection was null");
 
-        EnableXpShellIfNecessary(connection);
+        // Runs in cleanup paths, so a server that cannot be reached gives a failed result instead
+        // of an exception that would replace the result being cleaned up after.
+        try
+        {
+            EnableXpShellIfNecessary(connection);
 
-        ExecuteSqlQuery(connection, $"EXEC XP_CMDSHELL 'net use {TempSqlServerDrive} /delete'",
-            "Unmapping network drive");
-        return new OperationResult();
+            ExecuteSqlQuery(connection, $"EXEC XP_CMDSHELL 'net use {TempSqlServerDrive} /delete'",
+                "Unmapping network drive");
+            return new OperationResult();
+        }
+        catch (Exception exception)
+        {
+            return new OperationResult(exception);
+        }
     }
 
     private static string GetLocalIPAddress()

@@ -10,6 +10,7 @@ using DevExpress.Xpf.Ribbon;
 using ZENSANIA.DataTransfer.DTO.Common;
 using ZENSANIA.DatabaseManager.Helper;
 using ZENSANIA.DatabaseManager.ViewModel;
+using ZENSANIA.DatabaseManager.ViewModel.Ribbon;
 
 
 namespace ZENSANIA.DatabaseManager.View.Ribbon;
@@ -49,6 +50,8 @@ public partial class MainRibbonPage : UserControl {
     }
 
     private void Ribbon_OnLoaded(object sender, RoutedEventArgs e) {
+        // Reads the plugins the start loaded, so their buttons appear.
+        (DataContext as MainRibbonPageViewModel)?.LoadedCommand.Execute(null);
         // Runs the update check off the UI thread because CheckForUpdate blocks until the feed
         // answers.
         Task.Factory.StartNew(() => {

@@ -80,15 +80,16 @@ public class ManageConfigurationDialogViewModel : ViewModelBase
     }
 
     /// <summary>
-    /// A new configuration; the first one of the list starts as this machine.
+    /// A new configuration on this machine (the back end runs in-process); the first one of the
+    /// list is named after it.
     /// </summary>
     public ManageConfigurationDialogViewModel(bool isFirstConfiguration)
     {
         Configuration = new Configuration
         {
             Name = isFirstConfiguration ? "Localhost" : null,
-            IsLocalHost = isFirstConfiguration,
-            ServerAdress = isFirstConfiguration ? "localhost" : null,
+            IsLocalHost = true,
+            ServerAdress = "localhost",
             EmailServerSetting = new EmailServerSetting()
         };
     }

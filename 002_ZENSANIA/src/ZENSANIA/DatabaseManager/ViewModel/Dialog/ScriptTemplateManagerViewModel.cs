@@ -120,19 +120,12 @@ public class ScriptTemplateManagerViewModel : ViewModelBase
         ScriptTemplate template;
         if (SelectedTemplate == null)
         {
-            template = new ScriptTemplate { Name = TemplateName.Trim(), Query = QueryText ?? string.Empty };
+            template = new ScriptTemplate(Guid.NewGuid(), TemplateName.Trim(), QueryText ?? string.Empty, DateTime.UtcNow, DateTime.UtcNow);
             result = _repository.AddTemplate(template);
         }
         else
         {
-            template = new ScriptTemplate
-            {
-                Id = SelectedTemplate.Id,
-                CreatedAt = SelectedTemplate.CreatedAt,
-                Name = TemplateName.Trim(),
-                Query = QueryText ?? string.Empty,
-                UpdatedAt = DateTime.Now
-            };
+            template = new ScriptTemplate(SelectedTemplate.Id, TemplateName.Trim(), QueryText ?? string.Empty, SelectedTemplate.CreatedAt, DateTime.UtcNow);
             result = _repository.UpdateTemplate(template);
         }
 
@@ -161,15 +154,16 @@ public class ScriptTemplateManagerViewModel : ViewModelBase
         SelectedTemplate = selectId == null ? null : Templates.FirstOrDefault(x => x.Id == selectId);
     }
 
+    /// <summary>
+    /// Another window changed the templates: the list is read again and the selection kept without
+    /// replacing the text being edited.
+    /// </summary>
     private void RepositoryOnTemplatesChanged(object sender, EventArgs e)
     {
         Guid? selectedId = SelectedTemplate?.Id;
-        ThreadingHelper.InvokeIfRequired(() =>
-        {
-            Templates = new ObservableCollection<ScriptTemplate>(_repository.Templates);
-            _selectedTemplate = selectedId == null ? null : Templates.FirstOrDefault(x => x.Id == selectedId);
-            RaisePropertyChanged(() => SelectedTemplate);
-        });
+        Templates = new ObservableCollection<ScriptTemplate>(_repository.Templates);
+        _selectedTemplate = selectedId == null ? null : Templates.FirstOrDefault(x => x.Id == selectedId);
+        RaisePropertyChanged(() => SelectedTemplate);
     }
 
     public override void Cleanup()
