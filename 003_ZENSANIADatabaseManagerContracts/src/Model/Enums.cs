@@ -300,12 +300,10 @@ namespace ZENSANIA.DatabaseManager.Contracts.Model
         [EnumMember]
         [Description("None")]
         None = 0,
-        NoCompression = None,
 
         [EnumMember]
         [Description("SQL Server Compression")]
         Backup = 1,
-        BackupCompression = Backup,
 
         [EnumMember]
         [Description("Password protected Zip")]

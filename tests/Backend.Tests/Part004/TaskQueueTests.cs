@@ -1,6 +1,7 @@
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using Microsoft.Extensions.DependencyInjection;
 using ZENSANIA.DatabaseManager.Contracts.Interface;
 using ZENSANIA.DatabaseManager.Contracts.Model;
 using ZENSANIA.DatabaseManager.Contracts.Model.Tasks;
@@ -12,8 +13,8 @@ using ZENSANIA.SerializeHelper.Serializers;
 namespace Backend.Tests.Part004
 {
     /// <summary>
-    /// The task queue of the back end, with tasks that need no SQL Server (zip archives) and one that
-    /// needs an unreachable one.
+    /// The task queue of the back end, with tasks that need no SQL Server (zip archives) and tasks on
+    /// a server that can't be reached.
     /// </summary>
     public class TaskQueueTests : IDisposable
     {
@@ -35,7 +36,7 @@ namespace Backend.Tests.Part004
             TaskDescription = "Archive " + Path.GetFileName(zipPath)
         };
 
-        private static void WaitForFinished(DatabaseManagerService service, int count)
+        private static void WaitForFinished(IDatabaseManagerService service, int count)
         {
             var until = DateTime.Now.AddSeconds(20);
             while ((service.FinishedTasks.Count < count || service.ActiveTask != null) && DateTime.Now < until)
@@ -49,7 +50,8 @@ namespace Backend.Tests.Part004
         [Fact]
         public void Queued_tasks_run_one_at_a_time_and_the_status_shows_them_finished()
         {
-            var service = new DatabaseManagerService(new FileDirectoryService());
+            // As the app gets it: the back end registered in a service collection.
+            var service = new ServiceCollection().AddDatabaseManagerBackend().BuildServiceProvider().GetRequiredService<IDatabaseManagerService>();
             var first = WriteFile("a.bak", 300_000);
             var second = WriteFile("b.bak", 1000);
 
@@ -63,7 +65,10 @@ namespace Backend.Tests.Part004
             Assert.All(finished, t => Assert.Equal(TaskState.Completed, t.TaskState));
             Assert.All(finished, t => Assert.Contains("Compressing finished", t.TaskLog));
             Assert.Equal(100, finished[0].PercentCompleted);
-            Assert.Equal(2, ZipFile.OpenRead(Path.Combine(_folder, "three.zip")).Entries.Count);
+            using (var zip = ZipFile.OpenRead(Path.Combine(_folder, "three.zip")))
+            {
+                Assert.Equal(2, zip.Entries.Count);
+            }
 
             Assert.True(service.GetServerStatus(out var bytes).Successful);
             var status = BinarySerializer.Deserialize<ConfigurationWorkerStatus>(bytes, BinarySerializeMethod.MessagePackLz4).Value;
@@ -94,7 +99,7 @@ namespace Backend.Tests.Part004
         }
 
         [Fact]
-        public void A_task_on_an_unreachable_server_fails_and_the_queue_goes_on()
+        public void Tasks_on_a_server_that_drops_the_connection_fail_and_the_queue_goes_on()
         {
             using var server = new TestServer();
             var service = new DatabaseManagerService(new FileDirectoryService());

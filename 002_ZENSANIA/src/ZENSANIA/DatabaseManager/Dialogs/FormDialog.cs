@@ -103,7 +103,7 @@ namespace ZENSANIA.DatabaseManager.Dialogs
                 ElementWidth = width ?? ElementsWidth ?? 200,
                 ElementHint = hint,
                 EnableClearValue = enableClearValue,
-                ItemSource = System.Enum.GetValues<T>().Select(value => (object)value).ToList(),
+                ItemSource = System.Enum.GetValues<T>().Distinct().Select(value => (object)value).ToList(),
                 SelectedItem = selectedItem,
                 IsFlowBreak = isFlowBreak
             };

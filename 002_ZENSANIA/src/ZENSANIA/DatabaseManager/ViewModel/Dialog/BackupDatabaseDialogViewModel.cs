@@ -42,7 +42,7 @@ public class BackupDatabaseDialogViewModel : ViewModelBase
     private ExcludeStringType _excludeStringType = ExcludeStringType.DefaultExcludes;
 
     public List<ExcludeStringType> ExcludeStringTypes => Enum.GetValues<ExcludeStringType>().ToList();
-    public List<NotificationType> NotificationTypes => Enum.GetValues<NotificationType>().ToList();
+    public List<NotificationType> NotificationTypes => Enum.GetValues<NotificationType>().Distinct().ToList();
 
     public SQLServerConnection SqlServerConnection
     {
@@ -309,7 +309,7 @@ public class BackupDatabaseDialogViewModel : ViewModelBase
     public BackupDatabaseDialogViewModel(string[] databaseNames, SQLServerConnection sqlServerConnection,
         DestinationPath backupPath, DestinationPath tempPath, bool isExpressBackup)
     {
-        BackupCompressions = Enum.GetValues(typeof(BackupCompressionType)).Cast<BackupCompressionType>().ToList();
+        BackupCompressions = Enum.GetValues(typeof(BackupCompressionType)).Cast<BackupCompressionType>().Distinct().ToList();
         // Express backups must be compressed, so the None option is removed before the default
         // selection is made below.
         if (isExpressBackup) BackupCompressions.Remove(BackupCompressionType.None);
