@@ -72,6 +72,18 @@ public partial class Settings : ObservableObject
 
     [ObservableProperty]
     private bool _isExportG2ExcelTemplatesEnabled = true;
+
+    /// <summary>
+    /// A loaded settings file hands in a dictionary with the default comparer; the keys stay case
+    /// insensitive like the workbench paths they stand for.
+    /// </summary>
+    partial void OnWorkbenchLocationsChanged(Dictionary<string, WorkbenchLocationSettings> value)
+    {
+        if (value is not null && value.Comparer != StringComparer.OrdinalIgnoreCase)
+        {
+            WorkbenchLocations = new Dictionary<string, WorkbenchLocationSettings>(value, StringComparer.OrdinalIgnoreCase);
+        }
+    }
 }
 
 /// <summary>

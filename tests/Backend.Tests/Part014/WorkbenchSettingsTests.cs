@@ -42,7 +42,9 @@ public class WorkbenchSettingsTests
         Assert.True(settings.Save().Successful);
         settings.Dispose();
 
-        var restarted = CreateViewModel(Load(settingsFolder));
+        var reloaded = Load(settingsFolder);
+        Assert.True(reloaded.Current.WorkbenchLocations.ContainsKey(first.ToUpperInvariant()));
+        var restarted = CreateViewModel(reloaded);
         Assert.Equal(first, restarted.WorkbenchRepositoryPath);
         Assert.Equal([first, second], restarted.WorkbenchRepositoryHistory);
         Assert.Equal("Server=first;Database=G3", restarted.G3DatabaseConnectionString);
