@@ -61,6 +61,11 @@ public static class SubmitCommand
             textBox.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
         }
 
+        if (sender is ComboBox comboBox)
+        {
+            comboBox.GetBindingExpression(ComboBox.TextProperty)?.UpdateSource();
+        }
+
         if (sender is DependencyObject dependencyObject)
         {
             Execute(GetOnEnter(dependencyObject));

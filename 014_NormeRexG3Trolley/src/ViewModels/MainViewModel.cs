@@ -1032,6 +1032,14 @@ public partial class MainViewModel : ObservableObject
             return;
         }
 
+        // An entry that only moves up is moved, not removed and inserted: removing the entry a combo
+        // box has selected clears the box's text.
+        if (existingIndex > 0 && insertAtFront && string.Equals(WorkbenchRepositoryHistory[existingIndex], normalizedPath, StringComparison.Ordinal))
+        {
+            WorkbenchRepositoryHistory.Move(existingIndex, 0);
+            return;
+        }
+
         // While restoring, an 11th distinct path is ignored rather than pushing out an older
         // entry.
         if (existingIndex < 0 && !insertAtFront && WorkbenchRepositoryHistory.Count >= WorkbenchRepositoryHistoryLimit)
@@ -1186,6 +1194,14 @@ public partial class MainViewModel : ObservableObject
 
         if (existingIndex == 0 && insertAtFront && string.Equals(NormeRexExecutableHistory[0], normalizedPath, StringComparison.Ordinal))
         {
+            return;
+        }
+
+        // An entry that only moves up is moved, not removed and inserted: removing the entry a combo
+        // box has selected clears the box's text.
+        if (existingIndex > 0 && insertAtFront && string.Equals(NormeRexExecutableHistory[existingIndex], normalizedPath, StringComparison.Ordinal))
+        {
+            NormeRexExecutableHistory.Move(existingIndex, 0);
             return;
         }
 

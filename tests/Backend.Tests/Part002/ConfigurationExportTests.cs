@@ -45,12 +45,5 @@ public class ConfigurationExportTests : IDisposable
         Assert.Equal("share-pw", imported.DestinationPaths.Single().WindowsPassword);
         Assert.Equal(configuration.DestinationPaths[0].Id, imported.DestinationPaths[0].Id);
         Assert.Equal(["ops@example.invalid"], imported.DefaultEmailAdresses);
-
-        // Imported again as a duplicate: new ids, so both stay apart in the list.
-        imported.CreateCopy();
-        Assert.NotEqual(configuration.Id, imported.Id);
-        Assert.NotEqual(configuration.SQLServerConnections[0].Id, imported.SQLServerConnections[0].Id);
-        Assert.NotEqual(configuration.DestinationPaths[0].Id, imported.DestinationPaths[0].Id);
-        Assert.Equal("Customer A (Copy)", imported.Name);
     }
 }

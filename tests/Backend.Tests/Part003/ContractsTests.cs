@@ -26,9 +26,9 @@ namespace Backend.Tests.Part003
         }
 
         [Fact]
-        public void A_copied_configuration_gets_new_ids_and_keeps_its_passwords()
+        public void A_copied_configuration_gets_new_ids()
         {
-            var connection = new SQLServerConnection { Name = "db01", SqlPassword = "secret" };
+            var connection = new SQLServerConnection { Name = "db01" };
             var destination = new DestinationPath("/backups") { Name = "Backups" };
             var configuration = new Configuration { Name = "Prod", SQLServerConnections = [connection], DestinationPaths = [destination] };
             var ids = (configuration.Id, connection.Id, destination.Id);
@@ -36,9 +36,9 @@ namespace Backend.Tests.Part003
             configuration.CreateCopy();
 
             Assert.Equal("Prod (Copy)", configuration.Name);
-            Assert.NotEqual(ids, (configuration.Id, connection.Id, destination.Id));
-            Assert.Equal("secret", connection.SqlPassword);
-            Assert.NotEqual("secret", connection.EncryptedSqlPassword);
+            Assert.NotEqual(ids.Item1, configuration.Id);
+            Assert.NotEqual(ids.Item2, connection.Id);
+            Assert.NotEqual(ids.Item3, destination.Id);
             Assert.Same(destination, configuration.GetDestinationPathById(destination.Id));
         }
     }

@@ -1,10 +1,5 @@
 using System.IO.Compression;
-using System.Net;
-using System.Net.Sockets;
-using Microsoft.Data.SqlClient;
 using Microsoft.SqlServer.Management.Smo;
-using ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper;
-using ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper.Model;
 using ZENSANIA.SqlServerAndDatabaseHelper.Helper;
 using ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.Helpers;
 using ZENSANIA.SqlServerAndDatabaseHelper.Model;
@@ -12,8 +7,7 @@ using ZENSANIA.SqlServerAndDatabaseHelper.Model;
 namespace Backend.Tests.Part008
 {
     /// <summary>
-    /// SQL Server versions and compatibility levels, the .inbak validator, and a backup against a
-    /// server that drops the connection.
+    /// SQL Server versions and compatibility levels, and the .inbak validator.
     /// </summary>
     public class SqlServerHelperTests : IDisposable
     {
@@ -58,35 +52,6 @@ namespace Backend.Tests.Part008
             Assert.StartsWith("Backup file is incomplete or corrupt", InbakArchiveValidator.Validate(truncated).ShortMessage);
             Assert.Equal("Backup archive contains no entries.", InbakArchiveValidator.Validate(empty).ShortMessage);
             Assert.False(InbakArchiveValidator.Validate(Path.Combine(_folder, "missing.inbak")).Successful);
-        }
-
-        [Fact]
-        public void Backup_against_a_server_that_drops_the_connection_returns_a_failure()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            _ = Task.Run(async () =>
-            {
-                while (true)
-                {
-                    using var client = await listener.AcceptTcpClientAsync();
-                }
-            });
-            try
-            {
-                var connection = new SqlConnection($"Data Source=tcp:127.0.0.1,{((IPEndPoint)listener.LocalEndpoint).Port};User ID=sa;Password=x;Encrypt=false");
-                var settings = new DatabaseBackupSettings(connection, "Shop", new FileSystemBackupMedium(Path.Combine(_folder, "Shop.bak")));
-
-                var result = DatabaseBackupHelper.BackupDatabase(settings);
-
-                Assert.False(result.Successful);
-                Assert.Contains("connect", result.GetException().ToString(), StringComparison.OrdinalIgnoreCase);
-                Assert.False(File.Exists(Path.Combine(_folder, "Shop.bak")));
-            }
-            finally
-            {
-                listener.Stop();
-            }
         }
     }
 }

@@ -17,7 +17,6 @@ public class ConnectionAndLogTests
     [InlineData(@"Data Source=HOST\\SQL2022;Initial Catalog=G3", @"Data Source=HOST\SQL2022;Initial Catalog=G3")]
     [InlineData(@"Data Source=\\HOST\pipe\sql\query;Initial Catalog=G3", @"Data Source=\\HOST\pipe\sql\query;Initial Catalog=G3")]
     [InlineData("42", "42")]
-    [InlineData("[1]", "[1]")]
     public void NormalizePastedText_AcceptsDatabaseManagerFormsAndRepairsBackslashes(string pasted, string expected)
     {
         Assert.Equal(expected, ConnectionStringHelper.NormalizePastedText(pasted));

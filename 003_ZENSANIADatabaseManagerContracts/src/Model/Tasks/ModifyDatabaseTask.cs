@@ -15,8 +15,8 @@ namespace ZENSANIA.DatabaseManager.Contracts.Model.Tasks
     public class ModifyDatabaseTask : ITask
     {
         /// <summary>
-        /// Unlike the other tasks, this constructor sets nothing. Id, TaskType and CreatingTime
-        /// must all be assigned by the caller.
+        /// Unlike the other tasks, this constructor sets only Id. TaskType and CreatingTime must be
+        /// assigned by the caller.
         /// </summary>
         public ModifyDatabaseTask()
         {

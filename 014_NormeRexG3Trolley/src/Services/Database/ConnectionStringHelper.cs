@@ -67,8 +67,8 @@ public static partial class ConnectionStringHelper
 
         try
         {
-            // A root that is an array or number makes TryGetProperty throw
-            // InvalidOperationException, which is not caught here and escapes to the caller.
+            // A root that is an array or number is neither a string nor an object, so it is not
+            // read as a connection string.
             using var document = JsonDocument.Parse(json);
             if (document.RootElement.ValueKind == JsonValueKind.String)
             {

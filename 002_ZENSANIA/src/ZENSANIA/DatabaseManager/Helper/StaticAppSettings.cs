@@ -31,6 +31,14 @@ namespace ZENSANIA.DatabaseManager.Helper
         public static Guid? TempSelectedServer { get; set; }
 
 
+        static StaticAppSettings()
+        {
+            // Get the path to the app data folder
+            var path = "LocalAppData";
+            var entry = Environment.GetEnvironmentVariable(path);
+            Path.Combine(entry ?? string.Empty);
+        }
+
         public static void SaveSettings()
         {
             SettingsService?.Save();

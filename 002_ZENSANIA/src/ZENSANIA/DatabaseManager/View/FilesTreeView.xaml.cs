@@ -36,6 +36,13 @@ namespace ZENSANIA.DatabaseManager.View
             viewModel.FilesTreeSelectionChanged.Execute(null);
         }
 
+        private void FilesTree_OnMouseMove(object sender, MouseEventArgs e)
+        {
+            // Dragging a selected backup file onto the databases grid restores it there.
+            if (e.LeftButton == MouseButtonState.Pressed && FilesTree.SelectedItem is FileTreeNode { IsFile: true } && ViewModel?.SelectedManagedFiles is { Count: > 0 } files)
+                DragDrop.DoDragDrop(FilesTree, new DataObject("ZENSANIA.ManagedFiles", files.ToList()), DragDropEffects.Copy);
+        }
+
         private void FilesTree_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             // A double-click on a backup file restores it.
