@@ -107,7 +107,7 @@ namespace ZENSANIA.WebCommunicationHelper
 
             if (!operationResult.Successful)
             {
-                response.OperationResult = new OperationResult("Could not create HTTP Client");
+                response.OperationResult = new OperationResult(false, "Could not create HTTP Client");
                 return response;
             }
 

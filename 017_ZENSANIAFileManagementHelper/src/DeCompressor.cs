@@ -28,10 +28,10 @@ namespace ZENSANIA.FileManagementHelper
                 return new OperationResult();
             }
 
-            // Known but unsupported formats get a result carrying a message, anything else an
-            // explicit failure; no exception is thrown for either.
+            // Known but unsupported formats fail with a message naming the extension, anything
+            // else with a general one; no exception is thrown for either.
             return extension.EqualsAny(".7zip", ".7z", ".rar", ".tar.GZip", ".GZip", "LZip")
-                ? new OperationResult($"Extension {extension} is not supported yet!")
+                ? new OperationResult(false, $"Extension {extension} is not supported yet!")
                 : new OperationResult(false, "File not supported");
         }
 

@@ -43,13 +43,15 @@ public class RestoreOperation
             var stopwatch = new Stopwatch();
             stopwatch.Start();
 
-            var operationResult = DatabaseBackupHelper.RestoreDatabase(new DatabaseRestoreSettings(sqlConnection, _currentTask.DatabaseName,
+            // The helper renames the database in these settings when it exists and overwriting is off.
+            var restoreSettings = new DatabaseRestoreSettings(sqlConnection, _currentTask.DatabaseName,
                 CreateBackupMedium(_currentTask))
             {
                 OverwriteExisting = _currentTask.OverwriteExisting,
                 PathToDifferentDrive = _currentTask.PathToDifferentDrive,
                 PathToDiffrentDatabaseLocation = _currentTask.PathToDiffrentDatabaseLocation
-            }, new OperationProgressSettings
+            };
+            var operationResult = DatabaseBackupHelper.RestoreDatabase(restoreSettings, new OperationProgressSettings
             {
                 OnProgress = i => { _currentTask.PercentCompleted = i; },
                 OnLog = entry => { entry.WriteToRuntime(SqlWorker); },
@@ -64,7 +66,7 @@ public class RestoreOperation
                 return operationResult;
 
 
-            ExecuteAfterRestoreOptions(sqlConnection);
+            ExecuteAfterRestoreOptions(sqlConnection, restoreSettings.DatabaseName);
 
             SqlWorker.WriteLogLine($"Job finished in {stopwatch.Elapsed:g}");
             return new OperationResult();
@@ -89,7 +91,7 @@ public class RestoreOperation
 
         if (_currentTask.BackupFile.FileExtension == ".zip")
         {
-            backupMedium = new ArchiveBackupMedium(currentTask.BackupFile.FullPath);
+            backupMedium = new ArchiveBackupMedium(currentTask.BackupFile.FullPath) { Password = currentTask.ArchivePassword };
         }
 
         else if (_currentTask.BackupFile.IsNetworkPath)
@@ -127,7 +129,7 @@ public class RestoreOperation
         return backupMedium;
     }
 
-    private void ExecuteAfterRestoreOptions(SqlConnection sqlConnection)
+    private void ExecuteAfterRestoreOptions(SqlConnection sqlConnection, string databaseName)
     {
         // Any other CreateUser value adds no login and changes no ownership.
         switch (_currentTask.CreateUser)
@@ -140,7 +142,7 @@ public class RestoreOperation
                     entry.WriteToRuntime(SqlWorker);
                 });
 
-                ServerSqlHelper.SetOwnerForDatabase(sqlConnection, _currentTask.DatabaseName, UserName, false, entry =>
+                ServerSqlHelper.SetOwnerForDatabase(sqlConnection, databaseName, UserName, false, entry =>
                 {
                     entry.WriteToRuntime(SqlWorker);
                 });
@@ -152,7 +154,7 @@ public class RestoreOperation
                     entry.WriteToRuntime(SqlWorker);
                 });
 
-                ServerSqlHelper.SetOwnerForDatabase(sqlConnection, _currentTask.DatabaseName, UserName, true, entry =>
+                ServerSqlHelper.SetOwnerForDatabase(sqlConnection, databaseName, UserName, true, entry =>
                 {
                     entry.WriteToRuntime(SqlWorker);
                 });

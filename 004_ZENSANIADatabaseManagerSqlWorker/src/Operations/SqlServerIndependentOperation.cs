@@ -240,6 +240,13 @@ public class SqlServerIndependentRestoreOperation
         {
             return result;
         }
+        // The login option of the restore dialog, as after a regular restore (RestoreOperation).
+        if (_currentTask.CreateUser != Contracts.Model.ZensaniaUserCreationType.None)
+        {
+            SqlServerAndDatabaseHelper.Helper.SqlHelper.CreateUserOnServer(connection, "ZENSANIA", "PASSWORD_PLACEHOLDER", false, entry => entry.WriteToRuntime(SqlWorker));
+            SqlServerAndDatabaseHelper.Helper.SqlHelper.SetOwnerForDatabase(connection, restoreSettings.DatabaseName, "ZENSANIA",
+                _currentTask.CreateUser == Contracts.Model.ZensaniaUserCreationType.CreateAndSetAsOwner, entry => entry.WriteToRuntime(SqlWorker));
+        }
         return new OperationResult();
     }
 }

@@ -88,10 +88,10 @@ public partial class AnalyzeHelper
     /// <returns>Operation-Ergebnis mit Erfolgsstatus und möglichen Fehlermeldungen</returns>
     private ZENSANIA.DataTransfer.DTO.Common.OperationResult AnalyzeLogins()
     {
-        // Iterate through all users in the database
+        // Iterate through all users that GetAllUsers reported (the empty id is left out there too)
         try
         {
-            foreach (var user in _entity.SYS_BENUTZER.Include(x => x.SYS_BENUTZER_LOGINs).AsQueryable())
+            foreach (var user in _entity.SYS_BENUTZER.Where(x => x.SYS_BENUTZER_ID != Guid.Empty).Include(x => x.SYS_BENUTZER_LOGINs).AsQueryable())
             {
                 var logins = user.SYS_BENUTZER_LOGINs;
                 if (logins == null) continue;

@@ -140,6 +140,28 @@ namespace Backend.Tests.Part004
             Assert.False(string.IsNullOrWhiteSpace(backup.TaskLog));
             Assert.Equal(TaskState.Completed, service.FinishedTasks.Single(t => t is ArchiveInZipTask).TaskState);
         }
+
+        [Fact]
+        public void A_password_zip_is_opened_with_the_task_password_before_the_restore_asks_the_server()
+        {
+            using var server = new TestServer();
+            var service = new DatabaseManagerService(new FileDirectoryService());
+            var zip = Path.Combine(_folder, "Shop.zip");
+            var settings = new ZENSANIA.FileManagementHelper.Model.CompressorSettings { ArchivePassword = "secret" };
+            Assert.True(ZENSANIA.FileManagementHelper.Compressor.CompressToZipfile(
+                [new ZENSANIA.FileManagementHelper.Model.FileToCompress { FilePath = WriteFile("Shop.bak", 1000) }], zip, settings).Successful);
+            var task = new RestoreDatabaseTask
+            {
+                ServerSetting = server.Dropping(), DatabaseName = "Shop", BackupFile = new DestinationPath(zip), ArchivePassword = "secret",
+                TempPath = new DestinationPath(Path.Combine(_folder, "temp"))
+            };
+
+            service.AddRestoreTask(task);
+            WaitForFinished(service, 1);
+
+            Assert.Equal(TaskState.Error, task.TaskState);
+            Assert.Contains("Found backupfile (Shop.bak)", task.TaskLog);
+        }
     }
 
     /// <summary>

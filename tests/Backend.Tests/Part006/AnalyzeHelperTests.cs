@@ -45,7 +45,11 @@ namespace Backend.Tests.Part006
             ctx.STAMM_BASE.Add(new STAMM_BASE { STAMM_BASE_ID = Guid.NewGuid(), REC_USER = _bob.SYS_BENUTZER_ID, REC_DATE = new(2024, 11, 1, 9, 0, 0), CHG_USER = _bob.SYS_BENUTZER_ID, CHG_DATE = new(2024, 11, 1, 9, 0, 0) });
             ctx.KONFIG_PROJEKT.Add(new KONFIG_PROJEKT { KONFIG_PROJEKT_ID = Guid.NewGuid(), CHG_USER = _alice.SYS_BENUTZER_ID, CHG_DATE = new(2025, 4, 2, 9, 0, 0), REC_DATE = new(2020, 1, 1) });
             ctx.KONFIG_PROJEKT.Add(new KONFIG_PROJEKT { KONFIG_PROJEKT_ID = Guid.NewGuid(), CHG_USER = _alice.SYS_BENUTZER_ID, CHG_DATE = new(2025, 4, 2, 17, 0, 0), REC_DATE = new(2020, 1, 1) });
+            // The built-in user has the empty id, which the report leaves out, and logins of its own.
+            var system = AddUser(ctx, "system", 0, null, new DateTime(2025, 6, 1, 8, 0, 0));
             ctx.SaveChanges();
+            ctx.Database.ExecuteSqlRaw("PRAGMA foreign_keys = OFF; UPDATE SYS_BENUTZER_LOGIN SET SYS_BENUTZER_ID = {0} WHERE SYS_BENUTZER_ID = {1}; UPDATE SYS_BENUTZER SET SYS_BENUTZER_ID = {0} WHERE SYS_BENUTZER_ID = {1}; PRAGMA foreign_keys = ON;",
+                Guid.Empty.ToString().ToUpperInvariant(), system.SYS_BENUTZER_ID.ToString().ToUpperInvariant());
         }
 
         public void Dispose()

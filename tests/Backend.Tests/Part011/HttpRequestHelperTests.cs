@@ -89,6 +89,8 @@ namespace Backend.Tests.Part011
 
             var invalid = HttpRequestHelper.PerformPostRequest(new HttpRequestData("ftp://127.0.0.1/x"));
             Assert.False(invalid.OperationResult.Successful);
+            // A client that can't be made (zero timeout) sends nothing and fails.
+            Assert.False(HttpRequestHelper.PerformGetRequest(new HttpRequestData(_baseUrl) { Timeout = 0 }).OperationResult.Successful);
         }
     }
 }

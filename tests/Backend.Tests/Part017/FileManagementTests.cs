@@ -72,6 +72,8 @@ namespace Backend.Tests.Part017
             });
 
             Assert.Equal(new[] { Path.Combine(target, "restore", "2024", "a.bak") }, Directory.GetFiles(target, "*", SearchOption.AllDirectories));
+            // A known archive format that is not unpacked fails instead of passing as done.
+            Assert.False(DeCompressor.DecompressFile(Write("c.rar", "r"), target, new DeCompressorSettings()).Successful);
         }
 
         [Fact]

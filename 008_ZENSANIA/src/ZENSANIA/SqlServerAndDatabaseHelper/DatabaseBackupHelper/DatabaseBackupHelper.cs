@@ -415,7 +415,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.DatabaseBackupHelper
             try
             {
                 LogEntryHelpers.Log(onLog, LogEntry.LogType.Subject, "Compressing backup file");
-                var backupFile = $"{(backupLocation.Path.AddSlash())}{backupLocation.FileName}";
+                var backupFile = Path.Combine(backupLocation.Path, backupLocation.FileName);
                 var currentArchivePath = archiveBackupMedium.ArchivePath;
 
                 // when selected, overwrite existing backup file

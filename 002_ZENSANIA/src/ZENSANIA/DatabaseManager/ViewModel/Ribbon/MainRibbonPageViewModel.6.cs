@@ -176,8 +176,11 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
 					taskToAdd.DestinationPath.FileExtension = ".zip";
 					taskToAdd.FilesToArchive = new List<ManagedFile> { file };
                     // taskToAdd is reused and changed on every pass, so each queued task gets its
-                    // own deep copy of the values set in this pass.
-                    fileHandlerClient.AddArchiveTask(taskToAdd.DeepClone());
+                    // own deep copy of the values set in this pass, with its own Id (the status
+                    // refreshes go by the Id of the last finished task).
+                    var archiveTask = taskToAdd.DeepClone();
+                    archiveTask.Id = Guid.NewGuid();
+                    fileHandlerClient.AddArchiveTask(archiveTask);
 				}
 			}
 			else
