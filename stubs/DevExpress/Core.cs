@@ -30,44 +30,6 @@ namespace DevExpress.Xpf.Core
     }
 
     /// <summary>
-    ///     Window splash screens derive from.
-    /// </summary>
-    public class SplashScreenWindow : Window
-    {
-        /// <summary>
-        ///     A borderless, centred window.
-        /// </summary>
-        public SplashScreenWindow()
-        {
-            WindowStyle = WindowStyle.None;
-            ResizeMode = ResizeMode.NoResize;
-            SizeToContent = SizeToContent.WidthAndHeight;
-            WindowStartupLocation = WindowStartupLocation.CenterScreen;
-        }
-    }
-
-    /// <summary>
-    ///     Members a splash screen offers to its manager.
-    /// </summary>
-    public interface ISplashScreen
-    {
-        /// <summary>
-        ///     Show a progress value.
-        /// </summary>
-        void Progress(double value);
-
-        /// <summary>
-        ///     Close the splash screen.
-        /// </summary>
-        void CloseSplashScreen();
-
-        /// <summary>
-        ///     Switch between indeterminate and value progress.
-        /// </summary>
-        void SetProgressState(bool isIndeterminate);
-    }
-
-    /// <summary>
     ///     The standard buttons of a <see cref="DXDialog"/>.
     /// </summary>
     public enum DialogButtons

@@ -1,6 +1,6 @@
 // Stand-in for DevExpress.Xpf.Grid (DevExpress is not served on NuGet): the grid derives from the WPF DataGrid,
 // its columns from DataGridTemplateColumn; grouping and custom sorting go through the grid's collection view.
-// Tree list types for 002. Only the members that 005 and 002 call.
+// Only the members that 005 and 002 call.
 using System.Collections;
 using System.ComponentModel;
 using System.Windows;
@@ -273,7 +273,6 @@ namespace DevExpress.Xpf.Grid
     public class GridControl : DataGrid
     {
         private DataViewBase _view;
-        private readonly HashSet<int> _expandedGroups = new();
 
         /// <summary>
         ///     A grid with a table view.
@@ -359,14 +358,10 @@ namespace DevExpress.Xpf.Grid
         }
 
         /// <summary>
-        ///     Expand a group row.
+        ///     Expand a group row (the stand-in shows every group expanded).
         /// </summary>
         public void ExpandGroupRow(int rowHandle)
         {
-            if (rowHandle < 0)
-            {
-                _expandedGroups.Add(rowHandle);
-            }
         }
 
         /// <summary>
@@ -378,42 +373,11 @@ namespace DevExpress.Xpf.Grid
             return list != null && listSourceRowIndex >= 0 && listSourceRowIndex < list.Count ? list[listSourceRowIndex] : null;
         }
 
-        /// <summary>
-        ///     The value of a field in a row.
-        /// </summary>
-        public object GetCellValue(int rowHandle, string fieldName)
-        {
-            var row = GetRowByListIndex(rowHandle);
-            return row?.GetType().GetProperty(fieldName)?.GetValue(row);
-        }
-
-        /// <summary>
-        ///     The handles of the selected rows.
-        /// </summary>
-        public int[] GetSelectedRowHandles()
-        {
-            var list = base.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
-            return SelectedItems.Cast<object>().Select(x => list.IndexOf(x)).Where(x => x >= 0).ToArray();
-        }
-
-        /// <summary>
-        ///     Select a row.
-        /// </summary>
-        public void SelectItem(int rowHandle)
-        {
-            var row = GetRowByListIndex(rowHandle);
-            if (row != null && !SelectedItems.Contains(row))
-            {
-                SelectedItems.Add(row);
-            }
-        }
-
         /// <inheritdoc />
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
             base.OnItemsSourceChanged(oldValue, newValue);
             ApplyGroupingAndSorting();
-            (View as TreeListView)?.BuildNodes(newValue);
         }
 
         /// <inheritdoc />
@@ -506,167 +470,6 @@ namespace DevExpress.Xpf.Grid
 
                 return 0;
             }
-        }
-    }
-
-    /// <summary>
-    ///     A node of a <see cref="TreeListView"/>.
-    /// </summary>
-    public class TreeListNode
-    {
-        /// <summary>
-        ///     The row of the node.
-        /// </summary>
-        public object Content { get; internal set; }
-
-        /// <summary>
-        ///     The handle (data source index) of the node's row.
-        /// </summary>
-        public int RowHandle { get; internal set; }
-
-        /// <summary>
-        ///     Whether the node's children are shown.
-        /// </summary>
-        public bool IsExpanded { get; set; }
-
-        /// <summary>
-        ///     The child nodes.
-        /// </summary>
-        public List<TreeListNode> Nodes { get; } = new();
-    }
-
-    /// <summary>
-    ///     Row data handed to a <see cref="TreeListNodeImageSelector"/>.
-    /// </summary>
-    public class TreeListRowData
-    {
-        /// <summary>
-        ///     The row.
-        /// </summary>
-        public object Row { get; set; }
-
-        /// <summary>
-        ///     Whether the row's node is expanded.
-        /// </summary>
-        public bool IsExpanded { get; set; }
-    }
-
-    /// <summary>
-    ///     Picks the image of a tree list node.
-    /// </summary>
-    public abstract class TreeListNodeImageSelector
-    {
-        /// <summary>
-        ///     The image for a row.
-        /// </summary>
-        public abstract System.Windows.Media.ImageSource Select(TreeListRowData rowData);
-    }
-
-    /// <summary>
-    ///     Tree view of a grid: one node per row of the data source, identified by <see cref="KeyFieldName"/>.
-    /// </summary>
-    public class TreeListView : DataViewBase
-    {
-        /// <summary>
-        ///     The root nodes.
-        /// </summary>
-        public List<TreeListNode> Nodes { get; } = new();
-
-        /// <summary>
-        ///     The row property that identifies a row.
-        /// </summary>
-        public string KeyFieldName { get; set; }
-
-        /// <summary>
-        ///     Collapse every node.
-        /// </summary>
-        public void CollapseAllNodes()
-        {
-            var iterator = new TreeList.TreeListNodeIterator(Nodes, true);
-            while (iterator.MoveNext())
-            {
-                iterator.Current.IsExpanded = false;
-            }
-        }
-
-        /// <summary>
-        ///     The node whose row has the key value, or null.
-        /// </summary>
-        public TreeListNode GetNodeByKeyValue(object keyValue)
-        {
-            var iterator = new TreeList.TreeListNodeIterator(Nodes, true);
-            while (iterator.MoveNext())
-            {
-                var row = iterator.Current.Content;
-                if (Equals(row?.GetType().GetProperty(KeyFieldName)?.GetValue(row), keyValue))
-                {
-                    return iterator.Current;
-                }
-            }
-
-            return null;
-        }
-
-        internal void BuildNodes(IEnumerable rows)
-        {
-            Nodes.Clear();
-            var index = 0;
-            foreach (var row in rows ?? Array.Empty<object>())
-            {
-                Nodes.Add(new TreeListNode { Content = row, RowHandle = index++ });
-            }
-        }
-    }
-}
-
-namespace DevExpress.Xpf.Grid.TreeList
-{
-    /// <summary>
-    ///     Walks tree list nodes depth first.
-    /// </summary>
-    public class TreeListNodeIterator
-    {
-        private readonly Stack<TreeListNode> _pending = new();
-        private readonly bool _visitChildren;
-
-        /// <summary>
-        ///     Walk the nodes, and with <paramref name="visitChildren"/> their children too.
-        /// </summary>
-        public TreeListNodeIterator(IEnumerable<TreeListNode> nodes, bool visitChildren)
-        {
-            _visitChildren = visitChildren;
-            foreach (var node in nodes.Reverse())
-            {
-                _pending.Push(node);
-            }
-        }
-
-        /// <summary>
-        ///     The current node.
-        /// </summary>
-        public TreeListNode Current { get; private set; }
-
-        /// <summary>
-        ///     Go to the next node; false at the end.
-        /// </summary>
-        public bool MoveNext()
-        {
-            if (_pending.Count == 0)
-            {
-                Current = null;
-                return false;
-            }
-
-            Current = _pending.Pop();
-            if (_visitChildren)
-            {
-                for (var i = Current.Nodes.Count - 1; i >= 0; i--)
-                {
-                    _pending.Push(Current.Nodes[i]);
-                }
-            }
-
-            return true;
         }
     }
 }
