@@ -22,7 +22,7 @@ namespace ZENSANIA.SerializeHelper
             {
                 return new DESCryptoServiceProvider
                 {
-                    Padding = PaddingMode.None,
+                    Padding = PaddingMode.PKCS7,
                     Key = Key,
                     IV = IV
                 };
@@ -125,9 +125,11 @@ namespace ZENSANIA.SerializeHelper
                 {
                     using (var cryptoStream = new CryptoStream(memoryStream, customEncryption ?? Provider.CreateEncryptor(), CryptoStreamMode.Write))
                     {
+                        bytesToEncrypt = useCompression ? Compress(bytesToEncrypt) : bytesToEncrypt;
                         cryptoStream.Write(bytesToEncrypt, 0, bytesToEncrypt.Length);
+                        cryptoStream.FlushFinalBlock();
 
-                        encryptedBytes = useCompression ? Compress(memoryStream.ToArray()) : memoryStream.ToArray();
+                        encryptedBytes = memoryStream.ToArray();
                         return new OperationResult();
                     }
                 }

@@ -15,6 +15,12 @@ namespace ZENSANIA.SerializeHelper
     public class Serializer
     {
         /// <summary>
+        /// Turns on the BinaryFormatter (System.Runtime.Serialization.Formatters package) for the program that loads this library.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void EnableBinaryFormatter() => AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
+
+        /// <summary>
         /// Writes the object as XML to path/specificFilename (default: type name + ".xml"), UTF-8 unless an
         /// encoding is given.
         /// </summary>

@@ -6,6 +6,7 @@ namespace Backend.Tests.Part013
 {
     public class SerializerTests : IDisposable
     {
+        [Serializable]
         public class Sample
         {
             public string Name { get; set; }
@@ -60,12 +61,28 @@ namespace Backend.Tests.Part013
 
             Assert.True(new Serializer().SaveObjectToXml(_sample, folder, "x.xml").Successful);
             Assert.True(new Serializer().SaveObjectToJson(_sample, folder, "x.json").Successful);
+            Assert.True(new Serializer().SaveObjectToBinary(_sample, folder, "x.bin").Successful);
             Assert.True(new Serializer().SerializeObjectToXml(_sample, out var text).Successful);
 
             AssertSame(new Deserializer().OpenFromXml<Sample>(folder, "x.xml", out var xmlResult));
             AssertSame(new Deserializer().OpenFromJson<Sample>(folder, out var jsonResult, null, "x.json"));
+            AssertSame(new Deserializer().OpenFromBinary<Sample>(folder, out var binaryResult, null, "x.bin"));
             AssertSame(new Deserializer().OpenFromXmlString<Sample>(text, out _));
-            Assert.True(xmlResult.Successful && jsonResult.Successful);
+            Assert.True(xmlResult.Successful && jsonResult.Successful && binaryResult.Successful);
+        }
+
+        [Fact]
+        public void Crypto_helper_gives_back_bytes_and_objects()
+        {
+            var bytes = System.Text.Encoding.UTF8.GetBytes("not a multiple of eight");
+
+            Assert.True(CryptoHelper.EncryptBytes(bytes, out var encrypted).Successful);
+            Assert.True(CryptoHelper.DecryptCryptedBytes(encrypted, out var decrypted).Successful);
+            Assert.True(CryptoHelper.SerializeToCryptedBase64String(_sample, out var text).Successful);
+            Assert.True(CryptoHelper.DeserializeCryptedBase64String(text, out Sample sample).Successful);
+
+            Assert.Equal(bytes, decrypted);
+            AssertSame(sample);
         }
 
         [Fact]
