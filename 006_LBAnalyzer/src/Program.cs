@@ -53,6 +53,7 @@ namespace LBAnalyzer
                 OperationResult result = analyzeHelper.GetReport(out LbUsingReport report);
                 if(!result.Successful)
                 {
+                    ProgramVariables.Logger.Error(result.ExceptionDto?.Message);
                     ProgramVariables.Logger.Error(result.ShortMessage);
                     ProgramVariables.Logger.Error(result.DetailedMessage);
                     Environment.Exit(-1);

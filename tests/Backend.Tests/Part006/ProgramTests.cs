@@ -37,7 +37,7 @@ namespace Backend.Tests.Part006
             var (exitCode, _) = Run("-c", "Server=127.0.0.1,1;Database=LB;User Id=sa;Password=x;TrustServerCertificate=True;Connect Timeout=2", "-l", log, "-d", dir);
 
             Assert.NotEqual(0, exitCode);
-            Assert.Contains("|ERROR|", File.ReadAllText(log));
+            Assert.Contains("|ERROR|LbAnalyzer|A network-related", File.ReadAllText(log));
             Assert.Equal(new[] { log }, Directory.GetFiles(dir));
         }
 
