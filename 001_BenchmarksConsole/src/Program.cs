@@ -102,8 +102,9 @@ namespace BenchmarksConsole
         private static void PasingArgsError(IEnumerable<CommandLine.Error> obj)
         {
             var errors = obj.ToList();
-            // No options were parsed: any parse error, and a help or version request, stops the run.
-            _stop = true;
+            // Any parse error stops the run.
+            if (errors.Any(x => x.Tag != ErrorType.HelpRequestedError || x.Tag != ErrorType.HelpVerbRequestedError))
+                _stop = true;
 
             foreach (var e in errors)
             {

@@ -61,7 +61,7 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
 
             var _log = testSettings?.OnLog;
 
-            _log?.Invoke(new LogEntry(LogType.Info, "Starting Compression Tests"));
+            _log?.Invoke(new LogEntry(LogType.Information, "Starting Compression Tests"));
             // The stopwatch is already running from StartNew, so this call has no effect, and the
             // measured duration also includes the start log call.
             watch.Start();
@@ -107,7 +107,7 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
         {
             var subTestDescription = SubTests.First(x => x.Enum == 0);
             
-            log?.Invoke(new LogEntry(LogType.Info, "Testing GZip compression performance..."));
+            log?.Invoke(new LogEntry(LogType.Information, "Testing GZip compression performance..."));
             
             // The data is generated with the same fixed seed in every sub-test, so all three
             // algorithms compress identical input and their ratios are comparable. Generation
@@ -167,7 +167,7 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
                 Duration = stopwatch.Elapsed
             });
 
-            log?.Invoke(new LogEntry(LogType.Info, 
+            log?.Invoke(new LogEntry(LogType.Information, 
                 $"GZip: {mbPerSecond:F1} MB/s, compression ratio: {compressionRatio:F3} " +
                 $"({testData.Length:N0} → {compressedData.Length:N0} bytes)"));
         }
@@ -176,7 +176,7 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
         {
             var subTestDescription = SubTests.First(x => x.Enum == 1);
             
-            log?.Invoke(new LogEntry(LogType.Info, "Testing Deflate compression performance..."));
+            log?.Invoke(new LogEntry(LogType.Information, "Testing Deflate compression performance..."));
             
             var testData = GenerateTestData();
             
@@ -226,7 +226,7 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
                 Duration = stopwatch.Elapsed
             });
 
-            log?.Invoke(new LogEntry(LogType.Info, 
+            log?.Invoke(new LogEntry(LogType.Information, 
                 $"Deflate: {mbPerSecond:F1} MB/s, compression ratio: {compressionRatio:F3} " +
                 $"({testData.Length:N0} → {compressedData.Length:N0} bytes)"));
         }
@@ -235,7 +235,7 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
         {
             var subTestDescription = SubTests.First(x => x.Enum == 2);
             
-            log?.Invoke(new LogEntry(LogType.Info, "Testing Brotli compression performance..."));
+            log?.Invoke(new LogEntry(LogType.Information, "Testing Brotli compression performance..."));
             
             var testData = GenerateTestData();
             
@@ -285,7 +285,7 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
                 Duration = stopwatch.Elapsed
             });
 
-            log?.Invoke(new LogEntry(LogType.Info, 
+            log?.Invoke(new LogEntry(LogType.Information, 
                 $"Brotli: {mbPerSecond:F1} MB/s, compression ratio: {compressionRatio:F3} " +
                 $"({testData.Length:N0} → {compressedData.Length:N0} bytes)"));
         }

@@ -43,7 +43,7 @@ public class DiscTest : IBenchmarkTest
 		_testSettings = testSettings;
 
 		var log = testSettings.OnLog;
-		log?.Invoke(new LogEntry(LogEntry.LogType.Info, "Starting Disc Tests"));
+		log?.Invoke(new LogEntry(LogEntry.LogType.Information, "Starting Disc Tests"));
 		stopwatch.Start();
 
 
@@ -61,7 +61,7 @@ public class DiscTest : IBenchmarkTest
 	private void LargeFileTest(TestResult testResult, Action<LogEntry>? log)
 	{
 		var desc = SubTests.First(x => x.Enum == 0);
-		log?.Invoke(new LogEntry(LogEntry.LogType.Info, $"Starting to Write Large File to Disc"));
+		log?.Invoke(new LogEntry(LogEntry.LogType.Information, $"Starting to Write Large File to Disc"));
 		var watch = Stopwatch.StartNew();
 
 		var largeFilePath = Path.Combine(
@@ -81,7 +81,7 @@ public class DiscTest : IBenchmarkTest
 		});
 		watch.Reset();
 		watch.Start();
-		log?.Invoke(new LogEntry(LogEntry.LogType.Info, $"Starting to Read Large File from Disc"));
+		log?.Invoke(new LogEntry(LogEntry.LogType.Information, $"Starting to Read Large File from Disc"));
 
 		desc = SubTests.First(x => x.Enum == 1);
 		ReadFile(largeFilePath);
@@ -107,7 +107,7 @@ public class DiscTest : IBenchmarkTest
 	private void SmallFileTest(TestResult testResult, Action<LogEntry>? log)
 	{
 		var desc = SubTests.First(x => x.Enum == 2);
-		log?.Invoke(new LogEntry(LogEntry.LogType.Info, $"Starting to Write Small Files to Disc"));
+		log?.Invoke(new LogEntry(LogEntry.LogType.Information, $"Starting to Write Small Files to Disc"));
 		var watch = Stopwatch.StartNew();
 
 		var smallFilePaths = new List<string>();
@@ -136,7 +136,7 @@ public class DiscTest : IBenchmarkTest
 		});
 		watch.Reset();
 		watch.Start();
-		log?.Invoke(new LogEntry(LogEntry.LogType.Info, $"Starting to Read Small Files from Disc"));
+		log?.Invoke(new LogEntry(LogEntry.LogType.Information, $"Starting to Read Small Files from Disc"));
 
 		desc = SubTests.First(x => x.Enum == 3);
 		smallFilePaths.ForEach(ReadFile);

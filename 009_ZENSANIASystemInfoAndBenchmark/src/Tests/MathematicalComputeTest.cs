@@ -51,7 +51,7 @@ public class MathematicalComputeTest : IBenchmarkTest
         var testResult = new TestResult();
 
         var log = testSettings?.OnLog;
-        log?.Invoke(new LogEntry(LogEntry.LogType.Info, "Starting Mathematical Compute Tests"));
+        log?.Invoke(new LogEntry(LogEntry.LogType.Information, "Starting Mathematical Compute Tests"));
         stopwatch.Start();
 
         MatrixOperationsTestImplementation(testResult, log);
@@ -68,7 +68,7 @@ public class MathematicalComputeTest : IBenchmarkTest
     private void MatrixOperationsTestImplementation(TestResult testResult, Action<LogEntry>? log)
     {
         var desc = SubTests.First(x => x.Enum == 0);
-        log?.Invoke(new LogEntry(LogEntry.LogType.Info, "Testing matrix operations performance..."));
+        log?.Invoke(new LogEntry(LogEntry.LogType.Information, "Testing matrix operations performance..."));
 
         // Generate test matrices
         var matrixA = GenerateRandomMatrix(_matrixSize, _matrixSize);
@@ -103,7 +103,7 @@ public class MathematicalComputeTest : IBenchmarkTest
             Duration = singleThreadTime.Add(multiThreadTime)
         });
 
-        log?.Invoke(new LogEntry(LogEntry.LogType.Info, 
+        log?.Invoke(new LogEntry(LogEntry.LogType.Information, 
             $"Matrix {_matrixSize}x{_matrixSize}: Single={singleThreadOpsPerSec:E2} ops/s, " +
             $"Multi={multiThreadOpsPerSec:E2} ops/s, Speedup={speedup:F2}x"));
     }
@@ -111,7 +111,7 @@ public class MathematicalComputeTest : IBenchmarkTest
     private void FloatingPointOperationsTestImplementation(TestResult testResult, Action<LogEntry>? log)
     {
         var desc = SubTests.First(x => x.Enum == 1);
-        log?.Invoke(new LogEntry(LogEntry.LogType.Info, "Testing floating point operations performance..."));
+        log?.Invoke(new LogEntry(LogEntry.LogType.Information, "Testing floating point operations performance..."));
 
         // The same seed gives the same sequence of operands on every run, so timings compare like
         // with like.
@@ -150,7 +150,7 @@ public class MathematicalComputeTest : IBenchmarkTest
             Duration = watch.Elapsed
         });
 
-        log?.Invoke(new LogEntry(LogEntry.LogType.Info, 
+        log?.Invoke(new LogEntry(LogEntry.LogType.Information, 
             $"Floating Point: {opsPerSec:E2} ops/s (result: {result:E2})"));
 
         // Additional floating point test with different operations
@@ -176,14 +176,14 @@ public class MathematicalComputeTest : IBenchmarkTest
         watch.Stop();
         double complexOpsPerSec = (10000000.0 * 5) / watch.Elapsed.TotalSeconds;
 
-        log?.Invoke(new LogEntry(LogEntry.LogType.Info, 
+        log?.Invoke(new LogEntry(LogEntry.LogType.Information, 
             $"Transcendental Functions: {complexOpsPerSec:E2} ops/s"));
     }
 
     private void IntegerOperationsTestImplementation(TestResult testResult, Action<LogEntry>? log)
     {
         var desc = SubTests.First(x => x.Enum == 2);
-        log?.Invoke(new LogEntry(LogEntry.LogType.Info, "Testing integer operations performance..."));
+        log?.Invoke(new LogEntry(LogEntry.LogType.Information, "Testing integer operations performance..."));
 
         var random = new Random(42);
         var watch = Stopwatch.StartNew();
@@ -218,7 +218,7 @@ public class MathematicalComputeTest : IBenchmarkTest
             Duration = watch.Elapsed
         });
 
-        log?.Invoke(new LogEntry(LogEntry.LogType.Info, 
+        log?.Invoke(new LogEntry(LogEntry.LogType.Information, 
             $"Integer Operations: {opsPerSec:E2} ops/s (result: {result})"));
 
         // Prime number calculation test (CPU intensive)
@@ -231,7 +231,7 @@ public class MathematicalComputeTest : IBenchmarkTest
         // is divided by the elapsed time.
         double primesPerSec = 1000000.0 / watch.Elapsed.TotalSeconds;
 
-        log?.Invoke(new LogEntry(LogEntry.LogType.Info, 
+        log?.Invoke(new LogEntry(LogEntry.LogType.Information, 
             $"Prime Calculation: {primesPerSec:F0} numbers/s, found {primeCount} primes"));
     }
 

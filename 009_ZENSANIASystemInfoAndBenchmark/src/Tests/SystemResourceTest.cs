@@ -48,7 +48,7 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
             // Settings may be null; logging is then skipped and the tests still run.
             var log = testSettings?.OnLog;
 
-            log?.Invoke(new LogEntry(LogEntry.LogType.Info, "Starting System Resource Tests"));
+            log?.Invoke(new LogEntry(LogEntry.LogType.Process, "Starting System Resource Tests"));
 
             // The watch is already running from StartNew, so this call has no effect and the
             // duration includes creating the result.
@@ -68,7 +68,7 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
             // Throws if no entry in SubTests carries this enum value.
             var subTest = SubTests.First(x => x.Enum == (int)SystemResourceSubTests.CpuMonitoringTest);
 
-            log?.Invoke(new LogEntry(LogEntry.LogType.Info, "Testing CPU monitoring capabilities..."));
+            log?.Invoke(new LogEntry(LogEntry.LogType.Process, "Testing CPU monitoring capabilities..."));
 
             // Measures only this process, not the whole machine, so idle readings reflect the
             // tool's own overhead.
@@ -119,14 +119,14 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
                 Duration = sw.Elapsed
             });
 
-            log?.Invoke(new LogEntry(LogEntry.LogType.Info, $"CPU Usage - Avg: {avgCpu:F1}%, Min: {minCpu:F1}%, Max: {maxCpu:F1}%"));
+            log?.Invoke(new LogEntry(LogEntry.LogType.Process, $"CPU Usage - Avg: {avgCpu:F1}%, Min: {minCpu:F1}%, Max: {maxCpu:F1}%"));
         }
 
         private void MemoryMonitoringTestImplementation(TestResult testResult, Action<LogEntry>? log)
         {
             var subTest = SubTests.First(x => x.Enum == (int)SystemResourceSubTests.MemoryMonitoringTest);
 
-            log?.Invoke(new LogEntry(LogEntry.LogType.Info, "Testing memory monitoring capabilities..."));
+            log?.Invoke(new LogEntry(LogEntry.LogType.Process, "Testing memory monitoring capabilities..."));
 
             var process = Process.GetCurrentProcess();
             var sw = Stopwatch.StartNew();
@@ -167,15 +167,15 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
                 Duration = sw.Elapsed
             });
 
-            log?.Invoke(new LogEntry(LogEntry.LogType.Info, $"Working Set - Avg: {avgWorkingSetMB:F1}MB, Min: {minWorkingSetMB:F1}MB, Max: {maxWorkingSetMB:F1}MB"));
-            log?.Invoke(new LogEntry(LogEntry.LogType.Info, $"GC Memory - Avg: {avgGcMB:F1}MB, Max: {maxGcMB:F1}MB"));
+            log?.Invoke(new LogEntry(LogEntry.LogType.Process, $"Working Set - Avg: {avgWorkingSetMB:F1}MB, Min: {minWorkingSetMB:F1}MB, Max: {maxWorkingSetMB:F1}MB"));
+            log?.Invoke(new LogEntry(LogEntry.LogType.Process, $"GC Memory - Avg: {avgGcMB:F1}MB, Max: {maxGcMB:F1}MB"));
         }
 
         private void SystemLoadTestImplementation(TestResult testResult, Action<LogEntry>? log)
         {
             var subTest = SubTests.First(x => x.Enum == (int)SystemResourceSubTests.SystemLoadTest);
 
-            log?.Invoke(new LogEntry(LogEntry.LogType.Info, "Testing system under load..."));
+            log?.Invoke(new LogEntry(LogEntry.LogType.Process, "Testing system under load..."));
 
             var process = Process.GetCurrentProcess();
             var sw = Stopwatch.StartNew();
@@ -290,8 +290,8 @@ namespace ZENSANIA.SystemInfoAndBenchmark.Tests
                 Duration = sw.Elapsed
             });
 
-            log?.Invoke(new LogEntry(LogEntry.LogType.Info, $"Under Load - CPU Avg: {avgCpu:F1}%, Max: {maxCpu:F1}%"));
-            log?.Invoke(new LogEntry(LogEntry.LogType.Info, $"Under Load - Memory Avg: {avgMemoryMB:F1}MB, Max: {maxMemoryMB:F1}MB"));
+            log?.Invoke(new LogEntry(LogEntry.LogType.Process, $"Under Load - CPU Avg: {avgCpu:F1}%, Max: {maxCpu:F1}%"));
+            log?.Invoke(new LogEntry(LogEntry.LogType.Process, $"Under Load - Memory Avg: {avgMemoryMB:F1}MB, Max: {maxMemoryMB:F1}MB"));
 
             // Disposed only after the wait so the load tasks can still read the token.
             cancellationToken.Dispose();

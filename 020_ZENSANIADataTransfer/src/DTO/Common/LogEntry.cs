@@ -68,6 +68,12 @@ namespace ZENSANIA.DataTransfer.DTO.Common
             Progress = 12,
 
             [EnumMember]
+            Information = 13,
+
+            [EnumMember]
+            Process = 14,
+
+            [EnumMember]
             Warning = 20,
 
             [EnumMember]
