@@ -146,7 +146,7 @@ public class ExportServiceTests
         User,
         IsExportG2DataEnabled: false,
         SkipEmptyG2Scripts: true,
-        IsExportG2ExcelTemplatesEnabled: false,
+        IsExportG2ExcelTemplatesEnabled: true,
         IsExportG3DataEnabled: true,
         exe,
         60,

@@ -13,7 +13,7 @@ namespace NormeRex.G3.Trolley.Services.Export;
 /// <param name="SelectedG3User">Selected NormeRex G3 user, surfaced to the script as <c>currentLogUser_G3GenDB</c>.</param>
 /// <param name="IsExportG2DataEnabled">Enables the legacy Builder 2 SpaceRequest data export.</param>
 /// <param name="SkipEmptyG2Scripts">Passes the skip-empty-scripts internal argument to legacy G2 exports.</param>
-/// <param name="IsExportG2ExcelTemplatesEnabled">Enables legacy G2 Excel templates such as <c>AlarmList_G2orG3.xlsm</c>.</param>
+/// <param name="IsExportG2ExcelTemplatesEnabled">Enables legacy G2 Excel templates such as <c>AlarmList_G2orG3.xlsm</c> with the G2 data export.</param>
 /// <param name="IsExportG3DataEnabled">Enables selected G3 scripts like Reflection reports.</param>
 /// <param name="NormeRexExecutablePath">Path to the NormeRex executable the script will launch after attaching.</param>
 /// <param name="DebuggerAttachTimeoutSeconds">Maximum time the script should wait for the developer to attach the VS Code debugger.</param>

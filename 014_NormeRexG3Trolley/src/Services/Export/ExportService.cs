@@ -67,7 +67,7 @@ public sealed class ExportService(
         string? g2ConnectionString = string.IsNullOrWhiteSpace(request.G2DatabaseConnectionString)
             ? null
             : ConnectionStringHelper.NormalizePastedText(request.G2DatabaseConnectionString);
-        bool isG2Needed = request.IsExportG2DataEnabled || request.IsExportG2ExcelTemplatesEnabled;
+        bool isG2Needed = request.IsExportG2DataEnabled;
 
         if (request.IsExportG3DataEnabled)
         {
@@ -194,7 +194,7 @@ public sealed class ExportService(
             }
         }
 
-        if (request.IsExportG2ExcelTemplatesEnabled)
+        if (isG2Needed && request.IsExportG2ExcelTemplatesEnabled)
         {
             G2ExcelTemplateReadResult templates = await g2ExcelTemplateReader.ReadAllAsync(g2ConnectionString!, cancellationToken).ConfigureAwait(false);
             OperationLog.AddRange(log, progress, templates.Messages);
