@@ -57,5 +57,11 @@ public class ConnectionAndLogTests
         Assert.Contains("href=\"import.html#preview\"", html);
         Assert.Contains("<pre class=\"mermaid\">graph LR\nA-->B\n</pre>", html);
         Assert.Contains("href=\"introduction.html\">Back</a>", html);
+
+        // The site the help window shows carries the mermaid script the build fetched from npm.
+        string site = new HelpSitePublisher().PublishSite();
+        Assert.Contains("12.4.0", File.ReadAllText(Path.Combine(site, "mermaid.min.js")));
+        Assert.Contains("<script src=\"mermaid.min.js\"></script>", File.ReadAllText(Path.Combine(site, "export.html")));
+        Directory.Delete(site, true);
     }
 }
