@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using ZENSANIA.DatabaseManager.Contracts.Model;
 using ZENSANIA.DatabaseManager.Model;
 using ZENSANIA.DatabaseManager.ViewModel;
@@ -25,14 +26,63 @@ namespace ZENSANIA.DatabaseManager.View
             ViewModel?.Loaded.Execute(null);
         }
 
+        /// <summary>
+        /// Items of the files that Ctrl+click added beside the tree's own selected item.
+        /// </summary>
+        private readonly List<TreeViewItem> _addedItems = [];
+
         private void FilesTree_OnSelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
-            if (ViewModel is not { } viewModel)
+            // Ctrl+click that takes the tree's selected file out of the selection keeps the others.
+            if (ViewModel is not { } viewModel || e.NewValue is null && Keyboard.Modifiers == ModifierKeys.Control)
                 return;
 
-            viewModel.SelectedManagedFiles = e.NewValue is FileTreeNode node
+            SelectOne(viewModel, e.NewValue as FileTreeNode);
+        }
+
+        private void SelectOne(FilesTreeViewModel viewModel, FileTreeNode node)
+        {
+            _addedItems.ForEach(item => item.ClearValue(BackgroundProperty));
+            _addedItems.Clear();
+            viewModel.SelectedManagedFiles = node is not null
                 ? new ObservableCollection<ManagedFile> { node.File }
                 : new ObservableCollection<ManagedFile>();
+            viewModel.FilesTreeSelectionChanged.Execute(null);
+        }
+
+        private void FilesTree_OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            DependencyObject origin = e.OriginalSource as DependencyObject;
+            while (origin is not null and not TreeViewItem)
+                origin = VisualTreeHelper.GetParent(origin);
+
+            if (origin is not TreeViewItem { DataContext: FileTreeNode node } item || ViewModel is not { } viewModel)
+                return;
+
+            // A plain click selects one entry; on the item the tree has selected already it reports no change.
+            if (Keyboard.Modifiers != ModifierKeys.Control || !node.IsFile)
+            {
+                if (item.IsSelected)
+                    SelectOne(viewModel, node);
+                return;
+            }
+
+            // Ctrl+click adds a file to the selection or takes it out; the tree's own selection stays.
+            e.Handled = true;
+            var files = new ObservableCollection<ManagedFile>(viewModel.SelectedManagedFiles);
+            if (files.Remove(node.File))
+            {
+                item.ClearValue(BackgroundProperty);
+                item.IsSelected = false;
+            }
+            else
+            {
+                files.Add(node.File);
+                item.Background = SystemColors.InactiveSelectionHighlightBrush;
+                _addedItems.Add(item);
+            }
+
+            viewModel.SelectedManagedFiles = files;
             viewModel.FilesTreeSelectionChanged.Execute(null);
         }
 

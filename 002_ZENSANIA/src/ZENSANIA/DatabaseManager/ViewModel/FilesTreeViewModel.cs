@@ -289,13 +289,21 @@ public class FilesTreeViewModel : ViewModelBase
 				{
 					FileTreeNode node = lookup[file.FileId!];
 
+					// An entry whose id a later one took over (a folder that could not be read, then
+					// its error entry) has no node of its own.
+					if (node.File != file)
+					{
+						continue;
+					}
+
 					// A file whose parent is not in this root becomes a top-level node only if it
-					// is a folder; other orphaned entries are left out of the tree.
+					// has no parent (the scanned root or its error entry) or is a folder; other
+					// orphaned entries are left out of the tree.
 					if (file.ParentFolder is not null && lookup.TryGetValue(file.ParentFolder, out FileTreeNode? parent))
 					{
 						parent.Children.Add(node);
 					}
-					else if (file.Type == ManagedFileType.Folder)
+					else if (file.ParentFolder is null || file.Type == ManagedFileType.Folder)
 					{
 						roots.Add(node);
 					}
