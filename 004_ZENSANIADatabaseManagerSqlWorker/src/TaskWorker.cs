@@ -161,7 +161,7 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                         // later step throws.
                         this.SqlWorker.SetNewStatus("Sending Email");
                         var emailSettings = this.SqlWorker.ActiveTask.SendEmailSettings;
-                        var password = PasswordCryptor.Decrypt(emailSettings?.EmailServerSetting?.ServerPassword);
+                        var password = PasswordCryptor.Decrypt(emailSettings.EmailServerSetting.ServerPassword);
                         var mailSender = EmailHelper.MailSenderServer;
 
                         // The server built from the task's own settings is used only when they are
@@ -185,12 +185,12 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                                        Subject = $"ZENSANIA Database Manager Task {this.SqlWorker.ActiveTask.TaskState}",
                                        Body = $"Task {this.SqlWorker.ActiveTask.TaskDescription} {this.SqlWorker.ActiveTask.TaskState}.\n\n\n{this.SqlWorker.ActiveTask.TaskLog}"
                                    };
-                        foreach (var address in emailSettings?.EmailAdresses ?? [])
+                        foreach (var address in this.SqlWorker.ActiveTask.SendEmailSettings.EmailAdresses)
                         {
                             mail.AddTo(address);
                         }
 
-                        mail.SetFrom(emailSettings?.EmailServerSetting?.SenderAdress, "ZENSANIA Database Notification");
+                        mail.SetFrom(emailSettings.EmailServerSetting.SenderAdress, "ZENSANIA Database Notification");
 
                         var sendMailResult = mail.DirectSendMail();
                         // A send error only goes to the log; the task state is not changed by it.

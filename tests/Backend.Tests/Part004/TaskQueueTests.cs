@@ -2,8 +2,10 @@ using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.Extensions.DependencyInjection;
+using ZENSANIA.Cryptor;
 using ZENSANIA.DatabaseManager.Contracts.Interface;
 using ZENSANIA.DatabaseManager.Contracts.Model;
+using ZENSANIA.DatabaseManager.Contracts.Model.Email;
 using ZENSANIA.DatabaseManager.Contracts.Model.Tasks;
 using ZENSANIA.DatabaseManager.SqlWorker;
 using ZENSANIA.DatabaseManager.SqlWorker.Services;
@@ -139,6 +141,34 @@ namespace Backend.Tests.Part004
             Assert.Equal("Error", backup.CurrentActivity);
             Assert.False(string.IsNullOrWhiteSpace(backup.TaskLog));
             Assert.Equal(TaskState.Completed, service.FinishedTasks.Single(t => t is ArchiveInZipTask).TaskState);
+        }
+
+        [Fact]
+        public void A_task_with_an_email_notice_and_a_saved_password_finishes_and_the_next_task_runs()
+        {
+            var service = new DatabaseManagerService(new FileDirectoryService());
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            var noticed = ArchiveTask(Path.Combine(_folder, "one.zip"), WriteFile("a.bak", 10));
+            noticed.NotificationType = NotificationType.EmailNotification;
+            noticed.SendEmailSettings = new SendEmailSettings
+            {
+                EmailAdresses = ["ops@example.invalid"],
+                EmailServerSetting = new EmailServerSetting
+                {
+                    ServerName = "Mail", ServerAdress = "127.0.0.1", ServerPort = port,
+                    ServerUsername = "dbm", ServerPassword = PasswordCryptor.Encrypt("secret"), SenderAdress = "dbm@example.invalid"
+                }
+            };
+
+            service.AddArchiveTask(noticed);
+            service.AddArchiveTask(ArchiveTask(Path.Combine(_folder, "two.zip"), WriteFile("b.bak", 10)));
+            WaitForFinished(service, 2);
+
+            Assert.All(service.FinishedTasks, t => Assert.Equal(TaskState.Completed, t.TaskState));
+            Assert.Contains("Failure sending mail", noticed.TaskLog);
         }
 
         [Fact]

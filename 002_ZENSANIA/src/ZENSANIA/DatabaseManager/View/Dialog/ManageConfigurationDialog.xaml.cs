@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
+using ZENSANIA.Cryptor;
 using ZENSANIA.DatabaseManager.Controls;
 using ZENSANIA.DatabaseManager.ViewModel.Dialog;
 using Wpf.Ui.Controls;
@@ -37,9 +38,9 @@ namespace ZENSANIA.DatabaseManager.View.Dialog
                 {
                     if (vm.EmailServerSettings is { } settings)
                     {
-                        // Every change writes the plain password into the e-mail settings. The
-                        // change is dropped when no settings exist.
-                        settings.ServerPassword = pb.Password;
+                        // Every change writes the encrypted password into the e-mail settings, as
+                        // the task worker decrypts it. The change is dropped when no settings exist.
+                        settings.ServerPassword = PasswordCryptor.Encrypt(pb.Password);
                     }
                 }
             }
@@ -60,7 +61,7 @@ namespace ZENSANIA.DatabaseManager.View.Dialog
 
             if (vm.EmailServerSettings is { } settings && EmailPasswordBox is not null)
             {
-                EmailPasswordBox.Password = settings.ServerPassword ?? string.Empty;
+                EmailPasswordBox.Password = PasswordCryptor.Decrypt(settings.ServerPassword) ?? string.Empty;
             }
         }
 
