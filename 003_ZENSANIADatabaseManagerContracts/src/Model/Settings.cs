@@ -13,9 +13,9 @@ namespace ZENSANIA.DatabaseManager.Contracts.Model
     public class Settings
     {
         /// <summary>
-        /// Version of the application that last wrote the settings.
+        /// Version of the settings format that last wrote the settings.
         /// </summary>
-        public string AppVersion { get; set; }
+        public int AppVersion { get; set; }
 
         /// <summary>
         /// The configurations (server groups) the user keeps.

@@ -19,7 +19,7 @@ namespace Backend.Tests.Part004
             configuration.SQLServerConnections.Add(new SQLServerConnection { Name = "db01", ServerAdress = "db01\\SQL", SqlUsername = "sa", SqlPassword = "secret" });
             return new Settings
             {
-                AppVersion = "1.2.3",
+                AppVersion = 7,
                 Servers = [configuration],
                 SelectedConnectionAtStartup = configuration.Id,
                 BackupExcludeSettingses = [new BackupTableExcludeSettings { ExcludeString = "LOG_", StringType = ExcludeStringType.StartsWith }]
@@ -39,7 +39,7 @@ namespace Backend.Tests.Part004
 
             using var reloaded = new SettingsService(_folder);
             var settings = reloaded.Load().Value;
-            Assert.Equal("1.2.3", settings.AppVersion);
+            Assert.Equal(7, settings.AppVersion);
             var connection = Assert.Single(Assert.Single(settings.Servers).SQLServerConnections);
             Assert.Equal("secret", connection.SqlPassword);
             Assert.Equal(settings.Servers[0].Id, settings.SelectedConnectionAtStartup);

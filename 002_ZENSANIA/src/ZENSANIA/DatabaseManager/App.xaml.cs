@@ -7,6 +7,7 @@ using ZENSANIA.DatabaseManager.Model;
 using ZENSANIA.DatabaseManager.Mvvm;
 using ZENSANIA.DatabaseManager.SqlWorker.AppSettings;
 using ZENSANIA.DatabaseManager.ViewModel;
+using ZENSANIA.DatabaseManager.ViewModel.Ribbon;
 using ZENSANIA.DataTransfer.DTO.Installer;
 using ZENSANIA.SerializeHelper;
 using ZENSANIA.SerializeHelper.AppSettingsManager;
@@ -20,6 +21,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Data;
 using System.Windows.Threading;
 using Wpf.Ui.Appearance;
 
@@ -101,6 +103,14 @@ namespace ZENSANIA.DatabaseManager
             Task.Factory.StartNew(() =>
             {
                 StaticAppSettings.PluginHelper.LoadPlugins();
+                // The ribbon reads the plugins when it loads, which may be before this: its plugin
+                // group is refreshed on the UI thread once loading has ended.
+                ThreadingHelper.InvokeIfRequired(() =>
+                {
+                    MainRibbonPageViewModel ribbon = new ViewModelLocator().MainRibbonPage;
+                    ribbon.LoadedCommand.Execute(null);
+                    CollectionViewSource.GetDefaultView(ribbon.Plugins)?.Refresh();
+                });
             });
         }
 
@@ -206,13 +216,13 @@ namespace ZENSANIA.DatabaseManager
                     // Fallback order is installer configuration, then defaults. The defaults carry
                     // the current AppVersion, so the version check below does not run
                     // UpdateResolver for them.
-                    settingsService.Replace(LoadSettingsFromPeldetec() ?? new Settings { AppVersion = StaticAppSettings.AppVersion.ToString() });
+                    settingsService.Replace(LoadSettingsFromPeldetec() ?? new Settings { AppVersion = StaticAppSettings.AppVersion });
                 }
             }
 
-            if (StaticAppSettings.Settings.AppVersion != StaticAppSettings.AppVersion.ToString())
+            if (StaticAppSettings.Settings.AppVersion != StaticAppSettings.AppVersion)
             {
-                new UpdateResolver().ResolveUpdate(int.TryParse(StaticAppSettings.Settings.AppVersion, out int settingsVersion) ? settingsVersion : 0, StaticAppSettings.AppVersion);
+                new UpdateResolver().ResolveUpdate(StaticAppSettings.Settings.AppVersion, StaticAppSettings.AppVersion);
             }
 
             string pathTasks = Path.Combine(StaticAppSettings.AppSettingsFolder, "Tasks.bin");

@@ -61,13 +61,14 @@ public static class ManagementStudioHelper
             Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86),
             Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles)
         };
+        // "Microsoft SQL Server Management Studio 21" ... "18", the unversioned folder, then
+        // "Microsoft SQL Server"; folders the user may not read are skipped.
+        var options = new EnumerationOptions { RecurseSubdirectories = true, IgnoreInaccessible = true };
         return roots
-            .Where(root => !string.IsNullOrEmpty(root))
-            .Select(root => Path.Combine(root, "Microsoft SQL Server Management Studio"))
-            .Concat(roots.Where(root => !string.IsNullOrEmpty(root)).Select(root => Path.Combine(root, "Microsoft SQL Server")))
-            .Where(Directory.Exists)
-            .SelectMany(folder => Directory.EnumerateFiles(folder, "ssms.exe", SearchOption.AllDirectories))
-            .OrderByDescending(path => path, StringComparer.OrdinalIgnoreCase)
+            .Where(root => !string.IsNullOrEmpty(root) && Directory.Exists(root))
+            .SelectMany(root => Directory.EnumerateDirectories(root, "Microsoft SQL Server*"))
+            .OrderByDescending(folder => Path.GetFileName(folder), StringComparer.OrdinalIgnoreCase)
+            .SelectMany(folder => Directory.EnumerateFiles(folder, "ssms.exe", options).OrderByDescending(path => path, StringComparer.OrdinalIgnoreCase))
             .FirstOrDefault();
     }
 }

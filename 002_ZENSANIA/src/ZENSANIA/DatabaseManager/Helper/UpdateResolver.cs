@@ -26,7 +26,7 @@ public class UpdateResolver
 
             // The version is only advanced inside this branch. For newer settings files the stored
             // AppVersion is left as it is.
-            StaticAppSettings.Settings.AppVersion = appVersion.ToString();
+            StaticAppSettings.Settings.AppVersion = appVersion;
         }
     }
 }

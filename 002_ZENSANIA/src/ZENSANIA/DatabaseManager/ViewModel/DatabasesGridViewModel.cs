@@ -262,6 +262,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel
 
                 _selectedSqlDatabases = value;
                 RaisePropertyChanged(() => SelectedSqlDatabases);
+                RaisePropertyChanged(() => SelectedSqlDatabase);
 
                 RaisePropertyChanged(() => SelectedDatabaseIsRegularDatabase);
                 RaisePropertyChanged(() => SelectedDatabaseIsSnapshot);
