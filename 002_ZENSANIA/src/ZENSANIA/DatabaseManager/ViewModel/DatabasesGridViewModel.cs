@@ -188,6 +188,8 @@ namespace ZENSANIA.DatabaseManager.ViewModel
                 }
 
                 _sqlDatabaseList = value;
+                // The grid gets the list first, so that it can show the selection restored below.
+                RaisePropertyChanged(() => SqlDatabaseList);
 
                 if (value == null || !value.Any())
                 {
@@ -225,7 +227,6 @@ namespace ZENSANIA.DatabaseManager.ViewModel
                 }
 
                 DatabasesGridEnabled = value != null && value.Any();
-                RaisePropertyChanged(() => SqlDatabaseList);
             }
         }
 
