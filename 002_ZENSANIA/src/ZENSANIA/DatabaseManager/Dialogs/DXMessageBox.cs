@@ -51,15 +51,16 @@ public static class DXMessageBox
         // method waits for the async dialog result.
         DispatcherFrame frame = new();
         // The continuation runs on the UI synchronization context so it can end the frame. Reading
-        // task.Result rethrows if the dialog task faulted.
-        messageBox.ShowDialogAsync().ContinueWith(task =>
+        // the result after the frame ends rethrows if the dialog task faulted.
+        Task<Wpf.Ui.Controls.MessageBoxResult> dialogTask = messageBox.ShowDialogAsync();
+        dialogTask.ContinueWith(_ =>
         {
-            uiResult = task.Result;
             frame.Continue = false;
         }, TaskScheduler.FromCurrentSynchronizationContext());
 
         Dispatcher.PushFrame(frame);
 
+        uiResult = dialogTask.GetAwaiter().GetResult();
         return MapResult(uiResult, button);
     }
 
