@@ -8,7 +8,7 @@ namespace ZENSANIA.DatabaseManager.Dialogs
 {
     /// <summary>
     /// One overlay window is shared by all callers. It is created on the first Show and then
-    /// reused; Hide only hides it and never closes it.
+    /// reused until it is closed; Hide only hides it and never closes it.
     /// </summary>
     public static class LoadingBarHost
     {
@@ -46,6 +46,7 @@ namespace ZENSANIA.DatabaseManager.Dialogs
                 if (_window == null)
                 {
                     _window = CreateWindow();
+                    _window.Closed += (s, e) => _window = null;
                 }
 
                 _statusText!.Text = text;
