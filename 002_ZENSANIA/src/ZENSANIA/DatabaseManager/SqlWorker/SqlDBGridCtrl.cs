@@ -26,7 +26,7 @@ public partial class SqlDBGridCtrl
     private async Task<DatabaseInfo> GetSelectedDatabase()
     {
         DataRowView      selectedItem = BackuptablesGrid.SelectedItem;
-        DatabaseInfo databaseInfo = DatabaseInfo_List.FirstOrDefault(x => x.Database_Name == selectedItem["Database_Name"]);
+        DatabaseInfo databaseInfo = DatabaseInfo_List.FirstOrDefault(x => x.Database_Name == selectedItem["Database_Name"] as string);
         var          checkDatabaseVm  = new CheckDatabase(databaseInfo);
 
         Dialogs.Model.Page      content = checkDatabaseVm.BuildContent();
