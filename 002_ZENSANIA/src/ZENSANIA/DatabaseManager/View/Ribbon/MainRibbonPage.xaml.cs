@@ -40,6 +40,10 @@ public partial class MainRibbonPage : UserControl {
                 ThreadingHelper.HideLoadingbar(true);
                 // The message box must be shown on the UI thread, hence the dispatcher call.
                 Dispatcher.Invoke(() => {
+                    if (!operationResult.Successful) {
+                        DXMessageBox.Show("Update Error:\n\n" + operationResult.ShortMessage, "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                        return;
+                    }
                     DXMessageBox.Show("Update complete, please restart the application", "Update Complete", MessageBoxButton.OK,
                         MessageBoxImage.Information);
                 });
