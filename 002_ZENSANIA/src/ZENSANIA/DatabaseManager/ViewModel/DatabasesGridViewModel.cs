@@ -588,12 +588,13 @@ namespace ZENSANIA.DatabaseManager.ViewModel
             // instead of waiting.
             if (_listDatabasesTask != null)
             {
-                Task.Factory.StartNew(() =>
+                var previousTask = _listDatabasesTask;
+                _listDatabasesTask = Task.Factory.StartNew(() =>
                 {
                     // ReSharper disable once AccessToModifiedClosure
-                    Task.WaitAll(_listDatabasesTask);
+                    Task.WaitAll(previousTask);
                     
-                    _listDatabasesTask = Task.Factory.StartNew(() =>
+                    return Task.Factory.StartNew(() =>
                     {
                         try
                         {
@@ -618,7 +619,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel
                             _listDatabasesTask = null;
                         }
                     });
-                });
+                }).Unwrap();
             }
             else
             {
@@ -701,12 +702,17 @@ namespace ZENSANIA.DatabaseManager.ViewModel
             }
             catch (Exception e)
             {
-                // An exception here clears the error flag instead of setting it, so the log
-                // command stays disabled and the failure is only written to the console.
+                // An exception here sets the error flag and keeps its message, so the log
+                // command can show the failure.
                 ShowBusyIndicator = false;
                 DatabasesGridEnabled = false;
-                HasConnectionError = false;
+                ServerConnectionError = e.Message;
+                HasConnectionError = true;
                 Console.WriteLine(e);
+                ThreadingHelper.InvokeIfRequired(() =>
+                {
+                    _showConnectionLog?.RaiseCanExecuteChanged();
+                });
             }
         }
 
