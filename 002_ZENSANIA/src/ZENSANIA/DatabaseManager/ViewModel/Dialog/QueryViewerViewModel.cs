@@ -516,7 +516,8 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
             ExecuteQueryCommand.Execute(null);
         }
 
-        public RelayCommand<object> SelectColumnsFromTableDirect => _selectColumnsFromTableDirect ??= new RelayCommand<object>(SelectColumnsFromTableDirect_Execute, _ => true);
+        public RelayCommand<object> SelectColumnsFromTableDirect => _selectColumnsFromTableDirect ??= new RelayCommand<object>(SelectColumnsFromTableDirect_Execute,
+            _ => _selectedSqlConnection != null && _databasesGridSelectedSqlDatabase != null && _selectedTable != null);
 
         private void SelectColumnsFromTableDirect_Execute(object count)
         {
@@ -539,7 +540,11 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
         {
             // A non-null argument means the command came from a result cell. The result column is
             // used and the condition is prefilled with the cell value.
-            string columnName = obj != null ? SelectedResultColumnName : SelectedColumn.ColumnName;
+            string columnName = obj != null ? SelectedResultColumnName : SelectedColumn?.ColumnName;
+            if (columnName == null)
+            {
+                return;
+            }
             Dictionary<string, IDialogFormElement> dialogFormElements = new()
             {
                 {
@@ -949,20 +954,20 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
         private void LoadUiState()
         {
             IUiStatePersistenceService ui = _locator.UiState;
-            if (double.TryParse(ui.GetValue(UiStateArea.TableContentsWindow, "WindowWidth"), out double w))
+            if (double.TryParse(ui.GetValue(UiStateArea.TableContentsWindow, "WindowWidth"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double w))
             {
                 // A stored value of zero or less falls back to the default size.
                 _windowWidth = w > 0 ? w : 1280;
             }
-            if (double.TryParse(ui.GetValue(UiStateArea.TableContentsWindow, "WindowHeight"), out double h))
+            if (double.TryParse(ui.GetValue(UiStateArea.TableContentsWindow, "WindowHeight"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double h))
             {
                 _windowHeight = h > 0 ? h : 820;
             }
-            if (double.TryParse(ui.GetValue(UiStateArea.TableContentsWindow, "WindowLeft"), out double l))
+            if (double.TryParse(ui.GetValue(UiStateArea.TableContentsWindow, "WindowLeft"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double l))
             {
                 _windowLeft = l;
             }
-            if (double.TryParse(ui.GetValue(UiStateArea.TableContentsWindow, "WindowTop"), out double t))
+            if (double.TryParse(ui.GetValue(UiStateArea.TableContentsWindow, "WindowTop"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double t))
             {
                 _windowTop = t;
             }
