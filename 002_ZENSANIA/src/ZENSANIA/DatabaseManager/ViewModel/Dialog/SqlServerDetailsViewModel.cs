@@ -37,8 +37,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
             {
                 _selectedSqlUser = value;
                 // Each selection starts its own background task and nothing cancels an earlier
-                // one, so results from a slower previous selection can arrive later and overwrite
-                // the lists.
+                // one; results that arrive after another login has been chosen are discarded.
                 if (value != null)
                     Task.Factory.StartNew(
                         () =>
@@ -184,7 +183,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
             var client = new BackendClient(_locator.ServersGrid.SelectedConfiguration.ServerAdress,
                  _locator.ServersGrid.SelectedConfiguration.IsLocalHost);
             client.GetDetailedSqlUserInfos(SelectedSqlServer, sqlUser, out userInfos);
-            ThreadingHelper.InvokeIfRequired(() => { SqlUserInfos = userInfos; SqlUserInfosLoading = false; });
+            ThreadingHelper.InvokeIfRequired(() => { if (_selectedSqlUser != null && !ReferenceEquals(sqlUser, _selectedSqlUser)) return; SqlUserInfos = userInfos; SqlUserInfosLoading = false; });
         }
         private void LoadSqlDatabaseInfo(SqlDatabase sqlDatabase)
         {
@@ -205,7 +204,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
             // Asks only for the Users details of the databases; the login's name narrows the list,
             // and a null user passes a null name.
             client.GetAllDatabases(SelectedSqlServer, new List<SqlDatabaseDetails> { SqlDatabaseDetails.Users }, out databases, sqlUser?.Username);
-            ThreadingHelper.InvokeIfRequired(() => { AssingnedDatabasesList = databases; DatabsesIsLoading = false; });
+            ThreadingHelper.InvokeIfRequired(() => { if (_selectedSqlUser != null && !ReferenceEquals(sqlUser, _selectedSqlUser)) return; AssingnedDatabasesList = databases; DatabsesIsLoading = false; });
         }
 
     }
