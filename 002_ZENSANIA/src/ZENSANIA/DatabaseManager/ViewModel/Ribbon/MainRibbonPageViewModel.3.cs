@@ -139,7 +139,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
             var configuration = _locator.ServersGrid.SelectedConfiguration;
             // The selected file's destination is deep-cloned so setting the file name, extension
             // and path below does not alter the configuration's stored destination entry.
-            var backupFile = _locator.ServersGrid.SelectedConfiguration.GetDestinationPathById(_locator.FilesTree.SelectedManagedFile.DestinationpathId).DeepClone();
+            var backupFile = _locator.ServersGrid.SelectedConfiguration.GetDestinationPathById(_locator.FilesTree.SelectedManagedFile.DestinationpathId)?.DeepClone() ?? new DestinationPath();
 
             backupFile.FileName = _locator.FilesTree.SelectedManagedFile.FileName;
             backupFile.FileExtension = _locator.FilesTree.SelectedManagedFile.Extension;
@@ -171,7 +171,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
                 }
             }
 
-            if (managedFiles.Any(x => x.IsArchiveFile) && !_locator.ServersGrid.SelectedConfiguration.TemPath.CheckIfIsNetworkPath())
+            if (managedFiles.Any(x => x.IsArchiveFile) && !_locator.ServersGrid.SelectedConfiguration.TemPath.CheckIfIsNetworkPath() && !sqlConnection.IsLocalHost())
             {
                 DXMessageBox.Show("The current temp path is not unc. Restoring archives is only possible on local archives on local servers. Please change the temp path to unc to restore this database.", "No Temp Path", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
@@ -262,7 +262,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
                     var response = new RestoreDatabaseTask()
                     {
                         CopyToTempFirst = backupDestinationPath.IsNetworkPath || (new Uri(managedFile.FullFilePath).IsUnc && selectedSqlServer?.IsLocalHost() != true)
-                                          || _locator.ServersGrid.SelectedConfiguration?.TemPath.IsNetworkPath == true && selectedSqlServer?.IsLocalHost() != true && !new Uri(managedFile.FullFilePath).IsUnc,
+                                          || _locator.ServersGrid.SelectedConfiguration?.TemPath?.IsNetworkPath == true && selectedSqlServer?.IsLocalHost() != true && !new Uri(managedFile.FullFilePath).IsUnc,
                         ServerSetting = selectedSqlServer,
                         DatabaseName = restoreDatabaseDialogViewModel.DatabaseNameOnServer.Replace("[BackupFileName]", managedFile.FileName),
                         TaskDescription = restoreDatabaseDialogViewModel.TaskDescription.Replace("[BackupFileName]", managedFile.FileName),
