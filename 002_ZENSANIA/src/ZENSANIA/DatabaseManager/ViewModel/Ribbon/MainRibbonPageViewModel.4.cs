@@ -276,7 +276,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
         /// </summary>
         private void MoveDatabaseToServer_Execute()
         {
-            DestinationPath destinationPath = _locator.ServersGrid.SelectedConfiguration.TemPath;
+            DestinationPath destinationPath = _locator.ServersGrid.SelectedConfiguration?.TemPath;
 
             // Comparing against true also rejects a null TemPath. A null path and a local path
             // both end here.
@@ -430,7 +430,8 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
         {
             // Shrink is limited to regular databases, which keeps snapshot rows out even when
             // other rows are selected alongside them.
-            return _locator.DatabasesGrid.SelectedSqlDatabase != null && _locator.DatabasesGrid.SelectedDatabaseIsRegularDatabase;
+            return _locator.DatabasesGrid.SelectedSqlDatabase != null && _locator.DatabasesGrid.SelectedDatabaseIsRegularDatabase
+                && _locator.ServersGrid.SelectedConfiguration != null;
         }
 
         /// <summary>
