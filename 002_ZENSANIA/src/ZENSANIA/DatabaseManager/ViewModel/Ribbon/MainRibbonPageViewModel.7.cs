@@ -250,6 +250,10 @@ public partial class MainRibbonPageViewModel : ViewModelBase
     /// </summary>
     private static void RemoveBasePath(DetachedDatabase database, TextBoxFormElement basePathBox)
     {
+        if (string.IsNullOrEmpty(basePathBox.Text))
+        {
+            return;
+        }
         database.DirectoryPath = database.DirectoryPath.Replace(basePathBox.Text, string.Empty);
         database.Files?.ForEach(file => file.RelativePath = file.RelativePath?.Replace(basePathBox.Text, string.Empty));
         database.LogFile.RelativePath = database.LogFile.RelativePath?.Replace(basePathBox.Text, string.Empty);
