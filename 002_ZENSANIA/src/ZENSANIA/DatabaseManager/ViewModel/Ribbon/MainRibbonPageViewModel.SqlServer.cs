@@ -89,7 +89,7 @@ public partial class MainRibbonPageViewModel
     private async Task<DatabaseInfo?> GetSelectedDatabase()
     {
         DataRowView? selectedItem    = _locator.BackuptablesGrid.SelectedItem;
-        DatabaseInfo databaseInfo   = mainWindow.SqlDBGridCtrl.DatabaseInfo_List.FirstOrDefault(x => x.Database_Name == selectedItem["Database_Name"]);
+        DatabaseInfo databaseInfo   = mainWindow.SqlDBGridCtrl.DatabaseInfo_List.FirstOrDefault(x => x.Database_Name == selectedItem["Database_Name"] as string);
         var          checkDatabaseVm = new CheckDatabase(databaseInfo);
 
         Page      content = checkDatabaseVm.BuildContent();
