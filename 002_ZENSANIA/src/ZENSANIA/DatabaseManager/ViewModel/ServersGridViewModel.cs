@@ -141,8 +141,8 @@ public class ServersGridViewModel : ViewModelBase
         _refreshTimer.Tick += (sender, args) =>
         {
             // A tick is skipped while a status request is still running, so slow servers do not
-            // pile up requests. GetServerStatus clears the task field when it finishes.
-            if (_onlinestatusTask == null)
+            // pile up requests. A cleared or finished task lets the next tick start a new request.
+            if (_onlinestatusTask == null || _onlinestatusTask.IsCompleted)
             {
                 _onlinestatusTask = Task.Factory.StartNew(() => GetServerStatus(SelectedConfiguration));
             }
@@ -187,7 +187,10 @@ public class ServersGridViewModel : ViewModelBase
     private void GetServerStatus(Configuration selectedConfiguration)
     {
         if (selectedConfiguration == null)
+        {
+            _onlinestatusTask = null;
             return;
+        }
         try
         {
             var backendClient = new BackendClient(selectedConfiguration.ServerAdress,
