@@ -190,9 +190,10 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                 // no longer be looked up once it has been dropped.
                 var filepath = server.Databases[deleteDatabaseTask.DatabaseName].PrimaryFilePath;
                 server.KillDatabase(deleteDatabaseTask.DatabaseName);
-                // The folder is removed only when its path contains the database name, so a shared
+                // The folder is removed only when its own name equals the database name, so a shared
                 // data directory such as the server default is not deleted with it.
-                if (filepath.Contains(deleteDatabaseTask.DatabaseName))
+                if (string.Equals(Path.GetFileName(filepath.TrimEnd('\\', '/')), deleteDatabaseTask.DatabaseName,
+                        StringComparison.OrdinalIgnoreCase))
                 {
                     new SqlHelper().DeleteFolder(sqlConnection, Helper.Extensions.AddSlash(filepath));
                 }
@@ -387,7 +388,7 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                 // A missing table gives null columns together with a success result. A missing
                 // database makes the indexer return null, which throws and is reported as an
                 // exception instead.
-                var smoColumns = server.Databases[database.Name].Tables[table.TableName]?.Columns;
+                var smoColumns = FindSmoTable(server.Databases[database.Name], table.TableName)?.Columns;
                 if (smoColumns != null)
                 {
                     columns = new List<Column>();
@@ -999,6 +1000,21 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                 SendEmailSettings = activeTask.SendEmailSettings,
                 TempPath = activeTask.TempPath
             };
+        }
+
+        private static Microsoft.SqlServer.Management.Smo.Table FindSmoTable(Database smoDatabase, string tableName)
+        {
+            if (tableName != null && tableName.StartsWith("[") && tableName.EndsWith("]"))
+            {
+                var separator = tableName.IndexOf("].[", StringComparison.Ordinal);
+                if (separator > 0)
+                {
+                    return smoDatabase.Tables[tableName.Substring(separator + 3, tableName.Length - separator - 4),
+                        tableName.Substring(1, separator - 1)];
+                }
+            }
+
+            return smoDatabase.Tables[tableName];
         }
 
         private static int? GetServerCompatibilityLevel(Server server)
