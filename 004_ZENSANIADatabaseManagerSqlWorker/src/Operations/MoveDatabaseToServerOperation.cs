@@ -76,9 +76,8 @@ public class MoveDatabaseToServerOperation
         // Folder name is timestamp, machine and at most the first 20 characters of the task
         // description; each run gets its own folder, which Cleanup deletes whole.
         _tempDatabasePath = Path.Combine(task.TempPath.FullPath, $"{DateTime.Now:yyyyMMddHHmmss}-{Environment.MachineName}-DBTransfer-{task.TaskDescription[..(task.TaskDescription.Length >= 20 ? 20 : task.TaskDescription.Length)]}", $"{databaseOriginalName}.bak");
-        // Existence is checked under the source name, even when a different destination name was
-        // requested.
-        var destinationIsExistingDb = SqlChecks.CheckIfDatabaseExists(destinationDbConnection, databaseOriginalName);
+        // Existence is checked under the destination name, which may differ from the source name.
+        var destinationIsExistingDb = SqlChecks.CheckIfDatabaseExists(destinationDbConnection, destinationDatabaseName);
 
         #region Backup
         var backup = new Backup
@@ -167,10 +166,7 @@ public class MoveDatabaseToServerOperation
 
                 if (!string.IsNullOrWhiteSpace(task.PathToDiffrentDatabaseLocation))
                 {
-                    if (!Directory.Exists(task.PathToDiffrentDatabaseLocation))
-                    {
-                        Directory.CreateDirectory(task.PathToDiffrentDatabaseLocation);
-                    }
+                    sqlHelper.CreateFolder(destinationDbConnection, task.PathToDiffrentDatabaseLocation);
                     // Physical file names have the origin database name replaced by the
                     // destination name so copies with new names do not collide with existing
                     // files.
