@@ -90,6 +90,8 @@ namespace ZENSANIA.DatabaseManager.SqlWorker.Operations
                     recoveryModeChanged = true;
                 }
 
+                try
+                {
                 if (_currentTask.ShrinkDataFiles)
                 {
                     SqlWorker.SetNewStatus($"Shrinking data files ({_currentTask.ShrinkMode})");
@@ -173,20 +175,24 @@ namespace ZENSANIA.DatabaseManager.SqlWorker.Operations
                     foreach (LogFile logFile in sqlDb.LogFiles)
                     {
                         var sizeBefore = logFile.Size * 1024;
-                        logFile.Shrink(targetFreeSpace, effectiveMethod);
+                        var targetSizeMb = (int)Math.Ceiling(logFile.UsedSpace / 1024 / (1 - targetFreeSpace / 100.0));
+                        logFile.Shrink(targetSizeMb, effectiveMethod);
                         logFile.Refresh();
                         var sizeAfter = logFile.Size * 1024;
                         SqlWorker.WriteLogLine($"Log file {logFile.FileName} changed from {sizeBefore.ToReadableFilesize()} to {sizeAfter.ToReadableFilesize()} using {effectiveMethod}.");
                     }
                 }
 
-                // If any earlier step throws, this restore is skipped and the database stays in
-                // Simple recovery.
-                if (recoveryModeChanged)
+                }
+                finally
                 {
-                    SqlWorker.WriteLogLine($"Restoring recovery model to {originalRecoveryModel}.");
-                    sqlDb.RecoveryModel = originalRecoveryModel;
-                    sqlDb.Alter();
+                    // The recovery model is restored even if an earlier shrink step throws.
+                    if (recoveryModeChanged)
+                    {
+                        SqlWorker.WriteLogLine($"Restoring recovery model to {originalRecoveryModel}.");
+                        sqlDb.RecoveryModel = originalRecoveryModel;
+                        sqlDb.Alter();
+                    }
                 }
             }
             finally
