@@ -650,8 +650,9 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
         {
             msdeFiles = [];
             // The returned server paths are the shared additional paths, not the configuration
-            // paths. The additionalPaths argument is not read at all.
+            // paths. Paths passed in are listed instead of the shared ones.
             serverPaths = AdditioDestinationPaths;
+            additionalPaths ??= AdditioDestinationPaths;
             errors = null;
 
             try
@@ -668,9 +669,9 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                     destinationPaths.AddRange(configuration.DestinationPaths);
                 }
 
-                if (AdditioDestinationPaths != null && AdditioDestinationPaths.Any())
+                if (additionalPaths != null && additionalPaths.Any())
                 {
-                    destinationPaths.AddRange(AdditioDestinationPaths);
+                    destinationPaths.AddRange(additionalPaths);
                 }
 
                 // Errors for each path come back in the dictionary, so one unreadable path does
