@@ -161,13 +161,13 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                         // later step throws.
                         this.SqlWorker.SetNewStatus("Sending Email");
                         var emailSettings = this.SqlWorker.ActiveTask.SendEmailSettings;
-                        var password = PasswordCryptor.Decrypt(emailSettings.EmailServerSetting.ServerPassword);
                         var mailSender = EmailHelper.MailSenderServer;
 
                         // The server built from the task's own settings is used only when they are
                         // complete; otherwise the shared default from EmailHelper is kept.
                         if (emailSettings?.EmailServerSetting is { ServerSettingsComplete: true })
                         {
+                            var password = PasswordCryptor.Decrypt(emailSettings.EmailServerSetting.ServerPassword);
                             mailSender = new MailSenderServer
                                          {
                                              Server = emailSettings.EmailServerSetting.ServerAdress,
@@ -190,7 +190,7 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                             mail.AddTo(address);
                         }
 
-                        mail.SetFrom(emailSettings.EmailServerSetting.SenderAdress, "ZENSANIA Database Notification");
+                        mail.SetFrom(emailSettings?.EmailServerSetting?.SenderAdress, "ZENSANIA Database Notification");
 
                         var sendMailResult = mail.DirectSendMail();
                         // A send error only goes to the log; the task state is not changed by it.
