@@ -15,8 +15,8 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
 {
     /// <summary>
     /// Builds a DXDialog with a two-column grid, labels on the left and editors on the right. The
-    /// layout is built once, in the constructor, so Add* calls made afterwards change
-    /// DialogFormElements but never reach the dialog.
+    /// layout is built in the constructor and rebuilt after each Add* call, so added elements
+    /// reach the dialog.
     /// </summary>
     public class OldFormDialog
     {
@@ -50,7 +50,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
             _height = height;
             _width = width;
 
-            // Runs before any Add* call can happen, so only elements passed in here are rendered.
+            // Builds the layout from the elements passed in here; each Add* call rebuilds it.
             GenerateDialog();
         }
 
@@ -82,6 +82,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
 
             // Returns the same instance just stored, so the caller can read edited values from it
             // after the dialog closes.
+            GenerateDialog();
             return (TextBoxFormElement)DialogFormElements[name];
         }
 
@@ -103,6 +104,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
 
             DialogFormElements.Add(name, newElement);
 
+            GenerateDialog();
             return (CheckBoxFormElement)DialogFormElements[name];
         }
 
@@ -130,6 +132,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
 
             DialogFormElements.Add(name, newElement);
 
+            GenerateDialog();
             return (CheckListBoxFormElement)DialogFormElements[name];
         }
 
@@ -151,6 +154,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
 
             DialogFormElements.Add(name, newElement);
 
+            GenerateDialog();
             return (PasswordFormElement)DialogFormElements[name];
         }
 
@@ -180,6 +184,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
 
             DialogFormElements.Add(name, newElement);
 
+            GenerateDialog();
             return (ComboboxFormElement)DialogFormElements[name];
         }
 
@@ -207,6 +212,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
 
             DialogFormElements.Add(name, newElement);
 
+            GenerateDialog();
             return (RadioGroupFormElement)DialogFormElements[name];
         }
 
@@ -223,6 +229,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
 
             DialogFormElements.Add(name, newElement);
 
+            GenerateDialog();
             return (DatepickerFormElement)DialogFormElements[name];
         }
 
@@ -310,8 +317,8 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
                 // ElementAt follows the dictionary's enumeration order. This is insertion order
                 // only while no key has been removed, so row order depends on that.
                 var element = DialogFormElements.ElementAt(i - rowHeader).Value;
-                // Captured by each LostFocus handler below. The handler looks up the element by
-                // key when focus is lost, not through the local variable.
+                // Captured by each event handler below. The handler looks up the element by
+                // key when it runs, not through the local variable.
                 var dialogFormElementName = DialogFormElements.ElementAt(i - rowHeader).Key;
 
                 var label = new Label
@@ -352,9 +359,9 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
                         textbox.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
                     }
 
-                    // The value is written back only on LostFocus. If the dialog closes while this
-                    // box still has focus, the last edit may not be stored.
-                    textbox.LostFocus += (sender, args) =>
+                    // The value is written back on every text change, so the last edit is stored
+                    // even if the dialog closes while this box still has focus.
+                    textbox.TextChanged += (sender, args) =>
                     {
                         ((TextBoxFormElement)DialogFormElements[dialogFormElementName]).Text = ((TextBox)sender).Text;
                     };
@@ -389,9 +396,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
                     switch (elementDatepicker.DatePickerType)
                     {
                         case DatePickerType.Date:
-                            // "s" is the sortable date-time pattern, so the date mode also shows a
-                            // time part.
-                            datepicker.Mask = "s";
+                            datepicker.Mask = "d";
                             break;
                         case DatePickerType.Time:
                             datepicker.Mask = "T"; // Long Time
