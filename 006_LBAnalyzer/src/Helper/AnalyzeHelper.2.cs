@@ -24,11 +24,13 @@ namespace LBAnalyzer.Helper
                     select new
                     {
                         Key=g.Key,
-                        Value=g.ToDictionary(s => s.UserID)
+                        Value=g.GroupBy(s => s.UserID).ToDictionary(s => s.Key, s => s.First())
                     };
-            // Maps each integrity status to that status's usings, keyed by UserID. ToDictionary
-            // throws ArgumentException if the same UserID appears twice under one status.
+            // Maps each integrity status to that status's usings, keyed by UserID. Only the first
+            // using per UserID is kept under each status.
             var dict = users.ToDictionary(s => s.Key, v => v.Value);
+            dict.TryAdd(LoginTableIntegrityCheckResult.UserAndRecordExistAndAllContinuit, new());
+            dict.TryAdd(LoginTableIntegrityCheckResult.UserAndRecordExistAndContinuit, new());
             Console.WriteLine("用户数量："+dict[LoginTableIntegrityCheckResult.UserAndRecordExistAndAllContinuit].Count);
             // Every other status group is merged into the AllContinuit entry, so afterwards that
             // entry covers users of every status. The loops below walk this merged set.
@@ -38,7 +40,7 @@ namespace LBAnalyzer.Helper
                 Console.WriteLine("concate "+key);
                 dict[LoginTableIntegrityCheckResult.UserAndRecordExistAndAllContinuit] =
                     dict[LoginTableIntegrityCheckResult.UserAndRecordExistAndAllContinuit].Concat(dict[key])
-                        .ToDictionary(x=>x.Key,x=>x.Value);
+                        .GroupBy(x=>x.Key).ToDictionary(x=>x.Key,x=>x.First().Value);
             }
             
             // This query is deferred. It runs again wherever idUsings is read later, at the
@@ -150,12 +152,12 @@ namespace LBAnalyzer.Helper
                         return x.userUsing;
                     });
 
-            // The users1 entries come first in the concatenation, and GroupBy keeps the first
-            // entry per key. So a user present in lbUsers keeps the default status and no usings,
-            // and entries from idUsingsFinal survive only for IDs that lbUsers lacks.
+            // The users1 entries come first in the concatenation, and the last entry per key is
+            // kept. So an entry from idUsingsFinal replaces the lbUsers default, which remains
+            // only for users without an analysed entry.
             var dictIdFinal =users1.ToDictionary(s => s.LbUser.UserID, s => s)
                 .Concat(idUsingsFinal.ToDictionary(x => x.LbUser.UserID, x => x)).GroupBy(x => x.Key)
-                .Select(x => new KeyValuePair<Guid, LbUserUsing>(x.Key, x.First().Value)).ToDictionary();
+                .Select(x => new KeyValuePair<Guid, LbUserUsing>(x.Key, x.Last().Value)).ToDictionary();
             // These are user IDs that have missing records but no entry so far. Key is a nullable
             // Guid, and reading .Value throws InvalidOperationException when it is null. Every
             // value here is an empty list.
@@ -205,7 +207,7 @@ namespace LBAnalyzer.Helper
                         dates=from u in g select u!
                     };
                     
-            var groupByUserLoginInDate1 = groupByUserLoginInDate.ToDictionary(u => u.userId, u => u.dates);
+            var groupByUserLoginInDate1 = groupByUserLoginInDate.Select(u => KeyValuePair.Create(u.userId, u.dates)).ToList();
             
             
             //在一段时间成功退出的
@@ -225,14 +227,14 @@ namespace LBAnalyzer.Helper
             //未退出的
             
             
-            var noLogout = from x in groupByAUserLogoutInDate
+            var noLogout = from x in groupByUserLoginInDate1 where x.Key != null
                 select x.Value.Max();
             
 
-            // This groups each user's latest logged-out date under the first user whose dates
+            // This groups each user's latest login date under the first user whose dates
             // contain it. If two users share the same latest date, both values land under
             // whichever user is found first.
-            var noLogoutDictionary = from x in noLogout group x by groupByAUserLogoutInDate.First(u => u.Value.Contains(x)).Key;
+            var noLogoutDictionary = from x in noLogout group x by groupByUserLoginInDate1.First(u => u.Key != null && u.Value.Contains(x)).Key;
             
             
             
