@@ -251,13 +251,13 @@ namespace SqlServerAndDatabaseHelper.Helper
         {
             try
             {
-                // Each IsEnabled change is only set on the SMO object; this loop calls no Alter,
-                // so nothing here sends the change to the server.
+                // Each IsEnabled change is sent to the server by the foreign key's Alter call.
                 foreach (Table? table in database.Tables)
                 {
                     foreach (ForeignKey? foreignKey in table.ForeignKeys)
                     {
                         foreignKey.IsEnabled = false;
+                        foreignKey.Alter();
                     }
                 }
                 return new Result();
@@ -294,6 +294,7 @@ namespace SqlServerAndDatabaseHelper.Helper
                     foreach (ForeignKey? foreignKey in table.ForeignKeys)
                     {
                         foreignKey.IsEnabled = true;
+                        foreignKey.Alter();
                     }
                 }
                 return new Result();
@@ -326,12 +327,24 @@ namespace SqlServerAndDatabaseHelper.Helper
         /// <returns></returns>
         public static OperationResult EnableXpShellIfNecessary(Server server)
         {
-            // Only the configured value is set; nothing here calls Alter or RECONFIGURE, so
-            // whether the change reaches the server depends on SMO behaviour outside this method.
-            // The result is always successful.
-            if (server.Configuration.XPCmdShellEnabled.ConfigValue == 0)
+            // xp_cmdshell is an advanced option, so advanced options are shown first; each change
+            // is applied with Alter. A failure while applying is returned as a failed result.
+            try
             {
-                server.Configuration.XPCmdShellEnabled.ConfigValue = 1;
+                if (server.Configuration.XPCmdShellEnabled.ConfigValue == 0)
+                {
+                    if (server.Configuration.ShowAdvancedOptions.ConfigValue == 0)
+                    {
+                        server.Configuration.ShowAdvancedOptions.ConfigValue = 1;
+                        server.Configuration.Alter();
+                    }
+                    server.Configuration.XPCmdShellEnabled.ConfigValue = 1;
+                    server.Configuration.Alter();
+                }
+            }
+            catch (Exception ex)
+            {
+                return new OperationResult(ex);
             }
 
             return new OperationResult();
@@ -376,11 +389,12 @@ namespace SqlServerAndDatabaseHelper.Helper
                 }
 
                 string[] errors = { "Error", "Fehler" };
-                // Success is inferred from the collected first-column text: it fails when the text
-                // starts with "Error" or "Fehler" (ignoring case) or contains "Systemfehler"
-                // anywhere. Because the text always begins with operationName and ":\n", the
-                // prefix test only sees the operation name.
-                result.Successful = errors.Any(x => result.DetailedMessage.ToLower().StartsWith(x.ToLower())) == false
+                // Success is inferred from the collected first-column text: it fails when any
+                // output line starts with "Error" or "Fehler" (ignoring case) or the text contains
+                // "Systemfehler" anywhere. The operationName and ":\n" prefix is skipped for the
+                // line test.
+                var outputLines = result.DetailedMessage.Substring((operationName + ":\n").Length).Split('\n');
+                result.Successful = errors.Any(x => outputLines.Any(l => l.ToLower().StartsWith(x.ToLower()))) == false
                                         && result.DetailedMessage?.Contains("Systemfehler") != true;
 
 
