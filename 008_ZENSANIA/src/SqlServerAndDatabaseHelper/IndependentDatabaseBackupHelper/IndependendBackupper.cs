@@ -126,15 +126,14 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                 LogEntryHelpers.Log(Context.OnLog, LogEntry.LogType.Warning, "Restoring on Linux system, using WithoutSubfolder method");
             }
 
+            var overwriteExisting = false;
             //Check, ob Datenbank bereits existiert
             if (Context.SmoServer.Databases.Contains(restoreSettings.DatabaseName))
             {
                 if (restoreSettings.OverwriteExisting)
                 {   
                     LogEntryHelpers.Log(Context.OnLog, LogEntry.LogType.Success, "Database already exist on Server and will be overwritten");
-                    // A failed delete stops the restore before anything is read from the archive.
-                    var deleteResult = SqlHelper.DeleteDatabaseIfExist(Context.SmoServer, restoreSettings.DatabaseName);
-                    if (!deleteResult.Successful) return deleteResult;
+                    overwriteExisting = true;
                 }
                 else
                 {
@@ -175,6 +174,13 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
 	                return new OperationResult(false, "This export could not be importet on " + sqlServerVersion.ToVersionName() + " due to database limitations: " + incompatible.Reason);
 	            }
 	            #endregion
+
+	            if (overwriteExisting)
+	            {
+	                // A failed delete stops the restore before the database is created.
+	                var deleteResult = SqlHelper.DeleteDatabaseIfExist(Context.SmoServer, restoreSettings.DatabaseName);
+	                if (!deleteResult.Successful) return deleteResult;
+	            }
 
 	            // The database and its schema must exist before the table data is loaded.
 	            var dbCreation = DatabaseHelper.CreateDatabase(Context, restoreSettings, zip, content);
