@@ -226,7 +226,7 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
 
                     int rowsToSelect = Convert.ToInt32(Math.Round(records / blocks, MidpointRounding.ToEven));
 
-                    string orderColumn = "[" + databaseTable.Columns[0].Name.Replace("]", "]]") + "]";
+                    string orderColumn = GetOrderByColumns(databaseTable);
                     int rowsSelected = 0;
                     int i;
                     bool rowsToSelectAvailable;
@@ -275,6 +275,19 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                 if (onProgress != null)
                     onProgress(Convert.ToInt32(lastProgress < 100 ? lastProgress : 100));
             }
+        }
+
+        private static string GetOrderByColumns(Table databaseTable)
+        {
+            Microsoft.SqlServer.Management.Smo.Index keyIndex = databaseTable.Indexes.Cast<Microsoft.SqlServer.Management.Smo.Index>()
+                .FirstOrDefault(x => x.IndexKeyType == IndexKeyType.DriPrimaryKey);
+            SqlDataType[] notSortable = { SqlDataType.Text, SqlDataType.NText, SqlDataType.Image, SqlDataType.Xml, SqlDataType.Geography, SqlDataType.Geometry, SqlDataType.UserDefinedType };
+            List<string> columnNames = keyIndex != null
+                ? keyIndex.IndexedColumns.Cast<IndexedColumn>().Select(x => x.Name).ToList()
+                : databaseTable.Columns.Cast<Column>().Where(x => !notSortable.Contains(x.DataType.SqlDataType)).Select(x => x.Name).ToList();
+            if (columnNames.Count == 0)
+                columnNames.Add(databaseTable.Columns[0].Name);
+            return string.Join(", ", columnNames.Select(n => "[" + n.Replace("]", "]]") + "]"));
         }
 
         private static bool CheckForTableExclude(IndependentSqlBackupSettings backupSettings, Table databaseTable)
@@ -419,7 +432,7 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                     using (MemoryStream extractStream = new MemoryStream())
                     {
                         zipEntry.Extract(extractStream);
-                        byte[] scriptContentZipEntry = extractStream.GetBuffer();
+                        byte[] scriptContentZipEntry = extractStream.ToArray();
                         Database  smoDatabase = smoServer.Databases[settings.DatabaseName];
                         if (smoDatabase.Schemas.Contains(Path.GetFileNameWithoutExtension(zipEntry.FileName.Replace("[", string.Empty).Replace("]", string.Empty))))
                             continue;
@@ -438,7 +451,7 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
             using (MemoryStream extractStream = new MemoryStream())
             {
                 schemaFile.Extract(extractStream);
-                DetectTextEncoding(extractStream.GetBuffer(), out var scriptContentString);
+                DetectTextEncoding(extractStream.ToArray(), out var scriptContentString);
                 useDbSql += scriptContentString;
             }
 
@@ -582,7 +595,7 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                             }
                             bckFile.Extract(extractStream);
                             DataTable dt = DatasetSerializer.DeserializeToDataTable(extractStream.GetBuffer());
-                            using (SqlBulkCopy sqlBulkCopy = new SqlBulkCopy(sqlConnection))
+                            using (SqlBulkCopy sqlBulkCopy = new SqlBulkCopy(sqlConnection, SqlBulkCopyOptions.KeepIdentity, null))
                             {
                                 sqlBulkCopy.BulkCopyTimeout = sqlConnection.ConnectionTimeout;
                                 sqlBulkCopy.DestinationTableName = exportTable.TableName;
