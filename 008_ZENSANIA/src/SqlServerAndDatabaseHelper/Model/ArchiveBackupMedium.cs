@@ -63,6 +63,7 @@ namespace SqlServerAndDatabaseHelper.Model
     [DataContract]
     public class TemporaryLocation
     {
+        [DataMember]
         public string FullPath { get; set; }
 
         [DataMember]
@@ -74,6 +75,7 @@ namespace SqlServerAndDatabaseHelper.Model
         /// <summary>
         /// Only the encrypted form is stored; NetworkPassword converts on every get and set.
         /// </summary>
+        [DataMember]
         public string EncryptedNetworkPassword { get; set; }
 
         /// <summary>
