@@ -45,6 +45,7 @@ namespace SqlServerAndDatabaseHelper.Model
             TemporaryFiles.Add(tempFilePath);
         }
 
+        [DataMember]
         public string EncryptedNetworkPassword { get; set; }
 
         /// <summary>
