@@ -116,9 +116,8 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.Helper
             if(string.IsNullOrWhiteSpace(content))
                 return;
             
-            // Content is encoded as ASCII, so characters outside that range are replaced during
-            // encoding; the scripts in ScriptHelper use UTF-8 instead.
-            ZipExtensions.PutNextEntry(archive, pathInZip, Encoding.ASCII.GetBytes(content));
+            // Content is encoded as UTF-8, like the scripts in ScriptHelper.
+            ZipExtensions.PutNextEntry(archive, pathInZip, Encoding.UTF8.GetBytes(content));
         }
 
         public static string ToVersionName(this SqlServerVersion version)
