@@ -126,7 +126,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
                         // what goes into the entry name.
                         context.OnLog.Log(LogEntry.LogType.Info, $"Backing up data from {tableName} in batch. ({currentBatch} / {recordsCount})");
                         using DbDataAdapter adapter = new SqlDataAdapter($"SELECT * FROM {tableName} " +
-                                                                         $"ORDER BY [{table.Columns[0].Name.Replace("]", "]]")}] " +
+                                                                         $"ORDER BY {GetBatchOrderBy(table)} " +
                                                                          $"OFFSET {currentBatch} ROWS FETCH NEXT {recordsPerPercent} ROWS ONLY", connection);
                         adapter.SelectCommand.CommandTimeout = connection.ConnectionTimeout;
                         var dataTable = new DataTable(tableName);
@@ -194,7 +194,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
 
             context.OnLog.Log(LogEntry.LogType.Preparing, "Restoring data");
             // Foreign keys are turned off before any rows are loaded so tables can be filled in
-            // any order; if a step below returns early, they stay off.
+            // any order; if a step below fails, they are turned on again.
             Result fk = context.Database.DisableForeignKeys();
             if (!fk.Successful)
             {
@@ -203,9 +203,9 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
 
             foreach (ExportTable item in backupContent.Tables)
             {
-                // Restore exclusion matches against the stored name, which comes from
-                // table.ToString() and so may include schema and brackets, while backup matches
-                // the bare table name.
+                // Restore exclusion matches against the bare table name taken from the stored
+                // name, which comes from table.ToString() and so may include schema and brackets,
+                // as backup does.
                 if (!string.IsNullOrWhiteSpace(settings.ExcludeTablesString) &&
                     CheckForTableExclude(settings, item) == true)
                 {
@@ -240,15 +240,24 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
                     if (error != null)
                     {
                         context.OnLog.Log(LogEntry.LogType.Error, "Error while deserializing data from " + item.TableName + ": " + error.ShortMessage);
-                        // Returning here leaves foreign keys disabled and the tables restored so
-                        // far already loaded.
+                        // Foreign keys are turned on again before returning; the tables restored
+                        // so far stay loaded.
+                        context.Database.EnableForeignKeys();
                         return error;
                     }
-                    using (SqlBulkCopy bulk = new(context.SmoServer.ConnectionContext.SqlConnectionObject))
+                    using (SqlBulkCopy bulk = new(context.SmoServer.ConnectionContext.SqlConnectionObject, SqlBulkCopyOptions.KeepIdentity, null))
                     {
                         bulk.BulkCopyTimeout = context.SmoServer.ConnectionContext.SqlConnectionObject.ConnectionTimeout;
                         bulk.DestinationTableName = item.TableName;
-                        bulk.WriteToServer(dataTable);
+                        try
+                        {
+                            bulk.WriteToServer(dataTable);
+                        }
+                        catch
+                        {
+                            context.Database.EnableForeignKeys();
+                            throw;
+                        }
                     }
                 }
                 currentProgress += multiplier;
@@ -270,9 +279,53 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
                 backupSettings.ExcludeTablesString);
 
         private static bool CheckForTableExclude(IndependentSqlRestoreSettings backupSettings, ExportTable databaseTable) =>
-            CheckForTableExclude(databaseTable.TableName,
+            CheckForTableExclude(GetBareTableName(databaseTable.TableName),
                 backupSettings.ExcludeTablesStringType ?? ExcludeStringType.Contains,
                 backupSettings.ExcludeTablesString);
+
+        private static string GetBareTableName(string tableName)
+        {
+            if (tableName == null)
+            {
+                return null;
+            }
+
+            var separator = tableName.LastIndexOf("].[", StringComparison.Ordinal);
+            var name = separator >= 0 ? tableName.Substring(separator + 2) : tableName;
+            if (name.Length >= 2 && name.StartsWith("[") && name.EndsWith("]"))
+            {
+                name = name.Substring(1, name.Length - 2).Replace("]]", "]");
+            }
+
+            return name;
+        }
+
+        private static string GetBatchOrderBy(Table table)
+        {
+            foreach (Microsoft.SqlServer.Management.Smo.Index index in table.Indexes)
+            {
+                if ((index.IndexKeyType == IndexKeyType.DriPrimaryKey || index.IsUnique) && !index.HasFilter)
+                {
+                    var columns = index.IndexedColumns.Cast<IndexedColumn>()
+                        .Where(c => !c.IsIncluded)
+                        .Select(c => $"[{c.Name.Replace("]", "]]")}]")
+                        .ToList();
+                    if (columns.Count > 0)
+                    {
+                        return string.Join(", ", columns);
+                    }
+                }
+            }
+
+            // Without a unique key, every sortable column is ordered on.
+            SqlDataType[] notSortable = { SqlDataType.Text, SqlDataType.NText, SqlDataType.Image, SqlDataType.Xml, SqlDataType.Geography, SqlDataType.Geometry, SqlDataType.UserDefinedType, SqlDataType.Json, SqlDataType.Vector };
+            var sortable = table.Columns.Cast<Column>()
+                .Where(c => !notSortable.Contains(c.DataType.SqlDataType))
+                .Select(c => $"[{c.Name.Replace("]", "]]")}]")
+                .ToList();
+
+            return sortable.Count > 0 ? string.Join(", ", sortable) : $"[{table.Columns[0].Name.Replace("]", "]]")}]";
+        }
 
         private static bool CheckForTableExclude(string databaseName, ExcludeStringType excludeStringType, string excludeString)
         {
