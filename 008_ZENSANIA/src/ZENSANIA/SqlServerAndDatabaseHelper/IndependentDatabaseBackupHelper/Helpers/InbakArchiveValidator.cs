@@ -36,8 +36,15 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
 
             // A cheap tail scan runs before ZipArchive parses the whole central directory, so a
             // truncated, unfinalized archive is rejected with the corrupt-archive message.
-            if (!ContainsEndOfCentralDirectory(backupFilePath))
-                return new OperationResult(false, CorruptArchiveMessage);
+            try
+            {
+                if (!ContainsEndOfCentralDirectory(backupFilePath))
+                    return new OperationResult(false, CorruptArchiveMessage);
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                return new OperationResult(false, $"Cannot read backup file: {ex.Message}");
+            }
 
             try
             {
