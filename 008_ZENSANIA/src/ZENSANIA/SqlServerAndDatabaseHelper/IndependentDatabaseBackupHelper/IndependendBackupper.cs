@@ -98,8 +98,12 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                         // save content file
                         var serializeResult = new Serializer().SerializeObjectToXml(content, out var contentContent);
 
-                        // The entry is created even when serialization fails, leaving an empty
-                        // Content.xml, which restore then fails to deserialize.
+                        if (!serializeResult.Successful)
+                        {
+                            return new Error("Backup content could not be serialized");
+                        }
+
+                        // The entry is created only after serialization has succeeded.
                         var contentFile = archive.CreateEntry(Context.Paths.ContentFile, CompressionLevel.Fastest);
 
                         if (serializeResult.Successful)
@@ -145,20 +149,14 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                 LogEntryHelpers.Log(Context.OnLog, LogEntry.LogType.Warning, "Restoring on Linux system, using WithoutSubfolder method");
             }
             
+            var overwriteExisting = false;
             // Check existing database
             if (Context.SmoServer.Databases.Contains(restoreSettings.DatabaseName))
             {
                 if (restoreSettings.OverwriteExisting)
                 {
                     LogEntryHelpers.Log(Context.OnLog, LogEntry.LogType.Info, "Database already exist on Server and will be overwritten");
-                    // The existing database is dropped before the archive is validated, so an
-                    // invalid archive still leaves it deleted.
-                    var deleteResult = SqlHelper.DeleteDatabaseIfExist(Context.SmoServer, restoreSettings.DatabaseName);
-
-                    if (!deleteResult.Successful)
-                    {
-                        return deleteResult;
-                    }
+                    overwriteExisting = true;
                 }
                 else
                 {
@@ -217,6 +215,18 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                     if (incompatibility != null)
                     {
                         return new OperationResult(false, $"This export could not be importet on {serverVersionNr.ToVersionName()} due to database limitations: {incompatibility.Reason}");
+                    }
+
+                    if (overwriteExisting)
+                    {
+                        // The existing database is dropped only after the archive has been
+                        // validated and read.
+                        var deleteResult = SqlHelper.DeleteDatabaseIfExist(Context.SmoServer, restoreSettings.DatabaseName);
+
+                        if (!deleteResult.Successful)
+                        {
+                            return deleteResult;
+                        }
                     }
 
                     // Create Database
