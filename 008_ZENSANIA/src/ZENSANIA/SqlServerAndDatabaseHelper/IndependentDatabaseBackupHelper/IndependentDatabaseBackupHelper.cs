@@ -342,15 +342,16 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                     var Batch_Size = Convert.ToInt32(Math.Round(rows / Batch_Size_Individual, MidpointRounding.ToEven));
                     var Offset = 0;
                     var Counter = 0;
+                    string orderBy = GetOrderByColumns(table);
 
                     bool CheckIfUnfinished = true;
                     while (CheckIfUnfinished == true)
                     {
                         LogEntryHelpers.Log(onLog, LogEntry.LogType.Trace, $"Backing up data from {tableName} in batch. ({Offset} / {rows})");
-                        // OFFSET/FETCH needs an ORDER BY. Ordering on the first column, with ]
-                        // escaped, keeps the pages from overlapping only as far as that column
-                        // orders rows uniquely.
-                        using (DbDataAdapter adapter = new SqlDataAdapter($"SELECT * FROM {tableName} ORDER BY [{table.Columns[0].Name.Replace("]", "]]")}] OFFSET {Offset} ROWS FETCH NEXT {Batch_Size} ROWS ONLY", SqlConnection))
+                        // OFFSET/FETCH needs an ORDER BY. Ordering on the primary key or a unique
+                        // index, else on every sortable column, with ] escaped, keeps the pages
+                        // from overlapping only as far as those columns order rows uniquely.
+                        using (DbDataAdapter adapter = new SqlDataAdapter($"SELECT * FROM {tableName} ORDER BY {orderBy} OFFSET {Offset} ROWS FETCH NEXT {Batch_Size} ROWS ONLY", SqlConnection))
                         {
                             adapter.SelectCommand.CommandTimeout = SqlConnection.ConnectionTimeout;
                             DataTable table2 = new(tableName);
@@ -368,6 +369,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                             if (error != null)
                             {
                                 LogEntryHelpers.Log(onLog, LogEntry.LogType.Error, $"Error while serializing data from {tableName}. ({error.ShortMessage})");
+                                Offset = Offset + Batch_Size;
                                 continue;
                             }
                             else if (bytes != null)
@@ -405,6 +407,21 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                 if (onProgress != null)
                     onProgress.Invoke(Convert.ToInt32(progress < 100 ? progress : 100));
             }
+        }
+
+        static string GetOrderByColumns(Table table)
+        {
+            var indexes = table.Indexes.Cast<Microsoft.SqlServer.Management.Smo.Index>().ToList();
+            var key = indexes.FirstOrDefault(x => x.IndexKeyType == IndexKeyType.DriPrimaryKey)
+                ?? indexes.FirstOrDefault(x => x.IsUnique && !x.HasFilter);
+            if (key == null)
+            {
+                // Without a unique key, every sortable column is ordered on.
+                SqlDataType[] notSortable = { SqlDataType.Text, SqlDataType.NText, SqlDataType.Image, SqlDataType.Xml, SqlDataType.Geography, SqlDataType.Geometry, SqlDataType.UserDefinedType, SqlDataType.Json, SqlDataType.Vector };
+                var sortable = table.Columns.Cast<Column>().Where(c => !notSortable.Contains(c.DataType.SqlDataType)).Select(c => $"[{c.Name.Replace("]", "]]")}]").ToList();
+                return sortable.Count > 0 ? string.Join(", ", sortable) : $"[{table.Columns[0].Name.Replace("]", "]]")}]";
+            }
+            return string.Join(", ", key.IndexedColumns.Cast<IndexedColumn>().Where(c => !c.IsIncluded).Select(c => $"[{c.Name.Replace("]", "]]")}]"));
         }
 
         /// <summary>
@@ -621,9 +638,11 @@ CREATE DATABASE [{quotedName}]
             //Get correct script, which was created by sql engine
             var version = smoServer.Version.ToSqlServerVersion();
             string schemaFileName = $"Schema/{version}.sql";
-            // First throws when the archive has no script for this server version, and the outer
-            // call does not catch that.
-            ZipEntry value = zipFile.Entries.First(x => x.FileName == schemaFileName);
+            // When the archive has no script for this server version, the restore stops with a
+            // failed result.
+            ZipEntry? value = zipFile.Entries.FirstOrDefault(x => x.FileName == schemaFileName);
+            if (value == null)
+                return new OperationResult(false, $"No table script found for {version.ToVersionName()}");
 
             //Building sql query
             string createTablesQuery = $"USE [{quotedName}]\n";
@@ -802,7 +821,7 @@ CREATE DATABASE [{quotedName}]
 
                             // Rows go into the table of the same name. Columns are mapped by
                             // position, since no mappings are set.
-                            using (var bulkCopy = new SqlBulkCopy(connection))
+                            using (var bulkCopy = new SqlBulkCopy(connection, SqlBulkCopyOptions.KeepIdentity, null))
                             {
                                 bulkCopy.BulkCopyTimeout = connection.ConnectionTimeout;
                                 bulkCopy.DestinationTableName = table.TableName;
