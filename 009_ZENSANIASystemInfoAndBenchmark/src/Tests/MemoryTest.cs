@@ -77,7 +77,8 @@ public class MemoryTest : IBenchmarkTest
         // Allocate many objects
         for (int i = 0; i < _allocationCount; i++)
         {
-            // Allocate 100KB objects
+            // Allocate 100KB objects, keeping only the latest one reachable
+            memoryAllocations.Clear();
             memoryAllocations.Add(new byte[100000]);
         }
 
