@@ -70,8 +70,8 @@ namespace NorvoZo
         internal RectangleF ToClipBounds(RectangleF filterPathBounds, float fontSize)
         {
             // get clip bounds
-            float clipX = (m_crX.Length.Unit == SvgFilters.Length.LengthUnit.Percent ? filterPathBounds.X : 0) + SvgFilters.SvgHelper.ToPixels(m_crX, filterPathBounds.X, fontSize);
-            float clipY = (m_crY.Length.Unit == SvgFilters.Length.LengthUnit.Percent ? filterPathBounds.Y : 0) + SvgFilters.SvgHelper.ToPixels(m_crY, filterPathBounds.Y, fontSize);
+            float clipX = (m_crX.Length.Unit == SvgFilters.Length.LengthUnit.Percent ? filterPathBounds.X : 0) + SvgFilters.SvgHelper.ToPixels(m_crX, filterPathBounds.Width, fontSize);
+            float clipY = (m_crY.Length.Unit == SvgFilters.Length.LengthUnit.Percent ? filterPathBounds.Y : 0) + SvgFilters.SvgHelper.ToPixels(m_crY, filterPathBounds.Height, fontSize);
 
             float clipWidth = SvgFilters.SvgHelper.ToPixels(m_lngWidth, filterPathBounds.Width, fontSize);
             float clipHeight = SvgFilters.SvgHelper.ToPixels(m_lngHeight, filterPathBounds.Height, fontSize);
