@@ -134,9 +134,9 @@ namespace SvgFilters
 		{
 			byte[] x = new byte[4];
 
-			x[0] = this.Calculate(rgba, color[2]);
+			x[0] = this.Calculate(rgba, color[0]);
 			x[1] = this.Calculate(rgba, color[1]);
-			x[2] = this.Calculate(rgba, color[0]);
+			x[2] = this.Calculate(rgba, color[2]);
 			x[3] = this.Calculate(rgba, color[3]);
 
 			return x;
@@ -144,10 +144,12 @@ namespace SvgFilters
 
 		private byte Calculate(byte[] rgba, float[] color)
 		{
-			return (byte)(color[0] * rgba[0] +
+			float value = color[0] * rgba[0] +
 				color[1] * rgba[1] +
 				color[2] * rgba[2] +
-				color[3] * rgba[3]);
+				color[3] * rgba[3] +
+				color[4] * 255;
+			return (byte)Math.Max(0, Math.Min(255, value));
 		}
 
 		private Bitmap ColorMatrix(Bitmap image, Rectangle bounds, float[][] colors)
@@ -257,8 +259,8 @@ namespace SvgFilters
 			return
 				(float)(
 				lumRGBToA[i][j] + 
-				Math.Cos(scalar) * hueRotateA[i][j] -
-				Math.Sin(scalar) * hueRotateB[i][j]);
+				Math.Cos(scalar * Math.PI / 180) * hueRotateA[i][j] +
+				Math.Sin(scalar * Math.PI / 180) * hueRotateB[i][j]);
 		}
 
 		private Bitmap HueRotate(
