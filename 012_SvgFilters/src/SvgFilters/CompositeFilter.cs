@@ -451,7 +451,7 @@ namespace SvgFilters
 				destPixel[0] = Ba;
 				destPixel[1] = Ga;
 				destPixel[2] = Ra;
-				destPixel[3] = alpha1;
+				destPixel[3] = (byte)(alpha1 * dAlphaa);
 				return destPixel;
 			}
 
