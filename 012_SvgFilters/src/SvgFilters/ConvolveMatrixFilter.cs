@@ -34,7 +34,7 @@ namespace SvgFilters
 			string strOrder = element.GetAttribute("order");
 
 			float[] arrOrder = !String.IsNullOrEmpty(strOrder) ?
-				UnitsReader.ReadFloatArray(0, strOrder) : new float[] { 0 };
+				UnitsReader.ReadFloatArray(0, strOrder) : new float[] { 3 };
 
 			switch (arrOrder.Length)
 			{
@@ -248,11 +248,11 @@ namespace SvgFilters
 					}
 				}
 
-				result[i] = (byte)Math.Max(0.0f, sumR / (this.divisor + this.bias));
-				result[i + 1] = (byte)Math.Max(0.0f, sumG / (this.divisor + this.bias));
-				result[i + 2] = (byte)Math.Max(0.0f, sumB / (this.divisor + this.bias));
+				result[i] = (byte)Math.Max(0.0f, sumR / this.divisor + this.bias);
+				result[i + 1] = (byte)Math.Max(0.0f, sumG / this.divisor + this.bias);
+				result[i + 2] = (byte)Math.Max(0.0f, sumB / this.divisor + this.bias);
 				result[i + 3] = !this.preserveAlpha ? (byte)Math.Max(0.0f, sumA /
-					(this.divisor + this.bias)) : bits[i + 3];
+					this.divisor + this.bias) : bits[i + 3];
 			}
 
 			return UnitsReader.ToBitmap(result, image.Width, image.Height);
