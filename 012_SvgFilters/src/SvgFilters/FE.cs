@@ -143,9 +143,9 @@ namespace SvgFilters
                 // layers at 0.5 that gives 0.75, which is stored as 191.
                 Byte a0 = (Byte)(255.0f * (1.0f - (1.0f - a) * (1.0f - a2)));
 
-                result[i + 0] = (Byte)(255.0f * ((1.0f - (a / 255.0f)) * r2 + (1.0f - (a2 / 255.0f)) * r + r * r2));
-                result[i + 1] = (Byte)(255.0f * ((1.0f - (a / 255.0f)) * g2 + (1.0f - (a2 / 255.0f)) * g + g * g2));
-                result[i + 2] = (Byte)(255.0f * ((1.0f - (a / 255.0f)) * b2 + (1.0f - (a2 / 255.0f)) * b + b * b2));
+                result[i + 0] = (Byte)(255.0f * ((1.0f - a) * r2 + (1.0f - a2) * r + r * r2));
+                result[i + 1] = (Byte)(255.0f * ((1.0f - a) * g2 + (1.0f - a2) * g + g * g2));
+                result[i + 2] = (Byte)(255.0f * ((1.0f - a) * b2 + (1.0f - a2) * b + b * b2));
                 result[i + 3] = a0; 
                 
             }
@@ -440,7 +440,7 @@ namespace SvgFilters
 
             BitmapData dataResult = bmpResult.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
 
-            Marshal.Copy(bytesDest, 0, dataResult.Scan0, dataNumBytes);
+            Marshal.Copy(bytesSrc, 0, dataResult.Scan0, dataNumBytes);
 
             bmpResult.UnlockBits(dataResult);
 
@@ -482,7 +482,7 @@ namespace SvgFilters
                 for (int loopCounter = 0; loopCounter < loopEnd; loopCounter++)
                 {
 
-                    pixelStart = yIndex + loopCounter * pixelIncrement;
+                    pixelStart = yIndex + (areaStartOffset + loopCounter) * pixelIncrement;
 
                     // A sample counts toward the average only when its alpha is nonzero, so fully
                     // transparent pixels never pull the colour toward black.
@@ -679,7 +679,7 @@ namespace SvgFilters
                 dY = (float)Math.Sqrt((2 * Math.PI) * Math.Pow(dy, 2));
             }
 
-            SizeF szReturn = new SizeF(fX * fDpiZoom, fX * fDpiZoom);
+            SizeF szReturn = new SizeF(fX * fDpiZoom, dY * fDpiZoom);
             return szReturn;
         }
 
