@@ -224,9 +224,9 @@ namespace SvgFilters{
 				RectangleF clipBounds = clip.GetBounds();
 				// The scale uses the clip's right and bottom edges and not its width and height,
 				// so it assumes the clip starts at 0,0.
-				scaleX = source.Width/clipBounds.Right;
-				scaleY = source.Height/clipBounds.Bottom;
-				clipMatrix.Scale(scaleX, scaleY);
+				float clipScaleX = source.Width/clipBounds.Right;
+				float clipScaleY = source.Height/clipBounds.Bottom;
+				clipMatrix.Scale(clipScaleX, clipScaleY);
 				clip.Transform(clipMatrix);
 			}
 
