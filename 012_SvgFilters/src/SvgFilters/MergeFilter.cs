@@ -16,11 +16,11 @@ namespace SvgFilters
 		{
 			m_strName = "feMerge";
 
-			foreach (XmlElement xe in xel.ChildNodes)
+			foreach (XmlNode xe in xel.ChildNodes)
 			{
-				if (xe.Name == "feMergeNode")
+				if (xe is XmlElement && xe.Name == "feMergeNode")
 				{
-					m_lstNodes.Add(new MergeNode(xe));
+					m_lstNodes.Add(new MergeNode((XmlElement)xe));
 				}
 			}
 		}
