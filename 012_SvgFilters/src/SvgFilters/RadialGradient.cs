@@ -610,6 +610,9 @@ namespace SvgFilters
 		{
 
 
+			if (sourceStops.Count == 1)
+				return new GradientStop(-1, sourceStops[0].Opacity, sourceStops[0].Color);
+
 			if (index == 0 && backwards != false)
 				backwards = false;
 			else if (index == sourceStops.Count - 1 && backwards != true)
@@ -635,6 +638,9 @@ namespace SvgFilters
 		private GradientStop NextRepeatedStop(GradientStop current, List<GradientStop> sourceStops, ref int index)
 		{
 
+
+			if (sourceStops.Count == 1)
+				return new GradientStop(-1, sourceStops[0].Opacity, sourceStops[0].Color);
 
 			if (index == sourceStops.Count - 1)
 			{
@@ -1059,7 +1065,7 @@ namespace SvgFilters
 				brush = new System.Drawing.Drawing2D.PathGradientBrush(this.brushPath);
 				 
 
-				brush.CenterPoint = new System.Drawing.PointF(fx, fy);
+				brush.CenterPoint = focus;
 
 			}
 			catch
