@@ -22,11 +22,15 @@ namespace SvgFilters{
 		}
 
 		/// <summary>
-		/// This constructor sets only the factors and builds no matrix.
+		/// This constructor sets the factors and builds the matrix from them.
 		/// </summary>
 		internal ScaleTransform(PointF factors)
 		{
 			scale = factors;
+
+			m_mtxMatrix = new Matrix();
+
+			m_mtxMatrix.Scale(scale.X, scale.Y);
 		}
 		
 		internal float ScaleX{
