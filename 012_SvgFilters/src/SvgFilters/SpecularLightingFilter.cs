@@ -181,12 +181,14 @@ namespace SvgFilters
 				
 				string strSurfaceScale = xmlElement.GetAttribute("surfaceScale");
 				string strSpecularConstant = xmlElement.GetAttribute("specularConstant");
+				string strDiffuseConstant = xmlElement.GetAttribute("diffuseConstant");
 				string strSpecularExponent = xmlElement.GetAttribute("specularExponent");
 				string strKernelUnitLength = xmlElement.GetAttribute("kernelUnitLength");
 				string strLightingColor = xmlElement.GetAttribute("lighting-color");
 
 				this.surfaceScale = !string.IsNullOrEmpty(strSurfaceScale) ? SvgHelper.ParseFloat(strSurfaceScale) : 1;
 				this.specularConstant = !string.IsNullOrEmpty(strSpecularConstant) ? SvgHelper.ParseFloat(strSpecularConstant) : 1;
+				this.diffuseConstant = !string.IsNullOrEmpty(strDiffuseConstant) ? SvgHelper.ParseFloat(strDiffuseConstant) : 1;
 				this.specularExponent = !string.IsNullOrEmpty(strSpecularExponent) ? SvgHelper.ParseFloat(strSpecularExponent) : 1;
 				// The lighting colour is handed to each light, which stores it as 0..1 channel
 				// factors.
@@ -470,13 +472,13 @@ namespace SvgFilters
 
 		 /// <summary>
 		 /// Row and column 0 select the top/left kernels when the pixel lies on the region's Top or
-		 /// Left. The index 2 selection is tied to Right and Bottom, which are exclusive bounds of
-		 /// the rectangle.
+		 /// Left. The index 2 selection is tied to Right - 1 and Bottom - 1, because Right and
+		 /// Bottom are exclusive bounds of the rectangle.
 		 /// </summary>
 		 private KernelPair GetKernel(int x, int y, Rectangle region)
 			{
-				int column = (x == region.Left ? 0 : (x == region.Right ? 2 : 1));
-				int row = (y == region.Top ? 0 : (y == region.Bottom ? 2 : 1));
+				int column = (x == region.Left ? 0 : (x == region.Right - 1 ? 2 : 1));
+				int row = (y == region.Top ? 0 : (y == region.Bottom - 1 ? 2 : 1));
 
 				return this.kernels[row][column];
 			}
