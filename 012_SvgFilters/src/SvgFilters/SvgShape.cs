@@ -500,12 +500,14 @@ namespace SvgFilters
                     var currentRect = this.RenderElement(renderContainer,
                         backgroundGraphics, filterRegion, true, out offset);
 
+                    float right = outputRect.X == float.MaxValue ? currentRect.Right : Math.Max(currentRect.Right, outputRect.Right);
+                    float bottom = outputRect.Y == float.MaxValue ? currentRect.Bottom : Math.Max(currentRect.Bottom, outputRect.Bottom);
                     outputRect.X = Math.Min(currentRect.Left, outputRect.Left);
                     outputRect.Y = Math.Min(currentRect.Top, outputRect.Top);
-                    // Width and height are measured from the X and Y that were just updated, so
-                    // the right and bottom edges only grow as children are added.
-                    outputRect.Width = Math.Max(currentRect.Right - outputRect.X, outputRect.Width);
-                    outputRect.Height = Math.Max(currentRect.Bottom - outputRect.Y, outputRect.Height);
+                    // Width and height are measured from the X and Y that were just updated to the
+                    // furthest right and bottom edges seen so far, so those edges only grow.
+                    outputRect.Width = right - outputRect.X;
+                    outputRect.Height = bottom - outputRect.Y;
                 }
             }
 
@@ -618,10 +620,12 @@ namespace SvgFilters
                 attributes = new ImageAttributes();
                 attributes.SetColorMatrix(matrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 
+                using (Bitmap sourceCopy = new Bitmap(sourceGraphicAlpha))
                 using (Graphics backgroundGraphics = Graphics.FromImage(sourceGraphicAlpha))
                 {
+                    backgroundGraphics.CompositingMode = CompositingMode.SourceCopy;
                     Rectangle bitmapRect = new Rectangle(0, 0, sourceGraphicAlpha.Width, sourceGraphicAlpha.Height);
-                    backgroundGraphics.DrawImage(sourceGraphicAlpha, bitmapRect,
+                    backgroundGraphics.DrawImage(sourceCopy, bitmapRect,
                                 bitmapRect.X, bitmapRect.Y, bitmapRect.Width, bitmapRect.Height,
                                 GraphicsUnit.Pixel, attributes);
                 }
@@ -791,18 +795,21 @@ namespace SvgFilters
                         }
                         break;
                     case "BackgroundImage":
-                        // This throws KeyNotFoundException when the group has no background slot,
-                        // because the entry is only added in that case.
-                        result = filterPrimitiveResults["BackgroundImage"];
+                        // This returns null when the group has no background slot, because the
+                        // entry is only added in that case.
+                        filterPrimitiveResults.TryGetValue("BackgroundImage", out result);
                         break;
                     case "BackgroundAlpha":
                         {
                             Bitmap sourceAlpha = null;
 
-                            if (!filterPrimitiveResults.TryGetValue("BackgroundAlpha", out sourceAlpha))
+                            Bitmap backgroundImage = null;
+
+                            if (!filterPrimitiveResults.TryGetValue("BackgroundAlpha", out sourceAlpha)
+                                && filterPrimitiveResults.TryGetValue("BackgroundImage", out backgroundImage))
                             {
                                 filterPrimitiveResults.Add("BackgroundAlpha",
-                                    sourceAlpha = ValueParser.CreateAlpha(filterPrimitiveResults["BackgroundImage"],
+                                    sourceAlpha = ValueParser.CreateAlpha(backgroundImage,
                                     Overflow.Clip));
                             }
                             result = sourceAlpha;
