@@ -623,7 +623,7 @@ namespace SvgFilters
 
                 InheritAttributes(this, gradientPaint, svgParam);
 
-                if (gradientPaint is RadialGradient)
+                if (gradientPaint is LinearGradientPaint)
                 {
                     LinearGradientPaint linearGradient = gradientPaint as LinearGradientPaint;
 
