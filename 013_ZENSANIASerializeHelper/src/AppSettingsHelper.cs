@@ -96,13 +96,19 @@ namespace ZENSANIA.SerializeHelper
                         case SettingsFileType.XML:
                             var xmlResult = new Serializer().SaveObjectToXml(settings, System.IO.Path.GetDirectoryName(path), System.IO.Path.GetFileName(path));
                             if (!xmlResult.Successful)
+                            {
                                 ExportFailed?.Invoke(xmlResult.Exception);
+                                return;
+                            }
                             break;
 
                         case SettingsFileType.Binary:
                             var binaryResult = new Serializer().SaveObjectToBinary(settings, System.IO.Path.GetDirectoryName(path), System.IO.Path.GetFileName(path));
                             if (!binaryResult.Successful)
+                            {
                                 ExportFailed?.Invoke(binaryResult.Exception);
+                                return;
+                            }
                             break;
                     }
                     ExportSuccess?.Invoke();
