@@ -406,6 +406,7 @@ public sealed class AppSettingsManager<T> : IDisposable where T : class
         if (Current == null)
         {
             Current = await CreateDefaultSettingsAsync(cancellationToken).ConfigureAwait(false);
+            UpdateChangeTrackingSubscription();
         }
 
         return await SaveInternalAsync(Current, false, cancellationToken).ConfigureAwait(false);
@@ -600,6 +601,11 @@ public sealed class AppSettingsManager<T> : IDisposable where T : class
             UpdateChangeTrackingSubscription();
             OnSettingsLoaded(Current, createdDefaults, result);
             return result;
+        }
+        catch (Exception exception)
+        {
+            OnSettingsError("Load", new Error(exception));
+            throw;
         }
         finally
         {
