@@ -21,7 +21,7 @@ public static class DataTableExtensions
         var ds = new DataSet();
         foreach (SerializableDataTable t in serializableDataSet.Tables)
         {
-            ds.Tables.Add(ToDataTable(t));
+            ds.Tables.Add(ToDataTable(t) ?? new DataTable());
         }
         return ds;
     }
