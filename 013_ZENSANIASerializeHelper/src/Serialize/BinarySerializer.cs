@@ -66,7 +66,7 @@ public static class BinarySerializer
 
         try
         {
-            var fs = File.Open(filePath, FileMode.Open);
+            var fs = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             T? deSerializedObject = default;
             Exception? ex = null;
             try
