@@ -208,11 +208,18 @@ namespace ZENSANIA.SerializeHelper.Serializers
                     _ = Directory.CreateDirectory(directoryPath);
                 }
 
-                // FileMode.Create replaces any existing file. A failure while serializing leaves
-                // that file partly written.
+                // The object is serialized in memory first, so a serialization failure leaves any
+                // existing file untouched. FileMode.Create then replaces that file.
+                byte[] content;
+                using (MemoryStream buffer = new())
+                {
+                    CreateSerializer(typeof(T)).Serialize(buffer, inputObject);
+                    content = buffer.ToArray();
+                }
+
                 using (Stream stream = File.Open(filePath, FileMode.Create, FileAccess.Write, FileShare.Read))
                 {
-                    CreateSerializer(typeof(T)).Serialize(stream, inputObject);
+                    stream.Write(content, 0, content.Length);
                 }
 
                 return System.Threading.Tasks.Task.FromResult(new Ok() as Result);
