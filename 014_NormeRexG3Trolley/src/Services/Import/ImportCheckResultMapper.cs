@@ -61,6 +61,7 @@ internal static class ImportCheckResultMapper
             continue;
          }
 
+         mergedPaths.Add( pathKey );
          merged.Add( FromCheckOnly( check ) );
       }
 
