@@ -109,6 +109,7 @@ public partial class MainViewModel : ObservableObject
 
     [ObservableProperty]
     [NotifyCanExecuteChangedFor(nameof(ExportCommand))]
+    [NotifyCanExecuteChangedFor(nameof(ImportCommand))]
     private string _normeRexExecutablePath = string.Empty;
 
     public ObservableCollection<string> NormeRexExecutableHistory { get; } = new();
