@@ -94,9 +94,9 @@ namespace ZENSANIA.EntityHelpers.Extensions
         {
 
             List<TSource> returnList;
-            // A null or empty property list loads whole entities; otherwise only the named columns
-            // are read and copied into new TSource instances.
-            if (!properties.HasItems()) { returnList = await queryable.ToListAsync(); }
+            // A null or empty property list, or one naming no property of TSource, loads whole
+            // entities; otherwise only the named columns are read and copied into new TSource instances.
+            if (!properties.HasItems() || !properties!.Any(p => typeof(TSource).GetProperty(p) is not null)) { returnList = await queryable.ToListAsync(); }
             else
             {
                 var list = await queryable.ApplyPropertySelection(properties);

@@ -55,8 +55,8 @@ namespace Backend.Tests.Part015
             Assert.Equal(30, orders[2].Amount);
             Assert.All(orders, x => Assert.Equal(Guid.Empty, x.Id));
 
-            // Names that are no property of the entity select nothing.
-            Assert.Empty(await context.Orders.Materialize(new PropertySelection { Properties = ["Nope"] }));
+            // Names that are no property of the entity load whole entities, as no selection does.
+            Assert.Equal(3, (await context.Orders.Materialize(new PropertySelection { Properties = ["Nope"] })).Count(x => x.Id != Guid.Empty));
         }
 
         [Fact]
