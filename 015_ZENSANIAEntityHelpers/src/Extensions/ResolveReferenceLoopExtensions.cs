@@ -48,8 +48,8 @@ namespace ZENSANIA.EntityHelpers.Extensions
                 {
                     if (propValue != null)
                     {
-                        /*if one to many : propvalue will receive IList<T> instead of T and loop will apply to each item of the list*/
-                        if (propValue is System.Collections.IList list)
+                        /*if one to many : propvalue will receive a collection of T instead of T and loop will apply to each item of the collection*/
+                        if (propValue is System.Collections.IEnumerable list)
                         {
                             foreach (var item in list)
                             {
