@@ -114,6 +114,7 @@ namespace ZENSANIA.NormeRex.Common.ClientAutomationWebApi.Contracts.Models
             this.DetailedMessage = detailedMessage;
             this.TranslatorTerm = translatorTerm;
             this.Exception = exception;
+            this.OperationFailType = failType;
         }
 
         /// <summary>
@@ -127,6 +128,7 @@ namespace ZENSANIA.NormeRex.Common.ClientAutomationWebApi.Contracts.Models
             this.Exception = exception;
             this.ProcessingTime = elapsedMilliseconds;
             this.ThrowException = throwException;
+            this.OperationFailType = failType;
             this.Successful = false;
             
             // Both messages come from the innermost exception so the root cause is shown, not a
