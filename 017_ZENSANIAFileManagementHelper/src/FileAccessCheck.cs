@@ -76,10 +76,11 @@ namespace ZENSANIA.FileManagementHelper
             {
 
                 var pathRoot = Path.GetPathRoot(path);
-                // Relative paths give an empty root, not null, and reach DriveInfo with an empty
-                // string.
+                // Relative paths give an empty root, not null, and are treated as local.
                 if (pathRoot == null)
                     return PathType.InvalidPath;
+                if (pathRoot.Length == 0)
+                    return PathType.LocalDrive;
 
                 var drive = new DriveInfo(pathRoot);
 
@@ -199,7 +200,7 @@ namespace ZENSANIA.FileManagementHelper
 
         /// <summary>
         /// Opens with FileShare.None; any IOException, including sharing violations, means locked.
-        /// UnauthorizedAccessException is not caught and propagates.
+        /// UnauthorizedAccessException, such as for a read-only file, also means locked.
         /// </summary>
         public static bool IsFileLocked(string path, FileAccess accessMode = FileAccess.ReadWrite)
         {
@@ -213,6 +214,10 @@ namespace ZENSANIA.FileManagementHelper
                     stream.Close();
             }
             catch (IOException)
+            {
+                return true;
+            }
+            catch (UnauthorizedAccessException)
             {
                 return true;
             }
