@@ -53,14 +53,14 @@ namespace ZENSANIA.FileManagementHelper.Helper
                 return path;
 
             // Maps expanded values back to tokens, the reverse of ReplacePathVariables. Two
-            // variables with the same value make Add throw.
+            // variables with the same value keep the first token.
             var evlist = new Dictionary<string, string>();
 
             foreach (var variable in variables)
             {
                 var curvar = Environment.GetEnvironmentVariable(variable);
 
-                if (!string.IsNullOrEmpty(curvar))
+                if (!string.IsNullOrEmpty(curvar) && !evlist.ContainsKey(curvar))
                     evlist.Add(curvar, $"%{variable}%");
             }
 
