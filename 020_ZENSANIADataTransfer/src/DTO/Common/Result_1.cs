@@ -43,12 +43,12 @@ namespace ZENSANIA.DataTransfer.DTO.Common
         }
 
         /// <summary>
-        /// Returns error non-null only when the runtime type is Error&lt;T&gt;; a failed base
-        /// Result&lt;T&gt; yields a null error.
+        /// Returns error non-null when the runtime type is Error&lt;T&gt; or the result is not
+        /// successful.
         /// </summary>
         public void Deconstruct(out Error error, out T value)
         {
-            error = this is Error<T> ? new Error(this) : null;
+            error = this is Error<T> || !Successful ? new Error(this) : null;
             value = this.Value;
         }
 
