@@ -169,6 +169,7 @@ namespace ZENSANIA.DataTransfer.DTO
                 // And.
                 if (queryWhere.IsComplex && queryWhere.Predicate?.Any() == true)
                 {
+                    var hasCondition = false;
                     queryWhere.Predicate.ForEach(predicateWhere =>
                     {
                         switch (predicateWhere.Condition)
@@ -177,12 +178,14 @@ namespace ZENSANIA.DataTransfer.DTO
                                 predicate = predicate.And(CreatePredicate(predicateWhere));
                                 break;
                             case QueryWhere.PredicateCondition.Or:
-                                predicate = predicate.Or(CreatePredicate(predicateWhere));
+                                predicate = hasCondition ? predicate.Or(CreatePredicate(predicateWhere)) : CreatePredicate(predicateWhere);
                                 break;
                             default:
                                 predicate = predicate.And(CreatePredicate(predicateWhere));
                                 break;
                         }
+
+                        hasCondition = true;
                     });
 
                     return predicate;
@@ -194,7 +197,7 @@ namespace ZENSANIA.DataTransfer.DTO
                         predicate = predicate.And(dynamicDataRow => Matches(dynamicDataRow, queryWhere));
                         break;
                     case QueryWhere.PredicateCondition.Or:
-                        predicate = predicate.Or(dynamicDataRow => Matches(dynamicDataRow, queryWhere));
+                        predicate = dynamicDataRow => Matches(dynamicDataRow, queryWhere);
                         break;
                     default:
                         // A leaf condition must be And or Or; any other value throws while the
@@ -276,7 +279,7 @@ namespace ZENSANIA.DataTransfer.DTO
                     case DynamicContextObject<decimal> castDecimal:
                         return MatchDecimal(row.GetMemberValue<decimal>(queryWhere.Field), castDecimal?.Value, queryWhere);
                     default:
-                        return row.GetMemberValue(queryWhere.Field)?.Equals(queryWhere.Value) ?? false;
+                        return row.GetMemberValue(queryWhere.Field)?.Equals((queryWhere.Value as DynamicContextObject)?.UntypedValue) ?? false;
                 }
             }
 
@@ -530,7 +533,7 @@ namespace ZENSANIA.DataTransfer.DTO
 
                 // The cast is unboxing or reference conversion only. A stored int read as long or
                 // double throws InvalidCastException.
-                return (T) member?.UntypedValue;
+                return member == null ? default : (T) member.UntypedValue;
             }
 
             [DataMember]
@@ -565,6 +568,7 @@ namespace ZENSANIA.DataTransfer.DTO
             /// full name. Type.GetType resolves it again on the receiving side and returns null
             /// when the name is not found.
             /// </summary>
+            [DataMember]
             public string TypeName
             {
                 get => Type.FullName;
