@@ -62,7 +62,7 @@ public class DynamicContextObject
         // Common primitives go through Create so the generic type is fixed at compile time.
         switch (typeCode)
         {
-            case TypeCode.Int32:
+            case TypeCode.Int32 when !type.IsEnum:
                 return Create((int)value);
             case TypeCode.Single:
                 return Create((float)value);
