@@ -68,7 +68,8 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
         /// Pending query built from Data; stays unevaluated across Apply calls until one of them
         /// materializes, so the steps stack.
         /// </summary>
-        [DataMember]
+        [IgnoreDataMember]
+        [NonSerialized]
         private IQueryable<DynamicDataRow> _currentQueryable;
 
         /// <summary>
@@ -128,12 +129,13 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
 
         /// <summary>
         /// Starts from an always-true expression. A complex where joins its children with And or
-        /// Or, defaulting to And; a simple where is combined with its own condition. Because the
-        /// seed is true, a lone Or term matches every row.
+        /// Or, defaulting to And; a leading Or child starts the expression. A simple where yields
+        /// its own match; its condition only says how it joins its siblings.
         /// </summary>
         private System.Linq.Expressions.Expression<Func<DynamicDataRow, bool>> CreatePredicate(QueryWhere queryWhere)
         {
             System.Linq.Expressions.Expression<Func<DynamicDataRow, bool>> predicate = PredicateBuilderExtension.True<DynamicDataRow>();
+            var seed = predicate;
 
             // A complex where with no children falls through and is treated as a simple condition
             // on its own field.
@@ -148,7 +150,9 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
                             break;
 
                         case QueryWhere.PredicateCondition.Or:
-                            predicate = predicate.Or(CreatePredicate(predicateWhere));
+                            predicate = predicate == seed
+                                ? CreatePredicate(predicateWhere)
+                                : predicate.Or(CreatePredicate(predicateWhere));
                             break;
 
                         default:
@@ -166,7 +170,7 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
                     predicate = predicate.And(x => Matches(x, queryWhere));
                     break;
                 case QueryWhere.PredicateCondition.Or:
-                    predicate = predicate.Or(x => Matches(x, queryWhere));
+                    predicate = predicate.And(x => Matches(x, queryWhere));
                     break;
                 default:
                     // A simple where must carry And or Or; anything else throws.
@@ -261,9 +265,8 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
                     return MatchDecimal(row.GetMemberValue<decimal>(queryWhere.Field), decimalValue?.Value, queryWhere);
 
                 default:
-                    // Other types compare by Equals against the wrapper itself, not its inner
-                    // value.
-                    return row.GetMemberValue(queryWhere.Field)?.Equals(queryWhere.Value) == true;
+                    // Other types compare by Equals against the wrapper's inner value.
+                    return row.GetMemberValue(queryWhere.Field)?.Equals(queryWhere.Value.Value) == true;
             }
         }
 
@@ -463,9 +466,9 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
                 _currentQueryable = _currentQueryable.Where(CreatePredicate(x));
             });
 
-            // Materializes only when paging values are present; otherwise the filter stays pending
-            // for the following sort and pagination steps.
-            if ((querySettings.Skip.HasValue || querySettings.Take.HasValue) && materializeAfter)
+            // Materializes unless asked to keep the filter pending for the following sort and
+            // pagination steps.
+            if (materializeAfter)
             {
                 if (materializeAfter)
                 {
