@@ -81,7 +81,8 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
             if (!DynamicContext.TryGetValue(propertyName, out DynamicContextObject dynamicContextObject))
                 return default;
 
-            return (T)dynamicContextObject?.UntypedValue;
+            object value = dynamicContextObject?.UntypedValue;
+            return value == null ? default(T) : (T)value;
         }
     }
 }
