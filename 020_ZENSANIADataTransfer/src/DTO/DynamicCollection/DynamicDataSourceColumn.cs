@@ -57,8 +57,8 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
         /// <summary>
         /// Gets the storage type name of the column
         /// </summary>
-        [IgnoreDataMember]
-        [JsonIgnore]
+        [DataMember]
+        [JsonInclude]
         // JSON doesn't have the civilized babysitready serializer for Type type so fixed it with TypeName
         public string TypeName { get => Type!.FullName; set => Type = Type.GetType(value)!; }
 
