@@ -103,6 +103,14 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
                 return Enum.Parse(GetType(TypeName), StringValue, true);
             }
 
+            // other enums are stored by member name and come back as their numeric type
+            if (IsEnum)
+            {
+                return Convert.ChangeType(Enum.Parse(GetType(TypeName), StringValue, true),
+                    typeCode: TypeCode.Value,
+                    provider: CultureInfo.InvariantCulture);
+            }
+
             // handle specialized types to preserve serialization literal string results
             if (TypeCode == System.TypeCode.DateTime)
             {
@@ -110,14 +118,14 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
                 if (DateTime.TryParse(
                     s: StringValue,
                     provider: CultureInfo.InvariantCulture,
-                    styles: DateTimeStyles.AssumeUniversal,
+                    styles: DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal,
                     result: out DateTime value)) return value;
 
                 // cultural format issues?
                 if (DateTime.TryParse(
                     s: StringValue,
                     provider: CultureInfo.GetCultureInfo("de-DE"),
-                    styles: DateTimeStyles.AssumeUniversal,
+                    styles: DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal,
                     out value)) return value;
 
                 // SQLite format only (other FoxPro etc.)
