@@ -262,12 +262,12 @@ namespace ZENSANIA.DataTransfer.DTO.Releaser
 
         public int ToEspVersionInt()
         {
-            if(Major == -1) { Major = 1; }
-            if(Minor == -1) { Minor = 0; }
-            if(Build == -1) { Build = 0; }
-            if(Revision == -1) { Revision = 0; }
+            int major = Major == -1 ? 1 : Major;
+            int minor = Minor == -1 ? 0 : Minor;
+            int build = Build == -1 ? 0 : Build;
+            int revision = Revision == -1 ? 0 : Revision;
             // Major above 21 overflows int, and parts wider than their field shift the digits.
-            return int.Parse(string.Format("{0:00}{1:00}{2:00}{3:000}", Major, Minor, Build, Revision));
+            return int.Parse(string.Format("{0:00}{1:00}{2:00}{3:000}", major, minor, build, revision));
         }
 
         /// <summary>
