@@ -8,7 +8,10 @@ namespace ZENSANIA.SqlDataStructureHelper.Model;
 [DataContract]
 public enum DeleteReferentialAction
 {
+    [EnumMember]
     NoAction,
+    [EnumMember]
     Cascade,
+    [EnumMember]
     SetNull
 }
