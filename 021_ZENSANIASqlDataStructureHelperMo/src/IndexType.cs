@@ -8,7 +8,7 @@ namespace ZENSANIA.SqlDataStructureHelper.Model;
 [DataContract]
 public enum IndexType
 {
-    Basic,
-    Clusted,
-    Xml
+    [EnumMember] Basic,
+    [EnumMember] Clusted,
+    [EnumMember] Xml
 }
