@@ -5,7 +5,7 @@ namespace ZENSANIA.SqlDataStructureHelper.Model
     /// <summary>
     /// Ordered list; key order takes part in comparing indexes.
     /// </summary>
-    [Serializable, DataContract]
+    [Serializable, CollectionDataContract]
     public class Keys : List<SqlKey>
     {
     }
