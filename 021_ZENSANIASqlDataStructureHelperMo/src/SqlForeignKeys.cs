@@ -5,7 +5,7 @@ namespace ZENSANIA.SqlDataStructureHelper.Model
     /// <summary>
     /// Named list type so the data contract serializer has a concrete collection type.
     /// </summary>
-    [Serializable, DataContract]
+    [Serializable, CollectionDataContract]
     public class SqlForeignKeys : List<SqlForeignKey>
     {
     }
