@@ -5,7 +5,7 @@ namespace ZENSANIA.SqlDataStructureHelper.Model
     /// <summary>
     /// Add returns the index so a caller can chain configuration on it.
     /// </summary>
-    [Serializable, DataContract]
+    [Serializable, CollectionDataContract]
     public class SqlIndexes : List<SqlIndex>
     {
         public new SqlIndex Add(SqlIndex index)
