@@ -5,7 +5,7 @@ namespace ZENSANIA.SqlDataStructureHelper.Model
     /// <summary>
     /// The table's primary-key columns; SqlPrimaryKey has the same shape.
     /// </summary>
-    [Serializable, DataContract]
+    [Serializable, CollectionDataContract]
     public class SqlPrimaryKeys : List<SqlColumn>
     {
     }
