@@ -5,7 +5,7 @@ namespace ZENSANIA.SqlDataStructureHelper.Model
     /// <summary>
     /// Known type lets the data contract serializer resolve table entries.
     /// </summary>
-    [Serializable, DataContract]
+    [Serializable, CollectionDataContract]
     [KnownType(typeof(SqlTableInfo))]
     public class SqlTables : List<SqlTableInfo>
     {
