@@ -219,7 +219,7 @@ public static class ScriptingImportsHelper
 
     /// <summary>
     /// The pattern must contain a star with text on both sides, since both parts are indexed. Names
-    /// are ordered as strings, so a version 10 sorts before 9. Throws when no file matches.
+    /// are ordered by the numeric parts of the text replaced by the star. Throws when no file matches.
     /// </summary>
     public static string GetNewestDllName(string path, string pattern)
     {
@@ -237,6 +237,26 @@ public static class ScriptingImportsHelper
                 fileNameWithoutPattern.Add(fileName);
             }
         });
-        return Path.Combine(path, fileNameWithoutPattern.Last());
+        return Path.Combine(path, fileNameWithoutPattern
+            .OrderBy(fileName => fileName[parts[0].Length..^parts[1].Length], Comparer<string>.Create(CompareVersionText))
+            .Last());
+    }
+
+    private static int CompareVersionText(string left, string right)
+    {
+        string[] leftParts = left.Split('.');
+        string[] rightParts = right.Split('.');
+        for (int i = 0; i < Math.Max(leftParts.Length, rightParts.Length); i++)
+        {
+            string a = i < leftParts.Length ? leftParts[i].TrimStart('0') : string.Empty;
+            string b = i < rightParts.Length ? rightParts[i].TrimStart('0') : string.Empty;
+            int result = a.Length != b.Length ? a.Length.CompareTo(b.Length) : string.CompareOrdinal(a, b);
+            if (result != 0)
+            {
+                return result;
+            }
+        }
+
+        return 0;
     }
 }
