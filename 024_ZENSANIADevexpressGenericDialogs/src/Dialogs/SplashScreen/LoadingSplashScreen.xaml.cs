@@ -19,6 +19,19 @@ namespace ZENSANIA.DevexpressGenericDialogsCore.Dialogs.SplashScreen
             }
         }
 
-        public string CustomLoadingText { get; set; }
+        private string customLoadingText;
+
+        public string CustomLoadingText
+        {
+            get { return customLoadingText; }
+            set
+            {
+                customLoadingText = value;
+                if (!string.IsNullOrWhiteSpace(value))
+                {
+                    Info.Text = value;
+                }
+            }
+        }
     }
 }
