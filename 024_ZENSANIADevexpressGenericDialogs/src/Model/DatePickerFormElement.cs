@@ -38,9 +38,9 @@ namespace ZENSANIA.DevexpressGenericDialogsCore.Model
                 switch (DatePickerType)
                 {
                     case DatePickerType.Date:
-                        // Date uses "s", DateTime uses "g", and Time uses "T", which are standard
+                        // Date uses "d", DateTime uses "g", and Time uses "T", which are standard
                         // .NET DateTime format strings.
-                        DateEdit.Mask = "s";
+                        DateEdit.Mask = "d";
                         break;
                     case DatePickerType.DateTime:
                         DateEdit.Mask = "g";
