@@ -1,0 +1,28 @@
+using ZENSANIA.DataTransfer.DTO.DynamicCollection;
+using ZENSANIA.DataTransfer.DTO.DynamicQuery;
+
+namespace Backend.Tests.Part020
+{
+    public class DynamicDataCollectionTests
+    {
+        [Fact]
+        public void Where_with_or_condition_on_a_bool_field_keeps_only_matching_rows()
+        {
+            var collection = new DynamicDataCollection();
+            foreach (var (name, active) in new[] { ("A", true), ("B", false), ("C", true) })
+            {
+                var row = new DynamicDataRow();
+                row.TryAdd("Name", name);
+                row.TryAdd("Active", active);
+                collection.Data.Add(row);
+            }
+
+            collection.ApplyQuerySettings(new QuerySettings
+            {
+                Where = [new QueryWhere { Condition = QueryWhere.PredicateCondition.Or, Field = "Active", Value = new SerializableObject(true) }]
+            });
+
+            Assert.Equal(new[] { "A", "C" }, collection.Data.Select(x => x.GetMemberValue<string>("Name")));
+        }
+    }
+}
