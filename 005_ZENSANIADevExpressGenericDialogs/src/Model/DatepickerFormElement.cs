@@ -77,9 +77,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Model
                 switch (DatePickerType)
                 {
                     case DatePickerType.Date:
-                        // The "s" pattern shows seconds, so Date mode displays a time part as
-                        // well.
-                        DateEdit.Mask = "s"; //yyyy-MM-dd HH:mm:ss
+                        DateEdit.Mask = "d";
                         break;
                     case DatePickerType.DateTime:
                         DateEdit.Mask = "g"; // g yyyy-MM-dd HH:mm
