@@ -161,8 +161,11 @@ public static class BinarySerializer
 
         try
         {
+            // Serialized in memory first, so a failure leaves any existing file untouched.
+            using var buffer = new MemoryStream();
+            await SerializeBinary(inputObject, method, buffer);
             await using var fs = File.Open(filePath, FileMode.Create);
-            await SerializeBinary(inputObject, method, fs);
+            await fs.WriteAsync(buffer.ToArray());
             var result = new Ok();
             return result;
         }

@@ -205,11 +205,18 @@ namespace ZENSANIA.SerializeHelper.Serializers
 
             try
             {
-                // FileMode.Create truncates an existing file. If serialization then fails, the
-                // file is left partly written.
+                // The object is serialized in memory first, so a serialization failure leaves any
+                // existing file untouched. FileMode.Create then replaces that file.
+                byte[] content;
+                using (MemoryStream buffer = new())
+                {
+                    await SerializeBinary<T>(inputObject, buffer);
+                    content = buffer.ToArray();
+                }
+
                 await using (Stream stream = File.Open(filePath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                 {
-                    await SerializeBinary<T>(inputObject, stream);
+                    await stream.WriteAsync(content);
                     stream.Close();
                 }
 
