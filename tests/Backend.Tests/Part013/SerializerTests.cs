@@ -96,5 +96,26 @@ namespace Backend.Tests.Part013
             Assert.True(returnParameter.FileDoesNotExist);
             Assert.True(File.Exists(Path.Combine(_folder, "missing.xml")));
         }
+
+        public class Node
+        {
+            public Node Next { get; set; }
+        }
+
+        [Fact]
+        public void A_failed_save_leaves_the_existing_file_as_it_was()
+        {
+            var loop = new Node();
+            loop.Next = loop;
+            var xml = Path.Combine(_folder, "s.xml");
+            var json = Path.Combine(_folder, "s.json");
+            File.WriteAllText(xml, "old");
+            File.WriteAllText(json, "old");
+
+            Assert.False(ZENSANIA.SerializeHelper.Serializers.XmlSerializer.SerializeToFile(loop, xml).Successful);
+            Assert.False(ZENSANIA.SerializeHelper.Serializers.JsonSerializer.SerializeToFile(loop, json).Successful);
+            Assert.Equal("old", File.ReadAllText(xml));
+            Assert.Equal("old", File.ReadAllText(json));
+        }
     }
 }
