@@ -62,4 +62,15 @@ public class ScriptingToolsTests
         configuration.ExternalAssemblies.Add(new ExternalAssembly { AssemblyLocation = AssemblyLocation.LocalFolder, AssemblyName = "Missing.Assembly.dll" });
         Assert.Throws<FileNotFoundException>(() => ScriptingImportsHelper.AddCustomImports(new List<string>(), configuration));
     }
+
+    [Fact]
+    public void GetNewestDllName_OrdersVersionsByNumber()
+    {
+        var folder = Directory.CreateTempSubdirectory("newestdll").FullName;
+        File.WriteAllText(Path.Combine(folder, "Lib.9.1.dll"), "");
+        File.WriteAllText(Path.Combine(folder, "Lib.10.0.dll"), "");
+
+        Assert.Equal(Path.Combine(folder, "Lib.10.0.dll"), ScriptingImportsHelper.GetNewestDllName(folder, "Lib.*.dll"));
+        Directory.Delete(folder, true);
+    }
 }
