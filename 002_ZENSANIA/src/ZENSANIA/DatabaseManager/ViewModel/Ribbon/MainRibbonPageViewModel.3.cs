@@ -429,7 +429,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Ribbon
                     {
                         CopyToTempFirst = selectedSqlServer?.IsLocalHost() == true && new Uri(managedFile.FullFilePath).IsUnc
                             || selectedSqlServer?.IsLocalHost() != true && new Uri(managedFile.FullFilePath).IsUnc
-                            || _locator.ServersGrid.SelectedConfiguration?.TemPath.IsNetworkPath == true && selectedSqlServer?.IsLocalHost() != true && !new Uri(managedFile.FullFilePath).IsUnc,
+                            || _locator.ServersGrid.SelectedConfiguration?.TemPath?.IsNetworkPath == true && selectedSqlServer?.IsLocalHost() != true && !new Uri(managedFile.FullFilePath).IsUnc,
                         ServerSetting = selectedSqlServer,
                         DatabaseName = restoreDatabaseDialogViewModel.DatabaseNameOnServer.Replace("[BackupFileName]", managedFile.FileName),
                         TaskDescription = restoreDatabaseDialogViewModel.TaskDescription.Replace("[BackupFileName]", managedFile.FileName),
