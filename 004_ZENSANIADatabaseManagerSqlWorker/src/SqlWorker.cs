@@ -197,9 +197,9 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                 string databasePath = server.Databases[deleteDatabaseTask.DatabaseName].PrimaryFilePath;
                 server.KillDatabase(deleteDatabaseTask.DatabaseName);
 
-                // The folder is deleted only when its path contains the database name. This guards
+                // The folder is deleted only when its own name equals the database name. This guards
                 // against removing a shared data folder used by other databases.
-                if (databasePath.Contains(deleteDatabaseTask.DatabaseName))
+                if (string.Equals(Path.GetFileName(databasePath.TrimEnd('\\', '/')), deleteDatabaseTask.DatabaseName, StringComparison.OrdinalIgnoreCase))
                 {
                     new SqlHelper().DeleteFolder(serverConnection, databasePath.AddSlash());
                 }
