@@ -374,7 +374,10 @@ namespace ZENSANIA.DatabaseManager.SqlWorker
                 // A table that does not exist leaves columns null while the result is still
                 // successful, so the caller must tell "not found" apart from "no columns". A
                 // missing database makes the indexer return null and ends in the exception branch.
-                ColumnCollection? columsFromTable = server.Databases[database.Name].Tables[table.TableName]?.Columns;
+                // A "[schema].[name]" table name, as GetAllTables returns outside dbo, is looked up
+                // by name and schema.
+                var schemaAndName = table.TableName.StartsWith("[") ? table.TableName[1..^1].Split("].[", 2) : new[] { table.TableName };
+                ColumnCollection? columsFromTable = (schemaAndName.Length == 2 ? server.Databases[database.Name].Tables[schemaAndName[1], schemaAndName[0]] : server.Databases[database.Name].Tables[table.TableName])?.Columns;
                 if (columsFromTable != null)
                 {
                     columns = [];
