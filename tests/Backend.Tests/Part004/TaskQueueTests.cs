@@ -172,6 +172,35 @@ namespace Backend.Tests.Part004
         }
 
         [Fact]
+        public void A_task_with_an_email_notice_but_no_own_mail_server_finishes_and_the_next_task_runs()
+        {
+            // The shared default mail server is pointed at a closed loopback port for this test.
+            var shared = ZENSANIA.DatabaseManager.SqlWorker.Helper.EmailHelper.MailSenderServer;
+            var (sharedServer, sharedPort) = (shared.Server, shared.Port);
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            (shared.Server, shared.Port) = ("127.0.0.1", ((IPEndPoint)closed.LocalEndpoint).Port);
+            closed.Stop();
+            try
+            {
+                var service = new DatabaseManagerService(new FileDirectoryService());
+                var noticed = ArchiveTask(Path.Combine(_folder, "one.zip"), WriteFile("a.bak", 10));
+                noticed.NotificationType = NotificationType.EmailNotification;
+                noticed.SendEmailSettings = new SendEmailSettings { EmailAdresses = ["ops@example.invalid"] };
+
+                service.AddArchiveTask(noticed);
+                service.AddArchiveTask(ArchiveTask(Path.Combine(_folder, "two.zip"), WriteFile("b.bak", 10)));
+                WaitForFinished(service, 2);
+
+                Assert.All(service.FinishedTasks, t => Assert.Equal(TaskState.Completed, t.TaskState));
+            }
+            finally
+            {
+                (shared.Server, shared.Port) = (sharedServer, sharedPort);
+            }
+        }
+
+        [Fact]
         public void A_password_zip_is_opened_with_the_task_password_before_the_restore_asks_the_server()
         {
             using var server = new TestServer();
