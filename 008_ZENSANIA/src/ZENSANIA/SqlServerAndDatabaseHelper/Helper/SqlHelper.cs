@@ -351,11 +351,13 @@ public static class SqlHelper
                 reader.Close();
             }
 
-            // Success is judged from the collected text, not from an exception. Any occurrence of
-            // "Systemfehler" in the output marks the run as failed.
+            // Success is judged from the collected text, not from an exception. An output line
+            // that starts with "Error" or "Fehler", after the operationName and ":\n" prefix, or
+            // any occurrence of "Systemfehler" in the output marks the run as failed.
             var errorKeywords = new[] { "Error", "Fehler" };
+            var outputLines = result.DetailedMessage.Substring((operationName + ":\n").Length).Split('\n');
             result.Successful = !errorKeywords.Any(x =>
-                                    result.DetailedMessage.ToLower().StartsWith(x.ToLower())) &&
+                                    outputLines.Any(l => l.ToLower().StartsWith(x.ToLower()))) &&
                                 !(result.DetailedMessage?.Contains("Systemfehler") ?? false);
             newSqlConnection?.Close();
             return result;
