@@ -78,10 +78,6 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.Model
         }
     }
 
-    /// <summary>
-    /// FullPath and EncryptedNetworkPassword carry no DataMember attribute, so data contract
-    /// serialization drops them while XML serialization keeps them.
-    /// </summary>
     [Serializable]
     [System.Runtime.Serialization.DataContract]
     public class TemporaryLocation
@@ -89,7 +85,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.Model
         /// <summary>
         /// File path of the temporary Location.
         /// </summary>
-        public string FullPath { get; set; }
+        [System.Runtime.Serialization.DataMember] public string FullPath { get; set; }
 
         /// <summary>
         /// If true the temp location is accessed with username and password.
@@ -105,7 +101,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.Model
         /// <summary>
         /// Encrypted password to connect to location.
         /// </summary>
-        public string EncryptedNetworkPassword { get; set; }
+        [System.Runtime.Serialization.DataMember] public string EncryptedNetworkPassword { get; set; }
 
         /// <summary>
         /// Password to connect to location.
@@ -289,7 +285,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.Model
         /// <summary>
         /// Encrypted password to connect to location.
         /// </summary>
-        public string EncryptedNetworkPassword { get; set; }
+        [System.Runtime.Serialization.DataMember] public string EncryptedNetworkPassword { get; set; }
 
         /// <summary>
         /// Password for authentication.
