@@ -82,6 +82,7 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                     BackupHelper.BackupData(Context, backupSettings, content, zipStream, (i => { return 10 + Convert.ToInt32(i * 0.9); }));
                    
                     var ret = new Serializer().SerializeObjectToXml(content, out var xmlString);
+                    if (!ret.Successful) return new Error("Backup content could not be serialized");
 	                // The content file is written last, because the two previous steps fill in
 	                // content.
 	                zipStream.WriteStringToStream(Context.Paths.ContentFile, ret.Successful ? xmlString : null);
