@@ -81,8 +81,7 @@ namespace SqlServerAndDatabaseHelper.Helper
                 return;
             }
             zipFileStream.PutNextEntry(pathInZip);
-            // ASCII encoding replaces every non-ASCII character with '?'.
-            var exceptionBytes = Encoding.ASCII.GetBytes(content);
+            var exceptionBytes = Encoding.UTF8.GetBytes(content);
             zipFileStream.Write(exceptionBytes, 0, exceptionBytes.Length);
         }
 
