@@ -446,7 +446,9 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
             LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, $"Creating Tables");
             SqlServerVersion? sqlServerVersion = smoServer.Version.ToSqlServerVersion();
             string schemaFileName = $"Schema/{sqlServerVersion}.sql";
-            ZipEntry schemaFile = zipFile.Entries.First(x => x.FileName == schemaFileName);
+            ZipEntry schemaFile = zipFile.Entries.FirstOrDefault(x => x.FileName == schemaFileName);
+            if (schemaFile == null)
+                return new OperationResult(false, $"No table script found for {sqlServerVersion.ToVersionName()}");
             string useDbSql = $"USE [{quotedDatabaseName}]\n";
             using (MemoryStream extractStream = new MemoryStream())
             {
