@@ -74,6 +74,8 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                     LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, $"Backing up table contents");
                     BackupData(backupSettings, smoDatabase, backupContent, zipOutputStream, onLog, i => { onProgress?.Invoke(10 + Convert.ToInt32(i * 0.9)); });
                     SerializeHelperReturnParameter serializeHelperReturnParameter = new Serializer().SerializeObjectToXml(backupContent, out var serializedObject);
+                    if (!serializeHelperReturnParameter.Successful)
+                        return new OperationResult(false, "Backup content could not be serialized");
 
                     zipOutputStream.WriteStringToStream(ContentFilePath, serializeHelperReturnParameter.Successful ? serializedObject : null);
 
