@@ -125,8 +125,8 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                 // The manifest is written last, because it records the tables, batch files,
                 // exclusions and version results gathered by the two steps above.
                 var content = new Serializer().SerializeObjectToXml(backupContent, out string xml);
-                // If serialization fails, a null string is passed and no valid manifest gets
-                // written. Restore then rejects the archive.
+                if (!content.Successful)
+                    return new OperationResult(false, "Backup content could not be serialized");
                 zmStream.WriteStringToStream(ContentFilePath, content.Successful ? xml : null);
                 // Close finalizes the central directory. OutputUsedZip64 is read only after it.
                 zmStream.Close();
