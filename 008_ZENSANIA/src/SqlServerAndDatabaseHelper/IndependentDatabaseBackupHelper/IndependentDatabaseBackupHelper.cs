@@ -349,14 +349,13 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                 }
             }
 
+            bool overwriteExisting = false;
             if (smoServer.Databases.Contains(restoreSettings.DatabaseName))
             {
                 if (restoreSettings.OverwriteExisting)
                 {
                     LogEntryHelpers.Log(onLog, LogEntry.LogType.Progress, $"Database already exist on Server and will be overwritten");
-                    OperationResult deleteResult = SqlHelper.DeleteDatabaseIfExist(restoreSettings.SqlConnection, restoreSettings.DatabaseName);
-                    if (!deleteResult.Successful)
-                        return deleteResult;
+                    overwriteExisting = true;
                 }
                 else
                 {
@@ -385,6 +384,13 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                 SchemaCreationError schemaError = backupContent.SchemaCreationErrors.FirstOrDefault(x => x.ServerVersion == (int?)localMachineSqlServerVersion);
                 if (schemaError != null)
                     return new OperationResult(false, $"This export could not be importet on {localMachineSqlServerVersion.ToVersionName()} due to database limitations: {schemaError.Reason}");
+
+                if (overwriteExisting)
+                {
+                    OperationResult deleteResult = SqlHelper.DeleteDatabaseIfExist(restoreSettings.SqlConnection, restoreSettings.DatabaseName);
+                    if (!deleteResult.Successful)
+                        return deleteResult;
+                }
 
                 OperationResult createResult = CreateDatabase(smoServer, restoreSettings, zipFile, backupContent, onLog);
                 if (!createResult.Successful)
