@@ -486,17 +486,16 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
             }
 
             //Database creation Preperation
+            bool overwriteExisting = false;
             if (smoServer.Databases.Contains(restoreSettings.DatabaseName))
             {
-                // Overwrite drops the existing database first. Otherwise the restore goes to a new
-                // name with a timestamp suffix, for example "Db_20240101_120000", and later steps
-                // read the changed DatabaseName.
+                // Overwrite drops the existing database once the archive has been read and
+                // checked. Otherwise the restore goes to a new name with a timestamp suffix, for
+                // example "Db_20240101_120000", and later steps read the changed DatabaseName.
                 if (restoreSettings.OverwriteExisting)
                 {
                     LogEntryHelpers.Log(onLog, LogEntry.LogType.Trace, $"Database already exist on Server and will be overwritten");
-                    OperationResult r = SqlHelper.DeleteDatabaseIfExist(restoreSettings.SqlConnection, restoreSettings.DatabaseName);
-                    if (!r.Successful)
-                        return r;
+                    overwriteExisting = true;
                 }
                 else
                 {
@@ -528,6 +527,13 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                 if (errorVersion != null)
                 {
                     return new OperationResult(false, $"This export could not be importet on {serverVersion.ToVersionName()} due to database limitations: {errorVersion.Reason}");
+                }
+
+                if (overwriteExisting)
+                {
+                    OperationResult r = SqlHelper.DeleteDatabaseIfExist(restoreSettings.SqlConnection, restoreSettings.DatabaseName);
+                    if (!r.Successful)
+                        return r;
                 }
 
                 // Tables must exist before RestoreData can bulk copy into them.
