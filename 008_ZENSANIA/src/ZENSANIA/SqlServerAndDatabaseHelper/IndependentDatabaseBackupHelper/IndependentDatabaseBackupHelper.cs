@@ -627,7 +627,7 @@ CREATE DATABASE [{quotedName}]
                     using (MemoryStream ms = new())
                     {
                         item.Extract(ms);
-                        byte[] bytes = ms.GetBuffer();
+                        byte[] bytes = ms.ToArray();
                         Database database = smoServer.Databases[settings.DatabaseName];
                         // A schema that already exists is skipped, so re-running this against a
                         // database that has it does not fail.
@@ -657,7 +657,7 @@ CREATE DATABASE [{quotedName}]
                 value.Extract(ms);
                 // The script is read with encoding detection rather than a fixed encoding, because
                 // it is stored without a byte order mark.
-                _ = DetectTextEncoding(ms.GetBuffer(), out string text);
+                _ = DetectTextEncoding(ms.ToArray(), out string text);
                 createTablesQuery += $"{text}";
             }
 
