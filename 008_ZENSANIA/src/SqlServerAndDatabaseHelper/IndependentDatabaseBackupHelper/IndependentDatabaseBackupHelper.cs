@@ -604,12 +604,20 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                                 continue;
                             }
                             bckFile.Extract(extractStream);
-                            DataTable dt = DatasetSerializer.DeserializeToDataTable(extractStream.GetBuffer());
-                            using (SqlBulkCopy sqlBulkCopy = new SqlBulkCopy(sqlConnection, SqlBulkCopyOptions.KeepIdentity, null))
+                            try
                             {
-                                sqlBulkCopy.BulkCopyTimeout = sqlConnection.ConnectionTimeout;
-                                sqlBulkCopy.DestinationTableName = exportTable.TableName;
-                                sqlBulkCopy.WriteToServer(dt);
+                                DataTable dt = DatasetSerializer.DeserializeToDataTable(extractStream.GetBuffer());
+                                using (SqlBulkCopy sqlBulkCopy = new SqlBulkCopy(sqlConnection, SqlBulkCopyOptions.KeepIdentity, null))
+                                {
+                                    sqlBulkCopy.BulkCopyTimeout = sqlConnection.ConnectionTimeout;
+                                    sqlBulkCopy.DestinationTableName = exportTable.TableName;
+                                    sqlBulkCopy.WriteToServer(dt);
+                                }
+                            }
+                            catch
+                            {
+                                SqlHelper.EnableForeignKeys(sqlConnection, settings.DatabaseName);
+                                throw;
                             }
                         }
                     }
