@@ -831,7 +831,15 @@ CREATE DATABASE [{quotedName}]
                             {
                                 bulkCopy.BulkCopyTimeout = connection.ConnectionTimeout;
                                 bulkCopy.DestinationTableName = table.TableName;
-                                bulkCopy.WriteToServer(loadedTable);
+                                try
+                                {
+                                    bulkCopy.WriteToServer(loadedTable);
+                                }
+                                catch
+                                {
+                                    SqlHelper.EnableForeignKeys(connection, settings.DatabaseName);
+                                    throw;
+                                }
                             }
                         }
 
@@ -843,8 +851,8 @@ CREATE DATABASE [{quotedName}]
                         onProgress.Invoke(Convert.ToInt32(progress < 100 ? progress : 100));
                 }
 
-                // Constraints are re-enabled only after every table has loaded. An early return
-                // before this leaves them disabled.
+                // Constraints are re-enabled after every table has loaded, or before a failed bulk
+                // copy is rethrown.
                 OperationResult e = SqlHelper.EnableForeignKeys(connection, settings.DatabaseName);
                 if (!e.Successful)
                     return e;
