@@ -558,7 +558,13 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
             if (databaseTable == null)
                 return false;
 
-            string tableName = databaseTable.TableName.ToLowerInvariant();
+            // The stored name comes from table.ToString(), "[schema].[name]", so the bare name is
+            // taken from it, as backup matches.
+            string tableName = databaseTable.TableName;
+            int separator = tableName.LastIndexOf("].[", StringComparison.Ordinal);
+            if (separator >= 0 && tableName.EndsWith("]"))
+                tableName = tableName.Substring(separator + 3, tableName.Length - separator - 4).Replace("]]", "]");
+            tableName = tableName.ToLowerInvariant();
             string? excludeString = backupSettings.ExcludeTablesString?.ToLowerInvariant();
 
             if (string.IsNullOrWhiteSpace(excludeString))
