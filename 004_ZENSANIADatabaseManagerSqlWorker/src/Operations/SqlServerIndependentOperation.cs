@@ -193,14 +193,6 @@ public class SqlServerIndependentRestoreOperation
         if (!File.Exists(backupFilePath))
             return new OperationResult(false, "Backupfile does not exist anymore.");
 
-        // The existing database is dropped before restoring; if the drop fails, the restore is not
-        // attempted.
-        if (_currentTask.OverwriteExisting)
-        {
-            var deleteresult = SqlServerAndDatabaseHelper.Helper.SqlHelper.DeleteDatabaseIfExist(connection, _currentTask.DatabaseName);
-            if (!deleteresult.Successful) return deleteresult;
-        }
-
         var IndependendBackupper = new IndependendBackupper(entry =>
         {
             switch (entry.Type)
@@ -238,6 +230,9 @@ public class SqlServerIndependentRestoreOperation
         var result = IndependendBackupper.Restore(restoreSettings);
         if (!result.Successful)
         {
+            // An archive refused before the database was created leaves the existing database in
+            // place, so there is nothing to drop.
+            if (IndependendBackupper.Context.Database == null) _restoreSettings = null;
             return result;
         }
         // The login option of the restore dialog, as after a regular restore (RestoreOperation).
