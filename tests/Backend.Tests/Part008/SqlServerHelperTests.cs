@@ -52,6 +52,25 @@ namespace Backend.Tests.Part008
             Assert.StartsWith("Backup file is incomplete or corrupt", InbakArchiveValidator.Validate(truncated).ShortMessage);
             Assert.Equal("Backup archive contains no entries.", InbakArchiveValidator.Validate(empty).ShortMessage);
             Assert.False(InbakArchiveValidator.Validate(Path.Combine(_folder, "missing.inbak")).Successful);
+
+            using (new FileStream(good, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Assert.StartsWith("Cannot read backup file", InbakArchiveValidator.Validate(good).ShortMessage);
+            }
+        }
+
+        [Fact]
+        public void Text_written_into_an_archive_keeps_its_non_ascii_characters()
+        {
+            var stream = new MemoryStream();
+            using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
+            {
+                zip.WriteStringToStream("UnsupportedServers\\Version160.txt", "Tabelle Kundenübersicht: Größe");
+            }
+
+            using var read = new ZipArchive(new MemoryStream(stream.ToArray()), ZipArchiveMode.Read);
+            using var reader = new StreamReader(read.Entries.Single().Open());
+            Assert.Equal("Tabelle Kundenübersicht: Größe", reader.ReadToEnd());
         }
     }
 }
