@@ -78,7 +78,7 @@ public class TruncateLogOperation
             // SMO reports file size in KB, so it is multiplied by 1024 for the byte-based
             // formatter.
             SqlWorker.WriteLogLine($"Shrinking file {logfile.FileName} ({(logfile.Size * 1024d).ToReadableFilesize()})");
-            (logfile as DatabaseFile).Shrink(1, ShrinkMethod.TruncateOnly);
+            logfile.Shrink(1, ShrinkMethod.TruncateOnly);
             // Refresh reloads the size so the log line shows the size after shrinking.
             logfile.Refresh();
             SqlWorker.WriteLogLine($"Successfully shrinked file to (" + (logfile.Size * 1024d).ToReadableFilesize() + ")");

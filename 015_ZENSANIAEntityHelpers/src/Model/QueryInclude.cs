@@ -90,10 +90,10 @@ namespace ZENSANIA.EntityHelpers.Model
 
             // TSourceID must be Guid or Guid?; any other ID type throws before a query is built,
             // since the destination ID is always read as a Guid.
-            if (Type.GetTypeFromHandle(typeof(TSourceID).TypeHandle) != typeof(Guid) && Type.GetTypeFromHandle(typeof(TSourceID).TypeHandle) != typeof(Guid?)) { throw new Exception("Only Guid is supported for now"); }
+            if (typeof(TSourceID) != typeof(Guid) && typeof(TSourceID) != typeof(Guid?)) { throw new Exception("Only Guid is supported for now"); }
             // Wraps the source ID in a convert to TSourceID so the inner Select yields the exact
             // element type that Enumerable.Contains was closed over.
-            var newIdSelector = Expression.Lambda<Func<TSource, TSourceID>>(Expression.Convert(idSelector.Body, Type.GetTypeFromHandle(typeof(TSourceID).TypeHandle)) as Expression, idSelector.Parameters);
+            var newIdSelector = Expression.Lambda<Func<TSource, TSourceID>>(Expression.Convert(idSelector.Body, typeof(TSourceID)), idSelector.Parameters);
             var parameter = Expression.Parameter(typeof(TResult), "x");
             // Picks the two-argument Enumerable.Contains, closed over TSourceID, so the filter can
             // compare a sequence of source IDs with one destination ID.

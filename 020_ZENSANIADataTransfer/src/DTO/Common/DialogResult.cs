@@ -44,7 +44,7 @@ namespace ZENSANIA.DataTransfer.DTO.Common
         public void Deconstruct(out Error error, out T value, out bool cancelled)
         {
             error = this is DialogError<T>
-                ? new Error((OperationResult)this)
+                ? new Error(this)
                 : null;
             value = Value;
             cancelled = Cancelled;

@@ -222,7 +222,7 @@ namespace ZENSANIA.DataTransfer.DTO.Releaser
 
         public static bool operator <(ModuleVersion v1, ModuleVersion v2)
         {
-            if(v1 == (ModuleVersion)null)
+            if(v1 == null)
             {
                 throw new ArgumentNullException("v1");
             }
@@ -232,7 +232,7 @@ namespace ZENSANIA.DataTransfer.DTO.Releaser
 
         public static bool operator <=(ModuleVersion v1, ModuleVersion v2)
         {
-            if(v1 == (ModuleVersion)null)
+            if(v1 == null)
             {
                 throw new ArgumentNullException("v1");
             }
