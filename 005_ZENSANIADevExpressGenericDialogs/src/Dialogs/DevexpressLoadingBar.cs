@@ -61,8 +61,7 @@ public static class DevexpressLoadingBar
 
     public static Window SplashScreenFactory()
     {
-        var win = new LoadingSplashScreen(Buttons);
-        return win;
+        return new LoadingSplashScreen(Buttons);
     }
 
     /// <summary>

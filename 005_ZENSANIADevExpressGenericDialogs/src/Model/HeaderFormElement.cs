@@ -53,8 +53,7 @@ namespace ZENSANIA.DevExpressGenericDialogs.Model
             {
                 // A new Label is built on every read, so each caller gets a separate control that
                 // does not follow later Header changes.
-                var laber = new Label {Content = Header, FontWeight = FontWeights.Bold, Margin = new Thickness(5, 0, 5, 0)};
-                return laber;
+                return new Label {Content = Header, FontWeight = FontWeights.Bold, Margin = new Thickness(5, 0, 5, 0)};
             }
         }
 

@@ -47,13 +47,11 @@ public static class BinarySerializer
         {
             using var ms = new MemoryStream(content);
             var deSerializedObject = await DeSerializeBinary<T>(ms, method);
-            var result = new Ok<T>(deSerializedObject);
-            return result;
+            return new Ok<T>(deSerializedObject);
         }
         catch (Exception ex)
         {
-            var result = new Error<T>(ex);
-            return result;
+            return new Error<T>(ex);
         }
     }
 
@@ -90,13 +88,11 @@ public static class BinarySerializer
                 ExceptionDispatchInfo.Capture(ex).Throw();
             }
 
-            var result = new Ok<T>(deSerializedObject!);
-            return result;
+            return new Ok<T>(deSerializedObject!);
         }
         catch (Exception ex)
         {
-            var result = new Error<T>(ex);
-            return result;
+            return new Error<T>(ex);
         }
     }
 
@@ -129,13 +125,11 @@ public static class BinarySerializer
                 value = ms.ToArray();
             }
 
-            var result = new Ok<byte[]>(value);
-            return result;
+            return new Ok<byte[]>(value);
         }
         catch (Exception ex)
         {
-            var result = new Error<byte[]>(ex);
-            return result;
+            return new Error<byte[]>(ex);
         }
     }
 
@@ -184,8 +178,7 @@ public static class BinarySerializer
         options = options.WithSecurity(MessagePackSecurity.UntrustedData);
         // GZip and Brotli wrap plain MessagePack in a compressed stream.
         await using var compressed = CompressionStream(stream, method, CompressionMode.Decompress);
-        var result = await MessagePackSerializer.DeserializeAsync<T>(compressed ?? stream, options);
-        return result;
+        return await MessagePackSerializer.DeserializeAsync<T>(compressed ?? stream, options);
     }
 
     private static async Task SerializeBinary<T>(T inputObject, BinarySerializeMethod method, Stream stream)

@@ -30,8 +30,7 @@ public sealed class NormeRexScriptCheckoutGenerator : INormeRexScriptCheckoutGen
             var scriptingService = NormeRexHostBootstrap.ResolveScriptingService(scope);
             NormeRexScriptingHost.EnsureDynamicEntitiesReady(scope);
             var hostPath = Path.GetFullPath(normeRexExecutablePath);
-            var checkout = scriptingService.GenerateExternalDebugFiles(architecture, hostPath);
-            return checkout;
+            return scriptingService.GenerateExternalDebugFiles(architecture, hostPath);
         }
         finally
         {

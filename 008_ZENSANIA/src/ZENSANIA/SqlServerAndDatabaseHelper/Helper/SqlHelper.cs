@@ -27,8 +27,7 @@ public static class SqlHelper
                      $"(FILENAME = '{EscapeSqlLiteral(mdfPath)}') " +
                      $"FOR ATTACH_FORCE_REBUILD_LOG";
 
-        var result = ExecuteSqlQuery(connection, script);
-        return result;
+        return ExecuteSqlQuery(connection, script);
     }
 
     /// <summary>
