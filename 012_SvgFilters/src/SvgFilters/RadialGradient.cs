@@ -821,7 +821,7 @@ namespace SvgFilters
 		/// The order matters: href inheritance first, then defaults, then unit conversion,
 		/// transforms, fitting and stop building.
 		/// </summary>
-		internal override System.Drawing.Brush CreateBrush(SvgShape shape, ᜄ target)
+		internal override System.Drawing.Brush CreateBrush(SvgShape shape, Globals_styleParameters target)
 		{
 
 
@@ -849,7 +849,7 @@ namespace SvgFilters
 
 			float cx, cy, rx, ry, fx, fy;
 
-			System.Drawing.RectangleF bounds = target.pᜀ.GetBounds();
+			System.Drawing.RectangleF bounds = target.Path.GetBounds();
 
 
 			if (boundingBox)
@@ -878,19 +878,19 @@ namespace SvgFilters
 
 
 
-				cx = this.centerX.Value.Length.Unit != Length.LengthUnit.Percent ? ᜑ.ᜀ(this.centerX.Value, 100, target.pᜅ) : (shape.ViewBox.Width * this.centerX.Value.Length.Amount / 100);
+				cx = this.centerX.Value.Length.Unit != Length.LengthUnit.Percent ? ᜑ.ᜀ(this.centerX.Value, 100, target.FontSize) : (shape.ViewBox.Width * this.centerX.Value.Length.Amount / 100);
 
-				cy = this.centerY.Value.Length.Unit != Length.LengthUnit.Percent ? ᜑ.ᜀ(this.centerY.Value, 100, target.pᜅ) : (shape.ViewBox.Height * this.centerY.Value.Length.Amount / 100);
+				cy = this.centerY.Value.Length.Unit != Length.LengthUnit.Percent ? ᜑ.ᜀ(this.centerY.Value, 100, target.FontSize) : (shape.ViewBox.Height * this.centerY.Value.Length.Amount / 100);
 
 
 				// A percentage radius in user space is taken of the view box's normalised
 				// diagonal, and rx equals ry.
-				rx = ry = this.radius.Value.Unit == Length.LengthUnit.Percent ? (((this.GetDiagonalRadius(shape.ViewBox) * 2) * this.radius.Value.Amount / 100)) : ᜑ.ᜀ(this.radius.Value, 100, target.pᜅ);
+				rx = ry = this.radius.Value.Unit == Length.LengthUnit.Percent ? (((this.GetDiagonalRadius(shape.ViewBox) * 2) * this.radius.Value.Amount / 100)) : ᜑ.ᜀ(this.radius.Value, 100, target.FontSize);
 
 
-				fx = this.focusX.Value.Length.Unit != Length.LengthUnit.Percent ? ᜑ.ᜀ(this.focusX.Value, 100, target.pᜅ) : (shape.ViewBox.Width * this.focusX.Value.Length.Amount / 100);
+				fx = this.focusX.Value.Length.Unit != Length.LengthUnit.Percent ? ᜑ.ᜀ(this.focusX.Value, 100, target.FontSize) : (shape.ViewBox.Width * this.focusX.Value.Length.Amount / 100);
 
-				fy = this.focusY.Value.Length.Unit != Length.LengthUnit.Percent ? ᜑ.ᜀ(this.focusY.Value, 100, target.pᜅ) : (shape.ViewBox.Height * this.focusY.Value.Length.Amount / 100);
+				fy = this.focusY.Value.Length.Unit != Length.LengthUnit.Percent ? ᜑ.ᜀ(this.focusY.Value, 100, target.FontSize) : (shape.ViewBox.Height * this.focusY.Value.Length.Amount / 100);
 
 			}
 			 
@@ -920,11 +920,11 @@ namespace SvgFilters
 			}
 
 
-			if (target.pᜁ != null)
+			if (target.Transforms != null)
 			{
 
 
-				foreach (NorvoZo.ITransformAttribute transform in target.pᜁ)
+				foreach (NorvoZo.ITransformAttribute transform in target.Transforms)
 				{
 
 
@@ -1037,7 +1037,7 @@ namespace SvgFilters
 
 			// An optional opacity attribute is mapped to a 0–1 factor by dividing by 255; stop
 			// opacities are multiplied by it.
-			float opacity = !string.IsNullOrEmpty(((PaintDefinition)this).Source.pᜃ) ? ᜑ.ᜀ(new string[] { ((PaintDefinition)this).Source.pᜃ }) / 255f : 1;
+			float opacity = !string.IsNullOrEmpty(((PaintDefinition)this).Source.AlphaScale) ? ᜑ.ᜀ(new string[] { ((PaintDefinition)this).Source.AlphaScale }) / 255f : 1;
 			 
 
 			// Stops are added in reverse so positions ascend from 0 at the edge to 1 at the
