@@ -381,8 +381,8 @@ namespace ZENSANIA.DataTransfer.DTO.Releaser
                 throw new ArgumentOutOfRangeException("version", "ArgumentOutOfRange_Version");
             }
 
-            int num = length - 2;
-            if(num <= 0)
+            int partsAfterMinor = length - 2;
+            if(partsAfterMinor <= 0)
             {
                 return;
             }
@@ -392,8 +392,8 @@ namespace ZENSANIA.DataTransfer.DTO.Releaser
             {
                 throw new ArgumentOutOfRangeException("build", "ArgumentOutOfRange_Version");
             }
-            int num2 = num - 1;
-            if(num2 <= 0)
+            int partsAfterBuild = partsAfterMinor - 1;
+            if(partsAfterBuild <= 0)
             {
                 return;
             }
@@ -491,22 +491,22 @@ namespace ZENSANIA.DataTransfer.DTO.Releaser
                 // Numbers with fewer than eight digits make Substring throw; the catch keeps the
                 // parts set so far and leaves the rest 0.
                 var numString = numberString.Substring(numberString.Length - 3, 3);
-                int num1;
-                this.Revision = (int.TryParse(numString, out num1)) ? num1 : 0;
+                int revision;
+                this.Revision = (int.TryParse(numString, out revision)) ? revision : 0;
 
                 numberString = numberString.Substring(0, numberString.Length - 3);
                 numString = numberString.Substring(numberString.Length - 2, 2);
-                int num2;
-                this.Build = (int.TryParse(numString, out num2)) ? num2 : 0;
+                int build;
+                this.Build = (int.TryParse(numString, out build)) ? build : 0;
 
                 numberString = numberString.Substring(0, numberString.Length - 2);
                 numString = numberString.Substring(numberString.Length - 2, 2);
-                int num3;
-                this.Minor = (int.TryParse(numString, out num3)) ? num3 : 0;
+                int minor;
+                this.Minor = (int.TryParse(numString, out minor)) ? minor : 0;
 
                 numberString = numberString.Substring(0, numberString.Length - 2);
-                int num4;
-                this.Major = (int.TryParse(numberString, out num4)) ? num4 : 0;
+                int major;
+                this.Major = (int.TryParse(numberString, out major)) ? major : 0;
             }
             catch
             {
