@@ -160,13 +160,11 @@ public static class BinarySerializer
             await SerializeBinary(inputObject, method, buffer);
             await using var fs = File.Open(filePath, FileMode.Create);
             await fs.WriteAsync(buffer.ToArray());
-            var result = new Ok();
-            return result;
+            return new Ok();
         }
         catch (Exception ex)
         {
-            var result = new Error(ex);
-            return result;
+            return new Error(ex);
         }
     }
 
