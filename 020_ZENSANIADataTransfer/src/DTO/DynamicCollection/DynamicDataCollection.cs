@@ -470,11 +470,8 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
             // pagination steps.
             if (materializeAfter)
             {
-                if (materializeAfter)
-                {
-                    Data = _currentQueryable.ToList();
-                    _currentQueryable = null;
-                }
+                Data = _currentQueryable.ToList();
+                _currentQueryable = null;
             }
         }
 
