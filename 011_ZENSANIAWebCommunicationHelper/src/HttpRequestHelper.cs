@@ -71,9 +71,8 @@ namespace ZENSANIA.WebCommunicationHelper
                         Credentials = new NetworkCredential(requestData.Username, requestData.Password),
                     });
 
-                    // The username is passed as the authorization scheme and the password as its
-                    // parameter.
-                    httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(requestData.Username, requestData.Password);
+                    // Username and password are also sent up front as Basic authorization.
+                    httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes($"{requestData.Username}:{requestData.Password}")));
                 }
                 else
                 {
@@ -155,9 +154,8 @@ namespace ZENSANIA.WebCommunicationHelper
                 // Keys are not encoded, only values; with no query data the join is empty and the
                 // URL ends in a bare "?".
                 var query = string.Join("&", requestData.QueryData.Select(kvp => kvp.Key + "=" + HttpUtility.UrlEncode(kvp.Value))) ?? "";
-                // The raw RequestUri string is used, so an address that already has a query gets a
-                // second "?".
-                var url = $"{requestData.RequestUri}?{query}";
+                // An address that already has a query gets the data appended with "&".
+                var url = $"{requestData.RequestUri}{(requestData.RequestUri.Contains('?') ? "&" : "?")}{query}";
 
                 var request = new HttpRequestMessage(HttpMethod.Get, url);
 

@@ -37,7 +37,9 @@ namespace Backend.Tests.Part011
                 catch { return; }
 
                 using var reader = new StreamReader(context.Request.InputStream, context.Request.ContentEncoding);
-                var text = $"{context.Request.HttpMethod}|{context.Request.QueryString["name"]}|{context.Request.ContentType}|{reader.ReadToEnd()}";
+                var text = context.Request.Url.AbsolutePath == "/auth"
+                    ? context.Request.Headers["Authorization"]
+                    : $"{context.Request.HttpMethod}|{context.Request.QueryString["name"]}|{context.Request.ContentType}|{reader.ReadToEnd()}";
                 context.Response.StatusCode = context.Request.Url.AbsolutePath.StartsWith("/fail") ? 500 : 200;
                 var bytes = System.Text.Encoding.UTF8.GetBytes(text);
                 context.Response.ContentLength64 = bytes.Length;
@@ -58,6 +60,29 @@ namespace Backend.Tests.Part011
 
             Assert.True(response.OperationResult.Successful);
             Assert.Equal("GET|Jürgen & Co||", response.HttpResponseMessage.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void Get_adds_query_data_to_an_address_that_already_has_a_query()
+        {
+            var request = new HttpRequestData(_baseUrl + "items?name=Jürgen");
+            Assert.True(request.AddQueryData("page", "2"));
+
+            var response = HttpRequestHelper.PerformGetRequest(request);
+
+            Assert.Equal("GET|Jürgen||", response.HttpResponseMessage.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void Username_and_password_are_sent_as_basic_authorization()
+        {
+            var request = new HttpRequestData(_baseUrl + "auth") { Username = "Max Muster", Password = "geheim" };
+
+            var response = HttpRequestHelper.PerformGetRequest(request);
+
+            Assert.True(response.OperationResult.Successful);
+            Assert.Equal("Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("Max Muster:geheim")),
+                response.HttpResponseMessage.Content.ReadAsStringAsync().Result);
         }
 
         [Fact]
