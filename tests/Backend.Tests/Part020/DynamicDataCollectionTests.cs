@@ -24,5 +24,29 @@ namespace Backend.Tests.Part020
 
             Assert.Equal(new[] { "A", "C" }, collection.Data.Select(x => x.GetMemberValue<string>("Name")));
         }
+
+        [Fact]
+        public void Where_applies_the_operator_to_string_and_number_values()
+        {
+            var collection = new DynamicDataCollection();
+            foreach (var (name, amount) in new[] { ("Alpha", 5), ("Beta", 20), ("Gamma", 8), ("Delta", 3) })
+            {
+                var row = new DynamicDataRow();
+                row.TryAdd("Name", name);
+                row.TryAdd("Amount", amount);
+                collection.Data.Add(row);
+            }
+
+            collection.ApplyQuerySettings(new QuerySettings
+            {
+                Where =
+                [
+                    new QueryWhere { Condition = QueryWhere.PredicateCondition.And, Field = "Name", Operator = QueryWhere.PredicateOperator.Contains, Value = new SerializableObject("MA") },
+                    new QueryWhere { Condition = QueryWhere.PredicateCondition.And, Field = "Amount", Operator = QueryWhere.PredicateOperator.LessThan, Value = new SerializableObject(10) }
+                ]
+            });
+
+            Assert.Equal(new[] { "Gamma" }, collection.Data.Select(x => x.GetMemberValue<string>("Name")));
+        }
     }
 }

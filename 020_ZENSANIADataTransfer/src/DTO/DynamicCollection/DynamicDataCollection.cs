@@ -252,17 +252,17 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
         {
             switch (queryWhere.Value.Value)
             {
-                case DynamicContextObject<string> str:
-                    return MatchString(row.GetMemberValue<string>(queryWhere.Field), str?.Value, queryWhere);
+                case string str:
+                    return MatchString(row.GetMemberValue<string>(queryWhere.Field), str, queryWhere);
 
-                case DynamicContextObject<double> doub:
-                    return MatchDouble(row.GetMemberValue<double>(queryWhere.Field), doub?.Value, queryWhere);
+                case double doub:
+                    return MatchDouble(row.GetMemberValue<double>(queryWhere.Field), doub, queryWhere);
 
-                case DynamicContextObject<int> intgr:
-                    return MatchInt(row.GetMemberValue<int>(queryWhere.Field), intgr?.Value, queryWhere);
+                case int intgr:
+                    return MatchInt(row.GetMemberValue<int>(queryWhere.Field), intgr, queryWhere);
 
-                case DynamicContextObject<decimal> decimalValue:
-                    return MatchDecimal(row.GetMemberValue<decimal>(queryWhere.Field), decimalValue?.Value, queryWhere);
+                case decimal decimalValue:
+                    return MatchDecimal(row.GetMemberValue<decimal>(queryWhere.Field), decimalValue, queryWhere);
 
                 default:
                     // Other types compare by Equals against the wrapper's inner value.
