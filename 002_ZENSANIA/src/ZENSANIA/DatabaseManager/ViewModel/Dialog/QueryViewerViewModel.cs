@@ -48,6 +48,10 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
 
         private Table? _selectedTable;
 
+        private Table? _resultSourceTable;
+
+        private readonly WindowHotkey[] _hotkeys;
+
         private List<Column> _columns = null!;
 
         private ICollectionView _columnsView = null!;
@@ -407,6 +411,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
             if (testResult.Successful)
             {
                 ResultTable = outputTable;
+                _resultSourceTable = _selectedTable;
 
                 // A query is added to the history only if it is not already there. The first
                 // position of a repeated query is kept.
@@ -761,6 +766,7 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
             // Unsubscribing from the shared repository stops it from keeping this view model alive
             // and calling it after the window closes.
             _scriptTemplateRepository.TemplatesChanged -= ScriptTemplateRepositoryOnTemplatesChanged;
+            Array.ForEach(_hotkeys, hotkey => HotkeyHelper.HotkeyHelper.UnregisterKey(hotkey.Id));
             base.Cleanup();
         }
 
@@ -936,8 +942,8 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
             SelectedColumns = [];
 
             // F5 and Ctrl+R run the current query, but only within QueryViewer windows.
-            HotkeyHelper.HotkeyHelper.AddHotkey(new WindowHotkey(Key.F5, (_) => ExecuteQueryCommand_Execute(), hotkeyWindowType: typeof(QueryViewer)));
-            HotkeyHelper.HotkeyHelper.AddHotkey(new WindowHotkey(Key.R, (_) => ExecuteQueryCommand_Execute(), ModifierKeys.Control, hotkeyWindowType: typeof(QueryViewer)));
+            _hotkeys = [new WindowHotkey(Key.F5, (_) => ExecuteQueryCommand_Execute(), hotkeyWindowType: typeof(QueryViewer)), new WindowHotkey(Key.R, (_) => ExecuteQueryCommand_Execute(), ModifierKeys.Control, hotkeyWindowType: typeof(QueryViewer))];
+            HotkeyHelper.HotkeyHelper.AddHotkey(_hotkeys);
 
             // The handler is subscribed before EnsureLoaded, so a change raised by loading is not
             // missed. The list is loaded explicitly afterwards anyway.
@@ -1295,6 +1301,12 @@ namespace ZENSANIA.DatabaseManager.ViewModel.Dialog
             if (_selectedTable == null)
             {
                 errorMessage = "This operation is only supported when a table is selected.";
+                return false;
+            }
+
+            if (_resultSourceTable != _selectedTable)
+            {
+                errorMessage = "The result was not loaded for the selected table. Please run the query again.";
                 return false;
             }
 
