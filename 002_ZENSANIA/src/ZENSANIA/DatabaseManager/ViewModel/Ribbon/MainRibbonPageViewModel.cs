@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Force.DeepCloner;
 using ZENSANIA.DatabaseManager.Contracts.Model;
 using ZENSANIA.DatabaseManager.Dialogs;
 using ZENSANIA.DatabaseManager.Helper;
@@ -326,9 +327,8 @@ public partial class MainRibbonPageViewModel : ViewModelBase
     public RelayCommand ApplicationSettings => _applicationSettings ?? (_applicationSettings = new RelayCommand(ApplicationSettings_Execute, () => true));
     private void ApplicationSettings_Execute()
     {
-        // The dialog edits copies. The password list is copied into a new collection and Servers
-        // via ToList. BackupExcludeSettingses is passed by reference when it is non-null, so the
-        // dialog can change it even if the user cancels.
+        // The dialog edits copies. The password list is copied into a new collection, Servers
+        // via ToList, and the backup excludes entry by entry, so a cancelled dialog changes nothing.
         var viewModel = new SettingsDialogViewModel
         {
             AllowOnlyOneInstance = StaticAppSettings.Settings.OnlyOneInstance,
@@ -336,7 +336,7 @@ public partial class MainRibbonPageViewModel : ViewModelBase
             MinimizeToTray = StaticAppSettings.Settings.MinimizeToTray,
             MinimizeToTryOnClosing = StaticAppSettings.Settings.MinimizeOnClose,
             PasswordList = StaticAppSettings.Settings.PasswordList?.Passwords != null ? new(StaticAppSettings.Settings.PasswordList.Passwords) : [],
-            BackupExcludeSettings = StaticAppSettings.Settings.BackupExcludeSettingses != null ? StaticAppSettings.Settings.BackupExcludeSettingses : [],
+            BackupExcludeSettings = StaticAppSettings.Settings.BackupExcludeSettingses != null ? new(StaticAppSettings.Settings.BackupExcludeSettingses.Select(x => x.DeepClone())) : [],
             SelectedConfiguration = StaticAppSettings.Settings.SelectedConnectionAtStartup
         };
         var od = new ZENSANIA.DatabaseManager.Model.OpenDialog(typeof(SettingsDialog), viewModel);
