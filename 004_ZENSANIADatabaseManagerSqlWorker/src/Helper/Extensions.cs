@@ -138,7 +138,7 @@ public static class EmailHelper
     }
 
     /// <summary>
-    /// Addresses are separated by ';'; each is added to the same sender before each send.
+    /// Addresses are separated by ';'; all of them receive one mail.
     /// </summary>
     public static void SendEmail(string adresses, string subject, string body)
     {
@@ -149,10 +149,10 @@ public static class EmailHelper
             foreach (string email in emails)
             {
                 eMail.AddTo(email);
-                eMail.Subject = subject;
-                eMail.Body = body;
-                eMail.DirectSendMail();
             }
+            eMail.Subject = subject;
+            eMail.Body = body;
+            eMail.DirectSendMail();
         }
     }
 }
