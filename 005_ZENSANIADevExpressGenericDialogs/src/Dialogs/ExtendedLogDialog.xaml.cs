@@ -100,13 +100,12 @@ namespace ZENSANIA.DevExpressGenericDialogs.Dialogs
             }
             if (DateFrom.EditValue != null)
             {
-                // Both date bounds are inclusive and compare the full timestamp, so a To date at
-                // midnight drops later entries on that day.
+                // Both date bounds are inclusive; the To date covers its whole day.
                 query = query.Where(x => (DateTime)DateFrom.EditValue <= x.TimeStamp);
             }
             if (DateTo.EditValue != null)
             {
-                query = query.Where(x => (DateTime)DateTo.EditValue >= x.TimeStamp);
+                query = query.Where(x => ((DateTime)DateTo.EditValue).Date.AddDays(1) > x.TimeStamp);
             }
 
             // The result is materialised here, on the calling thread, so the UI work below does

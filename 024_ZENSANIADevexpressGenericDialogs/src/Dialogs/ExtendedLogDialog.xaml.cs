@@ -98,14 +98,13 @@ namespace ZENSANIA.DevexpressGenericDialogsCore.Dialogs
 
             if (DateFrom.EditValue != null)
             {
-                // Both date bounds are inclusive. A DateTo with no time part is midnight, so
-                // entries later on that day are left out.
+                // Both date bounds are inclusive; the DateTo covers its whole day.
                 q = q.Where(x => (DateTime)DateFrom.EditValue <= x.TimeStamp);
             }
 
             if (DateTo.EditValue != null)
             {
-                q = q.Where(x => (DateTime)DateTo.EditValue >= x.TimeStamp);
+                q = q.Where(x => ((DateTime)DateTo.EditValue).Date.AddDays(1) > x.TimeStamp);
             }
 
             // The query runs here on the UI thread, because the filter lambdas read the controls'
