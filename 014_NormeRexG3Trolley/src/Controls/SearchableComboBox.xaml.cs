@@ -278,8 +278,9 @@ public partial class SearchableComboBox : UserControl
 
         if (e.Key == Key.Escape)
         {
-            ResultsPopup.IsOpen = false;
+            // Focus first: its GotFocus reopens the popup, which is then closed.
             SearchTextBox.Focus();
+            ResultsPopup.IsOpen = false;
             SyncSearchTextFromSelection();
             e.Handled = true;
         }
@@ -305,8 +306,8 @@ public partial class SearchableComboBox : UserControl
             SyncSearchTextFromSelection();
         }
 
-        ResultsPopup.IsOpen = false;
         SearchTextBox.Focus();
+        ResultsPopup.IsOpen = false;
     }
 
     private void UpdateWatermarkVisibility()
