@@ -495,9 +495,9 @@ namespace ZENSANIA.DataTransfer.DTO
 
             public override bool TrySetMember(SetMemberBinder binder, object value)
             {
-                // Dictionary.Add throws ArgumentException when a member name is set twice. TryAdd
-                // returns false in that case instead.
-                DynamicContext?.Add(binder.Name, DynamicContextObject.CreateDynamic(value));
+                // Setting a member name twice overwrites its value. TryAdd returns false in that
+                // case instead.
+                DynamicContext?[binder.Name] = DynamicContextObject.CreateDynamic(value);
                 return true;
             }
 

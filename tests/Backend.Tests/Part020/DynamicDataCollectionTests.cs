@@ -48,5 +48,15 @@ namespace Backend.Tests.Part020
 
             Assert.Equal(new[] { "Gamma" }, collection.Data.Select(x => x.GetMemberValue<string>("Name")));
         }
+
+        [Fact]
+        public void Setting_a_dynamic_member_twice_keeps_the_last_value()
+        {
+            dynamic row = new DynamicDataRow();
+            row.Name = "Alpha";
+            row.Name = "Beta";
+
+            Assert.Equal("Beta", (string)row.Name);
+        }
     }
 }

@@ -36,14 +36,12 @@ namespace ZENSANIA.DataTransfer.DTO.DynamicCollection
         }
 
         /// <summary>
-        /// Setting an existing member throws from Dictionary.Add instead of overwriting.
+        /// Setting an existing member overwrites its value.
         /// </summary>
         public override bool TrySetMember(SetMemberBinder binder, object value)
         {
-            DynamicContext?.Add(
-                binder.Name,
-                DynamicContextObject.CreateDynamic(value)
-            );
+            DynamicContext?[binder.Name] =
+                DynamicContextObject.CreateDynamic(value);
 
             return true;
         }
