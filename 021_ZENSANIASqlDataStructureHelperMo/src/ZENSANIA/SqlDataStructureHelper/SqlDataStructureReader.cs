@@ -6,7 +6,7 @@ using ZENSANIA.SqlDataStructureHelper.Model;
 
 namespace ZENSANIA.SqlDataStructureHelper
 {
-    public class SqlDataStructureReader
+    public class SqlDataStructureReader : IDisposable
     {
         /// <summary>
         /// Gets or sets the SQL connection.
@@ -17,8 +17,8 @@ namespace ZENSANIA.SqlDataStructureHelper
         public const string DefaultMasterDataStructureExportFileName = "MasterDataStructure.dbstr";
 
         /// <summary>
-        /// The connection is opened here and stays open for the object's lifetime. Every reader
-        /// method uses it in turn, and each disposes its own reader before the next command runs.
+        /// The connection is opened here and stays open until Dispose. Every reader method uses
+        /// it in turn, and each disposes its own reader before the next command runs.
         /// </summary>
         public SqlDataStructureReader(string connectionString)
         {
@@ -26,6 +26,11 @@ namespace ZENSANIA.SqlDataStructureHelper
             SqlConnection = new SqlConnection(builder.ConnectionString);
             SqlConnection.Open();
         }
+
+        /// <summary>
+        /// Closes the connection.
+        /// </summary>
+        public void Dispose() => SqlConnection?.Dispose();
 
         /// <summary>
         /// Reads all table names.
