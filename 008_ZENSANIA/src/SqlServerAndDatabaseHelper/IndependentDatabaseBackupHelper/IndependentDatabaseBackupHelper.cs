@@ -410,7 +410,7 @@ namespace SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
 
             LogEntryHelpers.Log(onLog, LogEntry.LogType.Info, $"Creating Database {datebaseName}");
 
-            string databaseFilePath = settings.WithoutSubfolder ? smoServer.DefaultFile : (GetDatabasePath(settings)).AddSlash();
+            string databaseFilePath = (settings.WithoutSubfolder ? (string.IsNullOrEmpty(smoServer.DefaultFile) ? smoServer.MasterDBPath : smoServer.DefaultFile) : GetDatabasePath(settings)).AddSlash();
             string quotedDatabaseName = datebaseName.Replace("]", "]]");
             string literalDatabaseName = datebaseName.Replace("'", "''");
             string literalFilePath = databaseFilePath?.Replace("'", "''");

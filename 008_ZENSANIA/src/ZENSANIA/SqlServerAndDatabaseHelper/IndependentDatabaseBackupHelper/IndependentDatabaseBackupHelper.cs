@@ -315,7 +315,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                             if (error != null)
                             {
                                 LogEntryHelpers.Log(onLog, LogEntry.LogType.Error, $"Error while serializing data from {tableName}. ({error.ShortMessage})");
-                                continue;
+                                throw new InvalidOperationException($"Error while serializing data from {tableName}. ({error.ShortMessage})");
                             }
                             else if (bytes != null)
                             {
@@ -369,8 +369,7 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
                             if (error != null)
                             {
                                 LogEntryHelpers.Log(onLog, LogEntry.LogType.Error, $"Error while serializing data from {tableName}. ({error.ShortMessage})");
-                                Offset = Offset + Batch_Size;
-                                continue;
+                                throw new InvalidOperationException($"Error while serializing data from {tableName}. ({error.ShortMessage})");
                             }
                             else if (bytes != null)
                             {
@@ -590,10 +589,11 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper
             string databaseName = settings.DatabaseName;
 
             LogEntryHelpers.Log(onLog, LogEntry.LogType.Information, $"Creating Database {databaseName}");
-            // DefaultFile is used as is. Only the custom path gets a trailing slash added here.
-            string path = settings.WithoutSubfolder
-                            ? smoServer.DefaultFile
-                            : GetDatabasePath(settings).AddSlash();
+            // DefaultFile (the master database's folder where none is set) and the custom path
+            // both get a trailing slash added here.
+            string path = (settings.WithoutSubfolder
+                            ? (string.IsNullOrEmpty(smoServer.DefaultFile) ? smoServer.MasterDBPath : smoServer.DefaultFile)
+                            : GetDatabasePath(settings)).AddSlash();
 
             // Brackets are doubled for the identifier and single quotes for the N'' literals, so
             // names containing them still form valid SQL.

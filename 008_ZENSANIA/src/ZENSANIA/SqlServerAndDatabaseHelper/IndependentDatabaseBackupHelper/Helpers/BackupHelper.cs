@@ -82,10 +82,9 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
                         if (error != null)
                         {
                             context.OnLog.Log(LogEntry.LogType.Error, "Error while serializing data from " + tableName + ": " + error.ShortMessage);
-                            // A serialization failure skips the whole table, including its entry
-                            // in backupContent.Tables, so the restore will not know the table
-                            // existed.
-                            continue;
+                            // A serialization failure ends the backup, which the backupper
+                            // returns as failed.
+                            throw new InvalidOperationException("Error while serializing data from " + tableName + ": " + error.ShortMessage);
                         }
                         else
                         {
@@ -137,11 +136,8 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
                             if (error != null)
                             {
                                 context.OnLog.Log(LogEntry.LogType.Error, "Error while serializing data from " + tableName + ": " + error.ShortMessage);
-                                // A failed batch is skipped but its offset still moves forward, so
-                                // the following batches keep their positions and only those rows
-                                // are lost.
-                                currentBatch += recordsPerPercent;
-                                continue;
+                                // A failed batch ends the backup, as a failed small table does.
+                                throw new InvalidOperationException("Error while serializing data from " + tableName + ": " + error.ShortMessage);
                             }
 
                             var path = $"Data\\{tableName}_{batchCount}.bak";

@@ -23,9 +23,11 @@ namespace ZENSANIA.SqlServerAndDatabaseHelper.IndependentDatabaseBackupHelper.He
             string databaseName = settings.DatabaseName;
             context.OnLog.Log(LogEntry.LogType.Preparing, "Creating Database " + databaseName);
 
-            // Without a subfolder, the files go to the server's default data location and no
-            // folder is created.
-            var databasePath = settings.WithoutSubfolder ? context.SmoServer.DefaultFile : GetDatabasePath(settings).AddSlash();
+            // Without a subfolder, the files go to the server's default data location (the master
+            // database's folder where none is set) and no folder is created.
+            var databasePath = (settings.WithoutSubfolder
+                ? (string.IsNullOrEmpty(context.SmoServer.DefaultFile) ? context.SmoServer.MasterDBPath : context.SmoServer.DefaultFile)
+                : GetDatabasePath(settings)).AddSlash();
 
             // The name is escaped separately for a bracketed identifier (] doubled) and for N''
             // string literals (' doubled).
