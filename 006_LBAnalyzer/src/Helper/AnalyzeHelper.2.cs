@@ -191,7 +191,7 @@ namespace LBAnalyzer.Helper
 
         /// <summary>
         /// Builds one LbUserUsing per (user, date) where a logout inside the date range follows
-        /// that date's login.
+        /// that date's login, and one per user whose last login before the end date has no logout.
         /// </summary>
         private static IEnumerable<LbUserUsing> AnalyzeByDate(IEnumerable<SingleLbUsing> lbUsings,Dictionary<Guid,LbUser> lbUsers)
         {
@@ -350,10 +350,10 @@ namespace LBAnalyzer.Helper
                 });
             
             var groupByAUserLogoutInDatePlus1DictionaryMergedWithGroupByUserNoLogout1DictionaryPlus =
-                from k in groupByAUserLogoutInDatePlus1Dictionary
+                from k in groupByAUserLogoutInDatePlus1Dictionary.Concat(groupByUserNoLogout1DictionaryPlus)
                 select k;
             
-            // Only the logout-based entries are returned.
+            // The logout-based entries are returned, followed by the no-logout ones.
             return groupByAUserLogoutInDatePlus1DictionaryMergedWithGroupByUserNoLogout1DictionaryPlus.Select(x => x.Value);
         }
     }
