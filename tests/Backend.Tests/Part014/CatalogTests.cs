@@ -28,12 +28,13 @@ public class CatalogTests
             [CustomerScriptRepositoryCatalogService.CatalogFileName] = Catalog,
             ["Zeta/src/Big.cs"] = "// not needed for the catalog",
         });
-        string[] keys = ["GIT_CONFIG_COUNT", "GIT_CONFIG_KEY_0", "GIT_CONFIG_VALUE_0", "GIT_CONFIG_KEY_1", "GIT_CONFIG_VALUE_1"];
+        // The count goes last and leaves first: git runs of parallel tests never see it without its keys.
+        string[] keys = ["GIT_CONFIG_KEY_0", "GIT_CONFIG_VALUE_0", "GIT_CONFIG_KEY_1", "GIT_CONFIG_VALUE_1", "GIT_CONFIG_COUNT"];
         string[] values =
         [
-            "2",
             $"url.{collection}.insteadOf", CustomerScriptRepositoryCatalogService.CollectionRepositorySshUrl,
             $"url.{collection}.insteadOf", CustomerScriptRepositoryCatalogService.CollectionRepositoryHttpsUrl,
+            "2",
         ];
         try
         {
@@ -51,7 +52,7 @@ public class CatalogTests
         }
         finally
         {
-            foreach (string key in keys)
+            foreach (string key in Enumerable.Reverse(keys))
             {
                 Environment.SetEnvironmentVariable(key, null);
             }
